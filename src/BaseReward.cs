@@ -1,0 +1,11 @@
+using System;
+
+public abstract class BaseReward
+{
+	public RewardType Type;
+
+	[NonSerialized]
+	public int Amount;
+	
+	public abstract void GiveReward();
+}

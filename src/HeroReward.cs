@@ -1,0 +1,18 @@
+public class HeroReward : BaseReward
+{
+	public Hero Hero;
+
+	public HeroReward(string heroId)
+	{
+		Hero = GameData.GetInstance().allHeroes.Get((Hero a) => a.Id == heroId);
+		Type = ((Hero == null) ? RewardType.isEmpty : RewardType.NewHero);
+	}
+
+	public override void GiveReward()
+	{
+		if (!(Hero == null))
+		{
+			GameData.GetInstance().playerData.AddHero(Hero);
+		}
+	}
+}

@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using FenleLio.Singletons;
+using UnityEngine;
+
+
+[System.Serializable]
+public class ItemSchedule
+{
+	public long tickStarted;
+
+	public List<ItemPair> itemPairs;
+
+	[System.Serializable]
+	public class ItemPair
+	{
+		public ItemPairData[] data;
+
+		public ItemPair()
+		{
+			data = new ItemPairData[3];
+		}
+	}
+
+	[System.Serializable]
+	public class ItemPairData
+	{
+		public string itemId;
+
+		public int itemsPurchased;
+
+		public ItemPairData(string item)
+		{
+			itemId = item;
+			itemsPurchased = 0;
+		}
+	}
+
+	public ItemSchedule()
+	{
+		tickStarted = SingletonCreate<GameManager>.Instance.GetServerTime().Ticks;
+		itemPairs = new List<ItemPair>();
+	}
+
+	public static ItemPair LoadScheduledItemsInShop(int attempts)
+	{
+		if (attempts > 4)
+		{
+			List<ItemPair> pairs = GetScheduleForItemsInShop().itemPairs;
+			if (pairs != null && pairs.Count > 0)
+			{
+				return GetScheduleForItemsInShop().itemPairs[0];
+			}
+			return null;
+		}
+		ItemSchedule itemSchedule = GameData.GetInstance().playerData.itemSchedule;
+		if (itemSchedule == null)
+		{
+			return null;
+		}
+		if (itemSchedule.itemPairs.Count <= 0)
+		{
+			GameData.GetInstance().playerData.itemSchedule = GetScheduleForItemsInShop();
+			return LoadScheduledItemsInShop(attempts = attempts + 1);
+		}
+		if (SingletonCreate<GameManager>.Instance.GetServerTime().Subtract(new DateTime(itemSchedule.tickStarted)).TotalMinutes > 0.25)
+		{
+			itemSchedule.tickStarted = SingletonCreate<GameManager>.Instance.GetServerTime().Ticks;
+			itemSchedule.itemPairs.RemoveAt(0);
+			if (itemSchedule.itemPairs.Count <= 0)
+			{
+				GameData.GetInstance().playerData.itemSchedule = GetScheduleForItemsInShop();
+				return LoadScheduledItemsInShop(attempts = attempts + 1);
+			}
+			GameData.GetInstance().playerData.itemSchedule = itemSchedule;
+		}
+		return itemSchedule.itemPairs[0];
+	}
+
+	public static ItemSchedule GetScheduleForItemsInShop()
+	{
+		return null;
+	}
+
+	private static List<ItemTemplate> GetShuffledItemsList(ItemTemplate.ItemType itemType)
+	{
+		List<ItemTemplate> list = new List<ItemTemplate>();
+		List<ItemTemplate> list2 = GameData.GetInstance().GetItemsOfType(itemType).FindAll((ItemTemplate a) => a.DropRate == ItemTemplate.ItemDropRate.Common);
+		List<ItemTemplate> list3 = GameData.GetInstance().GetItemsOfType(itemType).FindAll((ItemTemplate a) => a.DropRate == ItemTemplate.ItemDropRate.Rare);
+		List<ItemTemplate> list4 = GameData.GetInstance().GetItemsOfType(itemType).FindAll((ItemTemplate a) => a.DropRate == ItemTemplate.ItemDropRate.Legendary);
+		list.AddRange(list2);
+		list.AddRange(list3);
+		list.AddRange(list4);
+		list.Shuffle();
+		return list;
+	}
+}
