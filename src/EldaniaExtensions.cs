@@ -1,7 +1,8 @@
 /*
  * Static helpers used across the game: alpha tweaks for Color, enum counting and iteration, list
  * utilities for destroying, printing, searching, copying, shuffling and random picks, and weighted
- * random choice of a ChestType. ChooseByChance first normalizes the RandomChance weights in place
+ * random choice of a ChestType, and (EldaniaExtensions) number, text, vector and UI transform
+ * helpers. ChooseByChance first normalizes the RandomChance weights in place
  * with Normalized, then walks them in ascending order. The random helpers mix UnityEngine.Random
  * and a new System.Random per call.
  */
@@ -281,6 +282,261 @@ public static class ListExtension
         return item;
     }
     #endregion Methods 
+}
+
+public static class EnumExtension
+{
+    public static void Foreach<T>(System.Action<T> action) where T : struct, System.IConvertible
+    {
+        foreach (T value in Enum<T>.Iterator)
+        {
+            action(value);
+        }
+    }
+}
+
+/// <summary>
+/// Small helpers for numbers, text, lists, vectors and UI transforms. Angles are in radians.
+/// </summary>
+public static class EldaniaExtensions
+{
+    public static float GetAngle(Vector2 direction)
+    {
+        return Mathf.Atan2(direction.y, direction.x);
+    }
+
+    public static float GetAngle(Vector2 from, Vector2 to)
+    {
+        return GetAngle(to - from);
+    }
+
+    public static Vector2 GetVector2Z(this Vector3 v)
+    {
+        return new Vector2(v.x, v.y);
+    }
+
+    public static Vector3 GetVector3Z(this Vector2 v)
+    {
+        return new Vector3(v.x, v.y, 0);
+    }
+
+    public static Vector2 GetVector2Center(this Vector4 rect)
+    {
+        return new Vector2((rect.x + rect.z) / 2, (rect.y + rect.w) / 2);
+    }
+
+    public static Vector2 GetVector2XY(this Vector4 v)
+    {
+        return new Vector2(v.x, v.y);
+    }
+
+    /// <summary>
+    /// v's sizes with the signs of direction's components.
+    /// </summary>
+    public static Vector3 FlipDir(this Vector3 v, Vector3 direction)
+    {
+        return new Vector3(Mathf.Abs(v.x) * Mathf.Sign(direction.x), Mathf.Abs(v.y) * Mathf.Sign(direction.y), Mathf.Abs(v.z) * Mathf.Sign(direction.z));
+    }
+
+    public static Vector2 Div(this Vector2 a, Vector2 b)
+    {
+        return new Vector2(a.x / b.x, a.y / b.y);
+    }
+
+    /// <summary>
+    /// A value between x and y.
+    /// </summary>
+    public static float Random(this Vector2 range)
+    {
+        return UnityEngine.Random.Range(range.x, range.y);
+    }
+
+    public static float Lerp(this Vector2 range, float t)
+    {
+        return Mathf.Lerp(range.x, range.y, t);
+    }
+
+    public static float Clamp(this float value, Vector2 range)
+    {
+        return Mathf.Clamp(value, range.x, range.y);
+    }
+
+    /// <summary>
+    /// Where value lies between a and b, from 0 at a to 1 at b, clamped.
+    /// </summary>
+    public static float ReverseLerp(this float value, float a, float b)
+    {
+        return a == b ? 0 : Mathf.Clamp01((value - a) / (b - a));
+    }
+
+    public static bool Similar(this float a, float b, float tolerance)
+    {
+        return Mathf.Abs(a - b) <= tolerance;
+    }
+
+    /// <summary>
+    /// Steps from value towards target by at most maxStep, without passing it.
+    /// </summary>
+    public static float MoveTo(this float value, float target, float maxStep)
+    {
+        return Mathf.Abs(target - value) <= maxStep ? target : value + Mathf.Sign(target - value) * maxStep;
+    }
+
+    public static bool IsInBound(this int value, int min, int max)
+    {
+        return value >= min && value <= max;
+    }
+
+    public static string ToBoldString<T>(this T value)
+    {
+        return "<b>" + value + "</b>";
+    }
+
+    public static string RemoveBold(this string text)
+    {
+        return text.Replace("<b>", string.Empty).Replace("</b>", string.Empty);
+    }
+
+    public static string AddColor(this string text, Color color)
+    {
+        return "<color=#" + Mathf.RoundToInt(color.r * 255).ToString("X2") + Mathf.RoundToInt(color.g * 255).ToString("X2")
+            + Mathf.RoundToInt(color.b * 255).ToString("X2") + Mathf.RoundToInt(color.a * 255).ToString("X2") + ">" + text + "</color>";
+    }
+
+    /// <summary>
+    /// Cuts a text longer than maxLength to maxLength characters, the last three being dots.
+    /// </summary>
+    public static string GetFit(this string text, int maxLength)
+    {
+        if (text == null || text.Length <= maxLength)
+            return text;
+        return text.Substring(0, Mathf.Max(0, maxLength - 3)) + "...";
+    }
+
+    /// <summary>
+    /// The text before the last separator, or all of it when there is none; keeps the separator
+    /// unless removeSeparator.
+    /// </summary>
+    public static string RemoveAfterLast(this string text, char separator, bool removeSeparator)
+    {
+        int i = text.LastIndexOf(separator);
+        return i < 0 ? text : text.Substring(0, removeSeparator ? i : i + 1);
+    }
+
+    /// <summary>
+    /// The text after the last separator, or all of it when there is none; keeps the separator
+    /// unless removeSeparator.
+    /// </summary>
+    public static string RemoveBeforeLast(this string text, char separator, bool removeSeparator)
+    {
+        int i = text.LastIndexOf(separator);
+        return i < 0 ? text : text.Substring(removeSeparator ? i + 1 : i);
+    }
+
+    /// <summary>
+    /// Hours and minutes such as 1h25min, 3h or 25min. A countdown rounds up to the next minute, so
+    /// it shows 0min only when no time is left; realText rounds down instead.
+    /// </summary>
+    public static string GetXhXminText(this System.TimeSpan time, bool bold = true, bool realText = false)
+    {
+        double totalMinutes = System.Math.Max(0, time.TotalMinutes);
+        int minutes = (int)(realText ? System.Math.Floor(totalMinutes) : System.Math.Ceiling(totalMinutes));
+        int hours = minutes / 60;
+        minutes %= 60;
+        string text = (hours > 0 ? hours + "h" : "") + (minutes > 0 || hours == 0 ? minutes + "min" : "");
+        return bold ? text.ToBoldString() : text;
+    }
+
+    public static int GetId<T>(this IList<T> list, T item)
+    {
+        return list.IndexOf(item);
+    }
+
+    /// <summary>
+    /// Adds item unless the list holds it already (or it is null and allowNull is false); true when
+    /// it was added.
+    /// </summary>
+    public static bool AddAbsent<T>(this IList<T> list, T item, bool allowNull = true)
+    {
+        if ((!allowNull && item == null) || list.Contains(item))
+            return false;
+        list.Add(item);
+        return true;
+    }
+
+    public static void AddRangeAbsent<T>(this IList<T> list, IEnumerable<T> items)
+    {
+        foreach (T item in items)
+            list.AddAbsent(item);
+    }
+
+    public static T GetLast<T>(this IList<T> list)
+    {
+        return list[list.Count - 1];
+    }
+
+    public static void RemoveLast<T>(this IList<T> list)
+    {
+        list.RemoveAt(list.Count - 1);
+    }
+
+    public static T GetRandom<T>(this IList<T> list)
+    {
+        return list.RandomItem();
+    }
+
+    /// <summary>
+    /// A random entry other than the one at lastId when there are two or more; lastId becomes the
+    /// index picked.
+    /// </summary>
+    public static T GetRandom<T>(this IList<T> list, ref int lastId)
+    {
+        int id = UnityEngine.Random.Range(0, list.Count);
+        if (list.Count > 1 && id == lastId)
+            id = (id + 1 + UnityEngine.Random.Range(0, list.Count - 1)) % list.Count;
+        lastId = id;
+        return list[id];
+    }
+
+    public static bool GetActive(this GameObject gameObject)
+    {
+        return gameObject.activeSelf;
+    }
+
+    /// <summary>
+    /// Puts transform where other is, turned the same way.
+    /// </summary>
+    public static void SetSame(this Transform transform, Transform other)
+    {
+        transform.position = other.position;
+        transform.rotation = other.rotation;
+    }
+
+    public static void ResetVal(this Transform transform)
+    {
+        transform.localPosition = Vector3.zero;
+        transform.localRotation = Quaternion.identity;
+        transform.localScale = Vector3.one;
+    }
+
+    public static void SetWidth(this RectTransform rect, float width)
+    {
+        rect.sizeDelta = new Vector2(width, rect.sizeDelta.y);
+    }
+
+    /// <summary>
+    /// The rect's lower-left (x, y) and upper-right (z, w) corners on screen, as fractions of the
+    /// screen size when divideByScreen.
+    /// </summary>
+    public static Vector4 GetScreenPos(this RectTransform rect, bool divideByScreen = false)
+    {
+        Vector3[] corners = new Vector3[4];
+        rect.GetWorldCorners(corners);
+        Vector4 pos = new Vector4(corners[0].x, corners[0].y, corners[2].x, corners[2].y);
+        if (divideByScreen)
+            pos = new Vector4(pos.x / Screen.width, pos.y / Screen.height, pos.z / Screen.width, pos.w / Screen.height);
+        return pos;
+    }
 }
 
 public class RandomChance<T>{

@@ -5,7 +5,7 @@ public class HeroReward : BaseReward
 	public HeroReward(string heroId)
 	{
 		Hero = GameData.GetInstance().allHeroes.Get((Hero a) => a.Id == heroId);
-		Type = ((Hero == null) ? RewardType.isEmpty : RewardType.NewHero);
+		Type = ((Hero == null) ? RewardType.Ignore : RewardType.Hero);
 	}
 
 	public override void GiveReward()

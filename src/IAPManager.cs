@@ -208,7 +208,7 @@ public class IAPManager : SingletonCreate<IAPManager>
     /// purchases. Otherwise it initializes first, calls itself again on success, or reports failure
     /// with a message.
     /// </summary>
-    public static void RestorePurchases(Action<bool, string> response)
+    public static void RestorePurchases(Action<bool, string> response = null)
     {
         restorePurchaseResponse = response;
         if (IsIABAvailable())

@@ -1,5 +1,4 @@
 using FenleLio.Management;
-using FenleLio.MVCIntegration;
 using FenleLio.Singletons;
 using FenleLio.UI;
 using UnityEngine;

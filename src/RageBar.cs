@@ -23,7 +23,7 @@ public class RageBar : MonoBehaviour
 
 	public void Reset(NetworkType aCaller)
 	{
-		if (aCaller == NetworkType.local)
+		if (aCaller == NetworkType.Player)
 		{
 			specialSignOn = false;
 			InputManager.instance.TurnOffSpecialSign();

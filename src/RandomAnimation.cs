@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using EldaNia;
 
 public class RandomAnimation : MonoBehaviour {
 

@@ -34,7 +34,7 @@ public static class RewardCalculator
 
         for (int i = 0; i < tempCombined.Count; i++)
         {
-            if (tempCombined[i].dropRate != rarity)
+            if (tempCombined[i].DropRate != rarity)
             {
                 tempCombined.RemoveAt(i--);
                 continue;
@@ -49,7 +49,7 @@ public static class RewardCalculator
 
         for (int i = 0; i < tempCombined.Count; i++)
         {
-            average += (float)Mathf.Max(tempCombined[i].GetStackCount(), 1) / (float)tempCombined.Count;
+            average += (float)Mathf.Max(tempCombined[i].stackCount, 1) / (float)tempCombined.Count;
         }
 
         float RewardMaxRand = 0;
@@ -60,7 +60,7 @@ public static class RewardCalculator
             for (int i = 0; i < tempCombined.Count; i++)
             {
 				float boostDrop;
-                int count = tempCombined[i].GetStackCount();
+                int count = tempCombined[i].stackCount;
                 float toReward = Mathf.Max(((int)average - count) / (average)* 0.5f, 0);
                 toReward += ((int)average - count) / (average);
                 
@@ -86,7 +86,7 @@ public static class RewardCalculator
 
             for (int i = 0; i < tempCombined.Count; i++)
             {
-                int count = tempCombined[i].GetStackCount();
+                int count = tempCombined[i].stackCount;
                 float toReward = Mathf.Max(((int)average - count) / (average)* 0.5f, 0);
                 toReward += ((int)average - count) / (average);
 				                
@@ -169,12 +169,12 @@ public static class RewardCalculator
 
 		for (int i=0; i < tempCombined.Count;i++)
 		{
-			if (tempCombined[i].dropRate == ItemTemplate.ItemDropRate.Common)
+			if (tempCombined[i].DropRate == ItemTemplate.ItemDropRate.Common)
 			{
 				commonItemsCount++;
 				continue;
 			}
-			if (tempCombined[i].dropRate == ItemTemplate.ItemDropRate.Rare)
+			if (tempCombined[i].DropRate == ItemTemplate.ItemDropRate.Rare)
 			{
 				rareItemsCount++;
 				continue;
@@ -184,11 +184,11 @@ public static class RewardCalculator
 		int totalItemsCount = commonItemsCount + rareItemsCount + mythicItemsCount;
 		for (int i = 0; i < tempCombined.Count; i++)
         {
-			if (tempCombined[i].dropRate == ItemTemplate.ItemDropRate.Common)
+			if (tempCombined[i].DropRate == ItemTemplate.ItemDropRate.Common)
 			{
 				averageCommon += (float)Mathf.Max(tempCombined[i].stackCount, 1) / (float)commonItemsCount;
 			}
-			else if (tempCombined[i].dropRate == ItemTemplate.ItemDropRate.Rare)
+			else if (tempCombined[i].DropRate == ItemTemplate.ItemDropRate.Rare)
 			{
 				averageRare += (float)Mathf.Max(tempCombined[i].stackCount, 1) / (float)rareItemsCount;
 			}
@@ -204,17 +204,17 @@ public static class RewardCalculator
 		float totalChance = 0;
         for (int k = 0; k < dropRates.Count; k++)
         {
-			if (item.dropRate != dropRates[k].dropKind)
+			if (item.DropRate != dropRates[k].dropKind)
 				continue;
 
                 float boostDrop;
                 int count = item.stackCount;
                 float toReward = Mathf.Max(((int)average - count) / (average) * 0.5f, 0);
-				if (item.dropRate == ItemTemplate.ItemDropRate.Common)
+				if (item.DropRate == ItemTemplate.ItemDropRate.Common)
 				{
 					toReward += ((int)averageCommon - count) / (averageCommon);
 				}
-				else if (item.dropRate == ItemTemplate.ItemDropRate.Rare)
+				else if (item.DropRate == ItemTemplate.ItemDropRate.Rare)
 				{
 					toReward += ((int)averageRare - count) / (averageRare);
 				}

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GameWorkstore;
+using Random = System.Random;
 using UnityEngine;
 using FenleLio.Audio;
 using FenleLio.Singletons;

@@ -1,13 +1,6 @@
-using FenleLio.Service;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using FenleLio.Managers.Sound;
-using FenleLio.Managers.Utilinity;
-using DG.Tweening;
 using FenleLio.UI;
-using FenleLio.UI.Panels;
-using static GameController;
-using ThorNetwork;
 
 public class UI_Game_LevelUp : UI_PanelBase
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using FenleLio.Audio;
-using FenleLio.Extensions;
 using FenleLio.Singletons;
 using FenleLio.TextLocalization;
 using FenleLio.UI;
@@ -11,7 +10,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using VoxelBusters.NativePlugins;
-using BackendBalancing;
 
 public class UI_Game_Main : UI_PanelBase
 {
@@ -219,7 +217,7 @@ public class UI_Game_Main : UI_PanelBase
 
     public void ClickedDailyChallenge()
     {
-        DailyChallenge dailyChallenge = GameData.GetInstance().playerData.dailyChallenge;
+        BackendBalancing.DailyChallenge dailyChallenge = GameData.GetInstance().playerData.dailyChallenge;
         if (dailyChallenge.matchesWon >= 10)
         {
             dailyChallenge.matchesWon = 0;

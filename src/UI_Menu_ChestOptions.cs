@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using FenleLio.Singletons;
 using FenleLio.TextLocalization;
 using System.Collections;
-using FlyHigh;
 
 public class UI_Menu_ChestOptions : UI_PanelBase {
 

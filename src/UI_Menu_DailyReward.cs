@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PlayFab.Json;
-using PlayFab.Progression;
 using FenleLio.Singletons;
 using FenleLio.UI;
 using UnityEngine;

@@ -27,7 +27,6 @@ public class UI_Menu_Leaderboard : UI_PanelBase {
     public ScrollRect ScrollRect;
     public Color thisPlayerColor = Color.green;
     private const int ListMax = 100;
-    private LoadButtonItem _botLoadButton;
     private float _currentScrollOverMax;
     private readonly List<LeaderboardItem> _currentleaderboardItems = new List<LeaderboardItem>();
     private bool _hasCentered;
@@ -35,7 +34,6 @@ public class UI_Menu_Leaderboard : UI_PanelBase {
     private float _scrollOverMaxTime = 1.5f;
     private RectTransform _scrollRectTransform;
     private RectTransform PlayerLeaderboardItemRect;
-    private LoadButtonItem topLoadButton;
 
     private int topEntryScore =>
         LeaderboardEntries.Count > 0

@@ -8,8 +8,6 @@ using FenleLio.UI;
 using Facebook.Unity;
 using FenleLio.TextLocalization;
 using UnityEngine;
-using UnityEngine.Networking;
-using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 using Object = System.Object;
 

@@ -1,16 +1,19 @@
 /*
- * Scene identifiers, implicitly numbered from PreloaderScene as 0 to InGameScene as 6.
+ * Scene identifiers, implicitly numbered from Preloader as 0 to InGameScene as 6. Tutorial is the
+ * fight scene under another name; DontDestroyOnLoadScene is no build index (-1, as Unity numbers it).
  */
 namespace FenleLio.Loading
 {
     public enum SceneName
     {
-        PreloaderScene,
+        Preloader,
         LoadingScene,
         MenuScene,
         GameScene,
         HeroScene,
         ShopScene,
-        InGameScene
+        InGameScene,
+        Tutorial = InGameScene,
+        DontDestroyOnLoadScene = -1
     }
 }

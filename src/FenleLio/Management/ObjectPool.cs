@@ -9,7 +9,7 @@ namespace FenleLio.Management
         [SerializeField]
         private Transform inactiveParent;
 
-        public ObjectPool(T prefab, Transform inactiveParent, int startCount, int maxCount, bool forceGetObject = false) : base(startCount, maxCount, forceGetObject, false)
+        public ObjectPool(T prefab, Transform inactiveParent, int startCount, int maxCount = 0, bool forceGetObject = false) : base(startCount, maxCount, forceGetObject, false)
         {
             this.prefab = prefab;
             this.inactiveParent = inactiveParent;

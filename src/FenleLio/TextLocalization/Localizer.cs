@@ -56,7 +56,7 @@ namespace FenleLio.TextLocalization
         /// With parameters, the looked-up text is used as a format string: "{0} wins" with "3"
         /// gives "3 wins". A placeholder index beyond the parameters makes string.Format throw.
         /// </summary>
-        public static string GetString(string id, TextType textType, params string[] formatParams)
+        public static string GetString(string id, TextType textType = TextType.SwipeFighters, params string[] formatParams)
         {
             if (formatParams != null && formatParams.Length > 0)
             {
@@ -69,12 +69,12 @@ namespace FenleLio.TextLocalization
         }
 
         /// <summary>
-        /// Only UIText and Hints are searched. Any other TextType, such as None, goes straight to
-        /// the error and returns the id.
+        /// Only SwipeFighters (the UI text) and Hints are searched. Any other TextType, such as None,
+        /// goes straight to the error and returns the id.
         /// </summary>
         static string GetString(string id, TextType textType)
         {
-            if (textType == TextType.UIText)
+            if (textType == TextType.SwipeFighters)
             {
                 SFTextLocalizedData l = Instance.sfTextData.dataArray.Get(j => j.Localizerid == id);
                 if (l != null) return GetStringFromUIText(l);

@@ -10,6 +10,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 namespace FenleLio.UI{
+    [RequireComponent(typeof(Image))]
     public class UI_Fade : MonoBehaviour {
         public bool isActive { get { return _isActive; } }
         [SerializeField] private float duration;

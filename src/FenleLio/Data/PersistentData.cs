@@ -3,13 +3,13 @@ using UnityEngine;
 
 namespace FenleLio.Data
 { 
-	public class BPersistentData<T>
+	public class PersistentData<T>
 	{
 		public string key;
 
 		private T defaultValue = default(T);
 
-		public BPersistentData(string key, T defaultValue = default(T))
+		public PersistentData(string key, T defaultValue = default(T))
 		{
 			this.key = key;
 			this.defaultValue = defaultValue;

@@ -1,0 +1,46 @@
+// Stand-in for TextMesh Pro: text components that hold their text and colour (nothing is laid out or drawn) and the input field.
+using System;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    public abstract class TMP_Text : MaskableGraphic
+    {
+        [SerializeField] protected string m_text = "";
+
+        public virtual string text { get { return m_text; } set { m_text = value; } }
+        public void SetText(string sourceText) { text = sourceText; }
+        // Nothing is laid out or drawn here, so there is no mesh to bring up to date.
+        public virtual void ForceMeshUpdate() { }
+    }
+
+    public class TextMeshProUGUI : TMP_Text { }
+
+    public class TMP_InputField : Selectable
+    {
+        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
+
+        [SerializeField] TMP_Text m_TextComponent;
+        [SerializeField] string m_Text = "";
+        [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+
+        public TMP_Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; } }
+        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+
+        // As in TMP: the shown text follows, and a change raises onValueChanged.
+        public string text
+        {
+            get { return m_Text; }
+            set
+            {
+                string v = value ?? "";
+                if (v == m_Text) return;
+                m_Text = v;
+                if (m_TextComponent != null) m_TextComponent.text = v;
+                m_OnValueChanged.Invoke(v);
+            }
+        }
+    }
+}
