@@ -5,7 +5,8 @@
  * blocks put on the TimeLine; each event runs on its frame through RunEvent and Attack, which deal
  * damage and rage and resolve blocks and stuns. Online, the device whose fighter is hit judges the
  * hit and sends the outcome. In a local game the computer attacks and blocks by itself, gentler in
- * the first matches. In a tutorial match only the gesture the current step asks for is let through.
+ * the first matches. The first three matches teach gestures (and the emoji) step by step; while a
+ * gesture is taught only that one is let through.
  * When a fighter's health is gone the match ends: trophies, XP and the played battle (with the
  * daily challenge) are recorded, GameEventsManager.GameOver is raised (a win gets a chest) and the
  * fight-end panel opens.
@@ -42,6 +43,7 @@ public class InGameManager : MonoBehaviour
 
     private string[] _tutorialSteps = new string[0];
     private int _tutorialStep;
+    private bool _tutorialStarted;
     private float _computerTimer = 2f;
     private bool _computerSawAttack;
 
@@ -144,17 +146,19 @@ public class InGameManager : MonoBehaviour
 
         int level = int.Parse(aInfo[3]);
         Players[1].Setup(data.GetHero(aInfo[1]), items, aInfo[0], level, int.Parse(aInfo[2]));
-        Players[1].SetStats(PlayFabHandler.instance.balancing.GetPlayerStats(level), items);
+        Players[1].SetStats(PlayFabHandler.instance.balancing.GetPlayerStats(level), Players[1].GetHero().GetUsedItems());
     }
 
     private void Update()
     {
-        if (GameStatus != GameStatusEnum.InProgress || !GameData.GetInstance().Singleplayer) { return; }
-        UpdateComputer();
+        if (GameStatus != GameStatusEnum.InProgress) { return; }
+        // The first three matches teach their gestures even once the menu tutorial has ended.
+        StartTutorial();
+        if (GameData.GetInstance().Singleplayer) { UpdateComputer(); }
     }
 
     // The computer may block once per attack of the player, and attacks on a timer: its rage attack
-    // when its rage is full, else a random one. During tutorial steps it only attacks to be blocked.
+    // when its rage is full, else a random one. While a gesture is taught it only attacks to be blocked.
     private void UpdateComputer()
     {
         bool easy = GameData.GetInstance().easyAIDueToFirstMatches || GameData.GetInstance().playerData.IsShowingTutorial;
@@ -169,13 +173,13 @@ public class InGameManager : MonoBehaviour
             _computerSawAttack = false;
         }
 
-        if (step != null && step != "blockAttack") { return; }
+        if (step != null && stepSymbols.ContainsKey(step) && step != "blockAttack") { return; }
         _computerTimer -= Time.deltaTime;
         if (_computerTimer > 0f) { return; }
         _computerTimer = easy ? Random.Range(2.5f, 4f) : Random.Range(1.2f, 2.5f);
 
         Player computer = Players[1];
-        if (step != null) { AddAttackToTimeline(NetworkType.Enemy, (int)AnimationEventEnum.Attack2, false); }
+        if (step == "blockAttack") { AddAttackToTimeline(NetworkType.Enemy, (int)AnimationEventEnum.Attack2, false); }
         else if (computer.rageBarObj.Rage >= 100f && AddAttackToTimeline(NetworkType.Enemy, computer.GetAttackIDFromEquipedItem(), false)) { computer.rageBarObj.SetRage(0f); }
         else { AddAttackToTimeline(NetworkType.Enemy, Random.Range(0, 4), false); }
     }
@@ -325,6 +329,8 @@ public class InGameManager : MonoBehaviour
 
     public void StartTutorial()
     {
+        if (_tutorialStarted) { return; }
+        _tutorialStarted = true;
         int played = PlayFabHandler.instance.balancing.progression.GetTotalPlayedMatches();
         _tutorialSteps = played < tutorialMatches.Length ? tutorialMatches[played] : new string[0];
         _tutorialStep = 0;
@@ -351,7 +357,7 @@ public class InGameManager : MonoBehaviour
     {
         if (aSymbol == Symbol.SymbolType.Bag && Players[0].rageBarObj.Rage < 100f) { return false; }
         string step = CurrentStep;
-        return step == null || (stepSymbols.ContainsKey(step) && stepSymbols[step] == aSymbol);
+        return step == null || !stepSymbols.ContainsKey(step) || stepSymbols[step] == aSymbol;
     }
 
     public void TutorialDone(Symbol.SymbolType aSymbol, string aGestureType)

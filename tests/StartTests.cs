@@ -1,3 +1,5 @@
+using System.IO;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Tests
@@ -14,6 +16,27 @@ namespace Tests
             Assert.Equal(4, log.Split("PlayFab: GetCatalogItems").Length - 1);
             Assert.Contains("Scene loaded: InGameScene", log);
             Assert.DoesNotContain("Scene loaded: GameScene", log);
+        }
+    
+        [Fact]
+        public void ReturningPlayerWithAHeroEntersTheGameScreenWhereTheSignatureCheckQuits()
+        {
+            using var host = new HostRun();
+            host.Play("wait 1");
+            string file = Path.Combine(host.DataPath, "playfab.json");
+            JObject accounts = JObject.Parse(File.ReadAllText(file));
+            JObject data = (JObject)((JProperty)accounts.First).Value["Data"];
+            data["OWNED_HEROES"]["Value"] = "JackieChan";
+            data["HERO_PROGRESSION"]["Value"] = "{\"heroes\":[{\"heroId\":\"JackieChan\",\"playedBattles\":3,\"wonBattles\":2}]}";
+            File.WriteAllText(file, accounts.ToString());
+
+            string log = host.Play("wait 2");
+            Assert.Contains("PlayFab: LoginWithAndroidDeviceID logged in account", log);
+            Assert.Contains("Scene loaded: GameScene", log);
+            Assert.Contains("Panel opened: Game_Main", log);
+            Assert.Contains("Panel opened: Game_BottomBar", log);
+            Assert.Contains("Application.Quit", log);
+            Assert.DoesNotContain("> wait 2", log);
         }
     }
 }

@@ -234,6 +234,7 @@ namespace FenleLio.UI
                     current.HidePanel(null, skipAnimation);
                 }
             }
+            Debug.Log("Panel opened: " + panelName);
             panel.ShowPanel(onOpened, skipAnimation);
             UpdateFades();
         }
@@ -257,6 +258,7 @@ namespace FenleLio.UI
                 if (addPanelToStack)
                     previousPanels.Add(panel);
             }
+            Debug.Log("Panel closed: " + panelName);
             panel.HidePanel(onClosed, skipAnimation);
             UpdateFades();
         }
