@@ -17,7 +17,8 @@ namespace Host
         public static void Register()
         {
             StandIn.RegisterScene(0, SceneName.Preloader.ToString(), BuildPreloader);
-            foreach (SceneName scene in new[] { SceneName.LoadingScene, SceneName.MenuScene, SceneName.GameScene, SceneName.HeroScene, SceneName.ShopScene, SceneName.InGameScene })
+            StandIn.RegisterScene((int)SceneName.InGameScene, SceneName.InGameScene.ToString(), BuildInGame);
+            foreach (SceneName scene in new[] { SceneName.LoadingScene, SceneName.MenuScene, SceneName.GameScene, SceneName.HeroScene, SceneName.ShopScene })
             {
                 string name = scene.ToString();
                 StandIn.RegisterScene((int)scene, name, () => Build(name));
@@ -32,6 +33,35 @@ namespace Host
             preloader.AddComponent<PreloaderScene>();
             PlayFabHandler handler = new GameObject("PlayFabHandler").AddComponent<PlayFabHandler>();
             handler.enableWhenInited.Add(preloader);
+        }
+
+        /// <summary>
+        /// The fight: InGameManager (it makes its two fighters) with the Tutorial (Resources/Tutorial), the TimeLine with its debug view,
+        /// InputManager with its gesture signs, the NetworkConnection with its PhotonView, emojis.
+        /// </summary>
+        static void BuildInGame()
+        {
+            Build(SceneName.InGameScene.ToString());
+            InGameManager manager = new GameObject("InGameManager").AddComponent<InGameManager>();
+            manager.tutorial = UnityEngine.Object.Instantiate(Resources.Load<Tutorial>("Tutorial"));
+            manager.tutorial.OnShowPopup.AddListener(manager.tutorial.GetComponent<TutorialPopup>().ShowTutorial);
+            TimeLine timeLine = new GameObject("TimeLine").AddComponent<TimeLine>();
+            new GameObject("TimeLineView").transform.SetParent(timeLine.transform);
+            InputManager input = new GameObject("InputManager").AddComponent<InputManager>();
+            for (int i = 0; i < 5; i++)
+                input.Signs.Add(Child(input.transform, "Sign" + i));
+            for (int i = 0; i < 2; i++)
+                input.SpecialSigns.Add(Child(input.transform, "SpecialSign" + i));
+            GameObject network = new GameObject("NetworkConnection");
+            network.AddComponent<NetworkConnection>().pv = network.AddComponent<PhotonView>();
+            new GameObject("EmojiSelector").AddComponent<EmojiSelector>();
+        }
+
+        static GameObject Child(Transform parent, string name)
+        {
+            GameObject child = new GameObject(name);
+            child.transform.SetParent(parent);
+            return child;
         }
 
         static void Build(string name)

@@ -79,7 +79,9 @@ namespace UnityEngine
                 if (t == null) { Debug.LogError("Resources: unknown component type '" + p.Name + "' in " + path); continue; }
                 Component c = typeof(Transform).IsAssignableFrom(t) ? root.transform : root.AddRaw(t);
                 if (c is null) continue;
+                Serial.owner = root.transform;
                 if (p.Value is JObject) Serial.Populate(p.Value, c);
+                Serial.owner = null;
                 if (!(c is Transform)) made.Add(c);
             }
             foreach (Component c in made) Serial.Fill(c);

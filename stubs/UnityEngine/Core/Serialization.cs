@@ -209,6 +209,9 @@ namespace UnityEngine
             ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
         };
 
+        // The prefab object whose fields are being read: inline parts become its children.
+        internal static Transform owner;
+
         internal static void Populate(JToken json, object target)
         {
             try { JsonSerializer.Create(Json).Populate(json.CreateReader(), target); }
@@ -252,6 +255,19 @@ namespace UnityEngine
             {
                 JToken token = JToken.Load(reader);
                 if (token.Type == JTokenType.String) return Resources.Load((string)token, t);
+                // An object written inline for a GameObject or component: a child of the prefab being loaded, with those fields.
+                if (token is JObject part && part["instanceID"] == null && owner != null && (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract))
+                {
+                    var child = new GameObject(t.Name);
+                    child.transform.SetParent(owner, false);
+                    if (t == typeof(GameObject)) return child;
+                    Component c = typeof(Transform).IsAssignableFrom(t) ? child.transform : child.AddComponent(t);
+                    Transform outer = owner;
+                    owner = child.transform;
+                    serializer.Populate(token.CreateReader(), c);
+                    owner = outer;
+                    return c;
+                }
                 if (token is JObject inline && inline["instanceID"] == null && typeof(ScriptableObject).IsAssignableFrom(t) && !t.IsAbstract)
                 {
                     ScriptableObject so = ScriptableObject.New(t);
