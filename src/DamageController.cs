@@ -18,6 +18,7 @@ public class DamageController : MonoBehaviour
         number.SetActive(true);
         TMP_Text text = number.GetComponentInChildren<TMP_Text>(true);
         if (text != null) { text.text = aDamage; }
+        Debug.Log("Damage " + aDamage + " on " + transform.parent.name);
         StartCoroutine(Rise(number));
     }
 

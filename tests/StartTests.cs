@@ -28,6 +28,7 @@ namespace Tests
             JObject data = (JObject)((JProperty)accounts.First).Value["Data"];
             data["OWNED_HEROES"]["Value"] = "JackieChan";
             data["HERO_PROGRESSION"]["Value"] = "{\"heroes\":[{\"heroId\":\"JackieChan\",\"playedBattles\":3,\"wonBattles\":2}]}";
+            data["IS_INGAME"]["Value"] = "25";
             File.WriteAllText(file, accounts.ToString());
 
             string log = host.Play("wait 2");
@@ -37,6 +38,7 @@ namespace Tests
             Assert.Contains("Panel opened: Game_BottomBar", log);
             Assert.Contains("Application.Quit", log);
             Assert.DoesNotContain("> wait 2", log);
+            Assert.Contains("Last game was a disconnect and we removed :25", log);
         }
     }
 }

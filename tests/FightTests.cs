@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+namespace Tests
+{
+    public class FightTests
+    {
+        static readonly string Punch = "InputManager.SendShape LineH 90 swipe", Kick = "InputManager.SendShape Side 90 swipe", Block = "InputManager.SendShape LineV 90 swipe";
+
+        [Fact]
+        public void NewPlayerPlaysTheTutorialFightToAWinAndIsNotSentToItAgain()
+        {
+            using var host = new HostRun();
+            var input = new List<string> { "wait 6", Kick, "wait 1", Punch, "wait 2", Kick, "wait 2", Block, "wait 2" };
+            input.AddRange(Enumerable.Repeat(new[] { Punch, "wait 1" }, 30).SelectMany(x => x));
+            input.AddRange(new[] { "wait 4", "InGame_FightEnd.ClickedBackToMenu", "wait 3" });
+            string log = host.Play(input.ToArray());
+
+            // The asked-for swipe is taken, another is refused: the first kick, before the punch, does not end the step.
+            int firstKick = log.IndexOf("> " + Kick), punch = log.IndexOf("> " + Punch);
+            Assert.True(firstKick < punch);
+            Assert.True(log.IndexOf("Show tutorial: LightKick") > punch);
+            Assert.Contains("Tutorial:Step3", log);
+            Assert.Contains("Damage", log);
+            Assert.Contains("on Player2", log);
+            Assert.Contains("PlayFab: ExecuteCloudScript", log);
+            Assert.Contains("Panel opened: InGame_FightEnd", log);
+            Assert.Contains("Scene loaded: GameScene", log);
+
+            string second = host.Play("wait 2");
+            Assert.Contains("logged in account", second);
+            Assert.DoesNotContain("Scene loaded: InGameScene", second);
+            Assert.Contains("Scene loaded: GameScene", second);
+        }
+
+        [Theory]
+        [InlineData(1500, 1500, true, 1515)]
+        [InlineData(1500, 1500, false, 1485)]
+        [InlineData(0, 400, false, 0)]
+        public void TrophiesMoveByTheEloRule(int score, int opponent, bool won, int expected)
+        {
+            Assert.Equal(expected, EloRating.UpdateScores(score, opponent, won));
+        }
+    }
+}
