@@ -1,7 +1,5 @@
 // Stand-in for TextMesh Pro: text components that hold their text and colour (nothing is laid out or drawn) and the input field.
-using System;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace TMPro
@@ -11,7 +9,6 @@ namespace TMPro
         [SerializeField] protected string m_text = "";
 
         public virtual string text { get { return m_text; } set { m_text = value; } }
-        public void SetText(string sourceText) { text = sourceText; }
         // Nothing is laid out or drawn here, so there is no mesh to bring up to date.
         public virtual void ForceMeshUpdate() { }
     }
@@ -20,16 +17,10 @@ namespace TMPro
 
     public class TMP_InputField : Selectable
     {
-        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
-
         [SerializeField] TMP_Text m_TextComponent;
         [SerializeField] string m_Text = "";
-        [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
-        public TMP_Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; } }
-        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-
-        // As in TMP: the shown text follows, and a change raises onValueChanged.
+        // As in TMP: the shown text follows.
         public string text
         {
             get { return m_Text; }
@@ -39,7 +30,6 @@ namespace TMPro
                 if (v == m_Text) return;
                 m_Text = v;
                 if (m_TextComponent != null) m_TextComponent.text = v;
-                m_OnValueChanged.Invoke(v);
             }
         }
     }

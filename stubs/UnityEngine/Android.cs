@@ -13,14 +13,11 @@ namespace UnityEngine
         internal readonly string className;
 
         internal AndroidJavaObject(string className, bool _) { this.className = className; }
-        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
 
         public T Call<T>(string methodName, params object[] args) { return Answer<T>(className, methodName, args); }
-        public void Call(string methodName, params object[] args) { }
         public T Get<T>(string fieldName) { return default(T); }
         public T GetStatic<T>(string fieldName) { return StaticField<T>(className, fieldName); }
         public T CallStatic<T>(string methodName, params object[] args) { return Answer<T>(className, methodName, args); }
-        public void CallStatic(string methodName, params object[] args) { }
         public void Dispose() { }
 
         static T StaticField<T>(string cls, string field)

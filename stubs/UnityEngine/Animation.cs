@@ -12,11 +12,9 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        internal string name;
         public float normalizedTime { get; internal set; }
         public float length { get; internal set; }
         public float speed { get; internal set; }
-        public bool IsName(string n) { return n == name || n == "Base Layer." + name; }
     }
 
     public sealed class Animator : Behaviour
@@ -45,7 +43,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo { name = state, normalizedTime = Norm, length = StateLength, speed = m_Speed };
+            return new AnimatorStateInfo { normalizedTime = Norm, length = StateLength, speed = m_Speed };
         }
 
         // Without a controller no transition takes the trigger, so it stays set.
@@ -57,7 +55,7 @@ namespace UnityEngine
         public AnimationClip clip { get; internal set; }
         public string name { get; internal set; }
         public bool enabled;
-        public float weight, speed = 1f, time;
+        public float weight, time;
         public float length { get { return clip != null ? clip.length : 0f; } }
         public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
     }

@@ -28,7 +28,6 @@ namespace UnityEngine
             get { return (Keyframe[])m_Keys.Clone(); }
             set { m_Keys = (Keyframe[])(value ?? new Keyframe[0]).Clone(); Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time)); }
         }
-        public int length { get { return m_Keys.Length; } }
 
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)

@@ -20,15 +20,15 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public int sortingOrder;
     }
 
     public sealed class SpriteRenderer : Renderer
     {
-        public Sprite sprite;
         public Color color = Color.white;
     }
+
+    public sealed class MeshRenderer : Renderer { }
 
     public class Texture : Object
     {
@@ -47,15 +47,12 @@ namespace UnityEngine
     {
         [SerializeField] Rect m_Rect;
         [SerializeField] float m_PixelsPerUnit = 100f;
-        [SerializeField] Vector4 m_Border;
         [SerializeField] Texture2D m_Texture;
         [SerializeField] Vector2[] m_Vertices, m_UV;
         [SerializeField] ushort[] m_Triangles;
 
         public Rect rect { get { return m_Rect; } }
-        public Rect textureRect { get { return m_Rect; } }
         public float pixelsPerUnit { get { return m_PixelsPerUnit; } }
-        public Vector4 border { get { return m_Border; } }
         // A sprite always sits on a texture; a blank one gets a texture of its own size.
         public Texture2D texture
         {
@@ -90,7 +87,6 @@ namespace UnityEngine
         internal Material(string name) { this.name = name; }
 
         public void SetFloat(string n, float value) { props[n] = value; }
-        public float GetFloat(string n) { return props.TryGetValue(n, out object v) && v is float f ? f : 0f; }
         public void SetVector(string n, Vector4 value) { props[n] = value; }
         public void SetColor(string n, Color value) { props[n] = value; }
         public void SetTexture(string n, Texture value) { props[n] = value; }
@@ -108,11 +104,8 @@ namespace UnityEngine
         public void Play() { Play(true); }
         public void Play(bool withChildren) { playing = true; startedAt = Time.time; }
         public void Stop() { playing = false; }
-        public void Stop(bool withChildren) { playing = false; }
         public void Clear() { }
-        public void Clear(bool withChildren) { }
         public bool IsAlive() { return isPlaying; }
-        public bool IsAlive(bool withChildren) { return isPlaying; }
     }
 
     public struct GradientColorKey
@@ -133,8 +126,6 @@ namespace UnityEngine
     {
         public GradientColorKey[] colorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
         public GradientAlphaKey[] alphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
-
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys) { this.colorKeys = colorKeys; this.alphaKeys = alphaKeys; }
 
         public Color Evaluate(float time)
         {
@@ -161,7 +152,6 @@ namespace UnityEngine
     // Editor drawing only: nothing to draw here.
     public static class Gizmos
     {
-        public static Color color { get; set; } = Color.white;
         public static void DrawLine(Vector3 from, Vector3 to) { }
     }
 }

@@ -3,8 +3,6 @@
  */
 using UnityEngine;
 using VoxelBusters.NativePlugins;
-using VoxelBusters.Utility;
-using VoxelBusters.Utility.UnityGUI.MENU;
 
 namespace VoxelBusters.NativePlugins.Demo
 {
