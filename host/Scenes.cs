@@ -1,8 +1,8 @@
 /*
  * The scenes of the build, as Unity's scene files would hold them. Scene 0 (the preloader) holds
- * PlayFabHandler and the PreloaderScene object, inactive until PlayFabHandler enables it. Every
- * other scene is the prefab Resources/Scenes/<SceneName> (its SceneManagerBase and SceneResources)
- * plus, for the fight, the prefabs under Resources/Scenes/<SceneName>/.
+ * PlayFabHandler, and the ChestManager (Resources/ChestManager) and PreloaderScene objects, inactive
+ * until PlayFabHandler enables them. Every other scene is the prefab Resources/Scenes/<SceneName>
+ * (its SceneManagerBase and SceneResources); the fight scene also gets the fight's objects.
  */
 using System;
 using FenleLio.Loading;
@@ -31,7 +31,11 @@ namespace Host
             GameObject preloader = new GameObject("PreloaderScene");
             preloader.SetActive(false);
             preloader.AddComponent<PreloaderScene>();
+            GameObject chests = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("ChestManager"));
+            chests.name = "ChestManager";
+            chests.SetActive(false);
             PlayFabHandler handler = new GameObject("PlayFabHandler").AddComponent<PlayFabHandler>();
+            handler.enableWhenInited.Add(chests);
             handler.enableWhenInited.Add(preloader);
         }
 

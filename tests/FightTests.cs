@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Tests
@@ -27,6 +29,9 @@ namespace Tests
             Assert.Contains("PlayFab: ExecuteCloudScript", log);
             Assert.Contains("Panel opened: InGame_FightEnd", log);
             Assert.Contains("Scene loaded: GameScene", log);
+            // The win put a chest in the first free slot.
+            JObject data = (JObject)((JProperty)JObject.Parse(File.ReadAllText(Path.Combine(host.DataPath, "playfab.json"))).First).Value["Data"];
+            Assert.NotEqual(0, (int)JObject.Parse((string)data["CHESTS"]["Value"])["Chests"][0]["Type"]);
 
             string second = host.Play("wait 2");
             Assert.Contains("logged in account", second);
