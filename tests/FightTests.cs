@@ -39,6 +39,17 @@ namespace Tests
             Assert.Contains("Scene loaded: GameScene", second);
         }
 
+        [Fact]
+        public void ARageAttackWithoutFullRageAndAWeakSwipeAreRefused()
+        {
+            using var host = new HostRun();
+            string log = host.Play("wait 6", Punch, "wait 2", Kick, "wait 2", Block, "wait 3",
+                "InputManager.SendShape Bag 90 swipe", "wait 2", "InputManager.SendShape W 20 swipe", "wait 2", "InputManager.SendShape W 90 swipe");
+            int from = log.IndexOf("> InputManager.SendShape Bag"), to = log.IndexOf("> InputManager.SendShape W 90");
+            Assert.True(from > 0 && to > from);
+            Assert.DoesNotContain("on Player2", log.Substring(from, to - from));
+        }
+
         [Theory]
         [InlineData(1500, 1500, true, 1515)]
         [InlineData(1500, 1500, false, 1485)]
