@@ -41,7 +41,7 @@ namespace Host
 
         /// <summary>
         /// The fight: InGameManager (it makes its two fighters) with the Tutorial (Resources/Tutorial), the TimeLine with its debug view,
-        /// InputManager with its gesture signs, the NetworkConnection with its PhotonView, emojis.
+        /// InputManager with its gesture signs, the NetworkConnection with its PhotonView, the emojis (Resources/EmojiSelector).
         /// </summary>
         static void BuildInGame()
         {
@@ -58,7 +58,7 @@ namespace Host
                 input.SpecialSigns.Add(Child(input.transform, "SpecialSign" + i));
             GameObject network = new GameObject("NetworkConnection");
             network.AddComponent<NetworkConnection>().pv = network.AddComponent<PhotonView>();
-            new GameObject("EmojiSelector").AddComponent<EmojiSelector>();
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("EmojiSelector")).name = "EmojiSelector";
         }
 
         static GameObject Child(Transform parent, string name)

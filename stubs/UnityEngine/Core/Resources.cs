@@ -88,7 +88,7 @@ namespace UnityEngine
             return root;
         }
 
-        static Type ComponentType(string name)
+        internal static Type ComponentType(string name)
         {
             for (int pass = 0; pass < 2; pass++)
             {

@@ -260,7 +260,18 @@ namespace UnityEngine
                 {
                     var child = new GameObject(t.Name);
                     child.transform.SetParent(owner, false);
-                    if (t == typeof(GameObject)) return child;
+                    if (t == typeof(GameObject))
+                    {
+                        // A GameObject written inline holds components as a prefab does: {"TypeName": {fields}}.
+                        foreach (JProperty p in part.Properties())
+                        {
+                            Type ct = Resources.ComponentType(p.Name);
+                            if (ct == null) continue;
+                            Component component = child.AddComponent(ct);
+                            if (p.Value is JObject fields) serializer.Populate(fields.CreateReader(), component);
+                        }
+                        return child;
+                    }
                     Component c = typeof(Transform).IsAssignableFrom(t) ? child.transform : child.AddComponent(t);
                     Transform outer = owner;
                     owner = child.transform;
