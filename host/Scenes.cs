@@ -4,7 +4,6 @@
  * until PlayFabHandler enables them. Every other scene is the prefab Resources/Scenes/<SceneName>
  * (its SceneManagerBase and SceneResources); the fight scene also gets the fight's objects.
  */
-using System;
 using FenleLio.Loading;
 using FenleLio.Management;
 using UnityEngine;
@@ -40,8 +39,9 @@ namespace Host
         }
 
         /// <summary>
-        /// The fight: InGameManager (it makes its two fighters) with the Tutorial (Resources/Tutorial), the TimeLine with its debug view,
-        /// InputManager with its gesture signs, the NetworkConnection with its PhotonView, the emojis (Resources/EmojiSelector).
+        /// The fight: InGameManager (it makes its two fighters) with the Tutorial (Resources/Tutorial),
+        /// the TimeLine with its debug view, InputManager with its gesture signs, the NetworkConnection
+        /// with its PhotonView, the emojis (Resources/EmojiSelector).
         /// </summary>
         static void BuildInGame()
         {
