@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -30,7 +29,7 @@ namespace Tests
             Assert.Contains("Panel opened: InGame_FightEnd", log);
             Assert.Contains("Scene loaded: GameScene", log);
             // The win put a chest in the first free slot.
-            JObject data = (JObject)((JProperty)JObject.Parse(File.ReadAllText(Path.Combine(host.DataPath, "playfab.json"))).First).Value["Data"];
+            JObject data = HostRun.UserData(host.ReadAccounts());
             Assert.NotEqual(0, (int)JObject.Parse((string)data["CHESTS"]["Value"])["Chests"][0]["Type"]);
 
             string second = host.Play("wait 2");

@@ -5,6 +5,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using Newtonsoft.Json.Linq;
 
 namespace Tests
 {
@@ -27,6 +28,13 @@ namespace Tests
             process.WaitForExit();
             return output + error.Result;
         }
+
+        public string AccountsFile => Path.Combine(DataPath, "playfab.json");
+
+        /// <summary>The PlayFab stand-in's stored accounts, and the user data of the first (this device's).</summary>
+        public JObject ReadAccounts() => JObject.Parse(File.ReadAllText(AccountsFile));
+
+        public static JObject UserData(JObject accounts) => (JObject)((JProperty)accounts.First).Value["Data"];
 
         public void Dispose()
         {

@@ -23,13 +23,12 @@ namespace Tests
         {
             using var host = new HostRun();
             host.Play("wait 1");
-            string file = Path.Combine(host.DataPath, "playfab.json");
-            JObject accounts = JObject.Parse(File.ReadAllText(file));
-            JObject data = (JObject)((JProperty)accounts.First).Value["Data"];
+            JObject accounts = host.ReadAccounts();
+            JObject data = HostRun.UserData(accounts);
             data["OWNED_HEROES"]["Value"] = "JackieChan";
             data["HERO_PROGRESSION"]["Value"] = "{\"heroes\":[{\"heroId\":\"JackieChan\",\"playedBattles\":3,\"wonBattles\":2}]}";
             data["IS_INGAME"]["Value"] = "25";
-            File.WriteAllText(file, accounts.ToString());
+            File.WriteAllText(host.AccountsFile, accounts.ToString());
 
             string log = host.Play("wait 2");
             Assert.Contains("PlayFab: LoginWithAndroidDeviceID logged in account", log);
