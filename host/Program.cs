@@ -2,7 +2,7 @@
  * The start: plays Unity's part. Registers one builder per scene (the objects a scene file would
  * hold), loads scene 0 and steps frames at 30 per second. Typed input stands in for touches:
  * "Target.Method [args]" calls that public method on the open panel named Target, or else on the
- * active component of type Target; "wait N" runs N seconds; end of input quits.
+ * active component of type Target ("Type#n": the n-th of them); "wait N" runs N seconds; end of input quits.
  */
 using System;
 using System.Collections.Concurrent;
@@ -101,11 +101,14 @@ namespace Host
             return result;
         }
 
+        /// <summary>The open panel named target, or the active component of type target; "Type#n" is the n-th one.</summary>
         static MonoBehaviour FindTarget(string target)
         {
             MonoBehaviour[] all = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>();
+            string[] nth = target.Split('#');
+            int n = nth.Length > 1 ? int.Parse(nth[1], CultureInfo.InvariantCulture) : 1;
             return all.FirstOrDefault(c => c is FenleLio.UI.UI_PanelBase && c.name == target && FenleLio.UI.CanvasController.Instance.IsPanelActive(c.name))
-                ?? all.FirstOrDefault(c => c.GetType().Name == target && c.isActiveAndEnabled);
+                ?? all.Where(c => c.GetType().Name == nth[0] && c.isActiveAndEnabled).Skip(n - 1).FirstOrDefault();
         }
 
         static object Convert(string text, Type type)
