@@ -10,6 +10,7 @@ namespace Tests
             using var game = new Behind();
             game.Run(10f);
             Assert.True(Behind.IsOpen("Game_BottomBar"));
+            Assert.DoesNotContain("Exception", game.Log.ToString());
         }
     }
 }
