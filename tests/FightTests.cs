@@ -15,7 +15,7 @@ namespace Tests
             using var host = new HostRun();
             var input = new List<string> { "wait 6", Kick, "wait 1", Punch, "wait 2", Kick, "wait 2", Block, "wait 2" };
             input.AddRange(Enumerable.Repeat(new[] { Punch, "wait 1" }, 30).SelectMany(x => x));
-            input.AddRange(new[] { "wait 4", "InGame_FightEnd.ClickedBackToMenu", "wait 3" });
+            input.AddRange(new[] { "wait 4", "Menu_Reward.ClickedClose", "InGame_FightEnd.ClickedBackToMenu", "wait 3" });
             string log = host.Play(input.ToArray());
 
             // The asked-for swipe is taken, another is refused: the first kick, before the punch, does not end the step.
@@ -27,6 +27,8 @@ namespace Tests
             Assert.Contains("on Player2", log);
             Assert.Contains("PlayFab: ExecuteCloudScript", log);
             Assert.Contains("Panel opened: InGame_FightEnd", log);
+            // The reward window opens over the fight's end and closes back to it.
+            Assert.True(log.IndexOf("Panel opened: InGame_FightEnd", log.IndexOf("Panel closed: Menu_Reward")) > 0);
             Assert.Contains("Scene loaded: GameScene", log);
             // The win put a chest in the first free slot.
             JObject data = HostRun.UserData(host.ReadAccounts());
