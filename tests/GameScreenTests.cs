@@ -1,3 +1,6 @@
+using FenleLio.Audio;
+using FenleLio.TextLocalization;
+using FenleLio.UI;
 using Xunit;
 
 namespace Tests
@@ -11,6 +14,71 @@ namespace Tests
             game.Run(10f);
             Assert.True(Behind.IsOpen("Game_BottomBar"));
             Assert.DoesNotContain("Exception", game.Log.ToString());
+        }
+
+        [Fact]
+        public void TheBottomBarSwitchesThePanels()
+        {
+            using var game = new Behind();
+            game.Type("Game_BottomBar.ShowShop");
+            Assert.True(Behind.IsOpen("Game_Shop"));
+            Assert.False(Behind.IsOpen("Game_Main"));
+            game.Type("Game_BottomBar.ShowHome");
+            game.Run(0.5f);
+            Assert.True(Behind.IsOpen("Game_Main"));
+            Assert.False(Behind.IsOpen("Game_Shop"));
+            Assert.DoesNotContain("Exception", game.Log.ToString());
+        }
+
+        [Fact]
+        public void ReturningGoesBackThroughTheStack()
+        {
+            using var game = new Behind();
+            game.Type("Game_Main.ShowSettings");
+            game.Type("Menu_Settings.OpenChangeName");
+            game.Run(0.5f);
+            Assert.True(Behind.IsOpen("Menu_SelectName"));
+            Assert.False(Behind.IsOpen("Menu_Settings"));
+            game.Type("Menu_SelectName.ClickedClose");
+            game.Run(0.5f);
+            Assert.True(Behind.IsOpen("Menu_Settings"));
+            game.Type("Menu_Settings.ClickedClose");
+            game.Run(0.5f);
+            Assert.False(Behind.IsOpen("Menu_Settings"));
+            Assert.True(Behind.IsOpen("Game_Main"));
+        }
+
+        [Fact]
+        public void MutedMusicAndSoundStayMutedAfterARestart()
+        {
+            using var game = new Behind();
+            game.Type("Game_Main.ShowSettings");
+            game.Type("Menu_Settings.ToggleMusic");
+            game.Type("Menu_Settings.ToggleSFX");
+            game.Restart();
+            Assert.True(SoundManager.MusicMuted);
+            Assert.True(SoundManager.SoundMuted);
+        }
+
+        [Fact]
+        public void ANewerLiveVersionAsksForAnUpdate()
+        {
+            using var game = new Behind();
+            Assert.False(Behind.IsOpen("Menu_UpdateNeeded"));
+            GameData.GetInstance().LiveVersion = "1.3";
+            game.Type("Game_BottomBar.ShowShop");
+            game.Type("Game_BottomBar.ShowHome");
+            game.Run(0.5f);
+            Assert.True(Behind.IsOpen("Menu_UpdateNeeded"));
+        }
+
+        [Fact]
+        public void TextsComeFromTheTableByIdAndAnUnknownIdShowsItself()
+        {
+            using var game = new Behind();
+            Assert.Equal("Angkor", CanvasController.GetPanel<UI_Game_Main>().stageNameText.text);
+            Assert.Equal("No_Such_Id", Localizer.GetString("No_Such_Id"));
+            Assert.Contains("Could not find localizer id: No_Such_Id", game.Log.ToString());
         }
     }
 }
