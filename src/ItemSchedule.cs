@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using FenleLio.Singletons;
 using UnityEngine;
 
@@ -80,7 +79,20 @@ public class ItemSchedule
 
 	public static ItemSchedule GetScheduleForItemsInShop()
 	{
-		return null;
+		ItemSchedule itemSchedule = new ItemSchedule();
+		List<ItemTemplate> weapons = GetShuffledItemsList(ItemTemplate.ItemType.Weapon);
+		List<ItemTemplate> helmets = GetShuffledItemsList(ItemTemplate.ItemType.Helmet);
+		List<ItemTemplate> others = GetShuffledItemsList(ItemTemplate.ItemType.Other);
+		int count = Mathf.Min(weapons.Count, Mathf.Min(helmets.Count, others.Count));
+		for (int i = 0; i < count; i++)
+		{
+			ItemPair itemPair = new ItemPair();
+			itemPair.data[0] = new ItemPairData(weapons[i].Id);
+			itemPair.data[1] = new ItemPairData(helmets[i].Id);
+			itemPair.data[2] = new ItemPairData(others[i].Id);
+			itemSchedule.itemPairs.Add(itemPair);
+		}
+		return itemSchedule;
 	}
 
 	private static List<ItemTemplate> GetShuffledItemsList(ItemTemplate.ItemType itemType)

@@ -80,7 +80,7 @@ public class UI_Menu_WatchAdVideo : UI_PanelBase
 
 		watchAdButton.textLocalizer.SetText(key);
 
-		watchAdButton.interactable = false;
+		watchAdButton.interactable = showButton;
 	}
 
 	public override void OnShowComplete()
@@ -141,6 +141,9 @@ public class UI_Menu_WatchAdVideo : UI_PanelBase
 			return;
 		}
 
+		CanvasController.OpenPanel(Panels.Menu.Loader, null, true);
+		StartCoroutine("RemoveLoaderTimeout");
+		AppodealManager.ShowRewardedVideo(RemoveLoader, RemoveLoader, RewardedVideoFinished);
 		UpdateWatchAdButton();
 	}
 
@@ -163,9 +166,15 @@ public class UI_Menu_WatchAdVideo : UI_PanelBase
 		UpdateWatchAdButton();
 	}
 
-	public void RewardedVideoFinished(Action result)
+	public void RewardedVideoFinished(bool success)
 	{
 		RemoveLoader();
+		if (success)
+		{
+			GameData.GetInstance().playerData.currentAdBoostTime = SingletonCreate<GameManager>.Instance.GetServerTime().AddHours(1);
+			GameData.GetInstance().playerData.currentAdBoost++;
+			OnShowStarted();
+		}
 	}
 	#endregion
 	#region Internal

@@ -230,7 +230,8 @@ namespace PlayFab
 
         public static void ValidateGooglePlayPurchase(ValidateGooglePlayPurchaseRequest request, Action<ValidateGooglePlayPurchaseResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
-            Call<ValidateGooglePlayPurchaseResult>((accounts, self) => throw new Failure(PlayFabErrorCode.InvalidReceipt, "Invalid receipt"), resultCallback, errorCallback);
+            Call((accounts, self) => request.ReceiptJson != null && request.Signature == Prime31.GoogleIAB.StandInSignature(request.ReceiptJson)
+                ? new ValidateGooglePlayPurchaseResult() : throw new Failure(PlayFabErrorCode.InvalidReceipt, "Invalid receipt"), resultCallback, errorCallback);
         }
     }
 }

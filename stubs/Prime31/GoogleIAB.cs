@@ -2,9 +2,12 @@
 // queryInventory lists the asked skus with no purchases, and purchaseProduct fails (purchaseFailedEvent).
 // The only way to a paid purchase is GoogleIAB.StandInPaid, a switch that only tests set (never src/ or host/):
 // then purchaseProduct succeeds with an owned GooglePurchase, queryInventory lists owned purchases and
-// consumeProduct consumes them. Every answer arrives on a later frame.
+// consumeProduct consumes them. A purchase's receipt is signed (StandInSignature) as Google signs it, for PlayFab's
+// receipt validation to check. Every answer arrives on a later frame.
 using System;
 using System.Collections.Generic;
+using System.Security.Cryptography;
+using System.Text;
 using Newtonsoft.Json;
 using UnityEngine;
 
@@ -41,11 +44,18 @@ namespace Prime31
                 StandIn.Later(() => GoogleIABManager.OnPurchaseFailed("item already owned", 7));
             else
             {
-                var purchase = new GooglePurchase { productId = sku, purchaseState = GooglePurchase.GooglePurchaseState.Purchased, signature = "stand-in signature" };
+                var purchase = new GooglePurchase { productId = sku, purchaseState = GooglePurchase.GooglePurchaseState.Purchased };
                 purchase.originalJson = JsonConvert.SerializeObject(new { productId = sku, purchaseTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), purchaseState = 0, purchaseToken = Guid.NewGuid().ToString("N") });
+                purchase.signature = StandInSignature(purchase.originalJson);
                 owned.Add(purchase);
                 StandIn.Later(() => GoogleIABManager.OnPurchaseSucceeded(purchase));
             }
+        }
+
+        // Google's signature of a receipt: a digest of the receipt's text.
+        internal static string StandInSignature(string receiptJson)
+        {
+            return Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(receiptJson)));
         }
 
         public static void consumeProduct(string sku)
