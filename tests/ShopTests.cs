@@ -72,6 +72,35 @@ namespace Tests
             Assert.Equal(90, Behind.Player.hardCurrency);
             Assert.Equal("SWIPE_IAP_4_StarterPack", game.Stored("PACKAGES_BOUGHT"));
             Assert.False(Behind.IsOpen("Menu_Loader"));
+            UI_Game_Shop shop = Object.FindObjectOfType<UI_Game_Shop>();
+            Assert.False(shop.starterPack.gameObject.activeSelf);
+            Assert.True(shop.followupPack.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void OnEvenDaysAfterTheSecondTheCheaperStarterPackCountsDownToMidnight()
+        {
+            using var game = new Behind();
+            var accounts = game.Accounts();
+            ((Newtonsoft.Json.Linq.JProperty)accounts.First).Value["Created"] = System.DateTime.UtcNow.AddDays(-2.01);
+            System.IO.File.WriteAllText(game.AccountsFile, accounts.ToString());
+            game.Restart();
+            OpenShop(game);
+            UI_Game_Shop shop = Object.FindObjectOfType<UI_Game_Shop>();
+            Assert.True(shop.cheaperStarterPack.gameObject.activeSelf);
+            Assert.False(shop.starterPack.gameObject.activeSelf);
+            Assert.Matches(@"^[0-2]\d:[0-5]\d:[0-5]\d$", shop.cheaperStarterPack.countdownText.text);
+        }
+
+        [Fact]
+        public void RestoreOnUnpaidBillingGrantsNothing()
+        {
+            using var game = new Behind("GEMS", "10");
+            game.Type("Game_Main.ShowSettings");
+            game.Type("Menu_Settings.RestorePurchases");
+            game.Run(2f);
+            Assert.Equal(10, Behind.Player.hardCurrency);
+            Assert.DoesNotContain("at IAPManager", game.Log.ToString());
         }
 
         [Fact]
