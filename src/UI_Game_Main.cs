@@ -429,17 +429,8 @@ public class UI_Game_Main : UI_PanelBase
             {
                 if ((Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began) || Input.GetMouseButtonDown(0))
                 {
-                    GameData.GetInstance().playerData.softCurrency += GameData.TutorialGoldReward;
-                    GameData.GetInstance().playerData.hardCurrency += GameData.TutorialGemReward;
-                    GameData.GetInstance().GainedGems += GameData.TutorialGemReward;
-                    GameData.GetInstance().GainedCoins += GameData.TutorialGoldReward;
-                    GameAnalyticsManager.GemsAcquired(GameData.TutorialGemReward, "TutorialGems");
-                    GameAnalyticsManager.CoinsAcquired(GameData.TutorialGoldReward, "TutorialCoins");
-                    isShowingSecondTutorial = false;
-                    GameData.GetInstance().playerData.IsShowingTutorial = false;
+                    // The TutorialComplete step's callback pays the reward when the tutorial closes.
                     BottomBar.ourInstance.mainTutorial.TutorialClosed();
-                    DoCoinAndGemEffect();
-                    popupTextBox.Open( dailyChallengeTopbarRect, "Game_Main_DailyChallenge_InfoBox", false, true);
                 }
             }
             
