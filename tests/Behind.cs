@@ -24,12 +24,19 @@ namespace Tests
         readonly TextWriter console = Console.Out;
 
         /// <summary>A returning player (a hero, played matches, a name) with the given user data ("KEY", "value" pairs) on the game screen.</summary>
-        public Behind(params string[] userData)
+        public Behind(params string[] userData) : this(userData, true) { }
+
+        /// <summary>A new player, in the tutorial fight.</summary>
+        public static Behind NewPlayer() => new Behind(null, false);
+
+        Behind(string[] userData, bool returning)
         {
             Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
             Console.SetOut(Log);
             Start();
             Run(3f);
+            if (!returning)
+                return;
             JObject accounts = Accounts();
             JObject account = (JObject)((JProperty)accounts.First).Value;
             account["DisplayName"] = "Tester";
@@ -46,6 +53,12 @@ namespace Tests
         public void Restart()
         {
             Start();
+            ReachGameScreen();
+        }
+
+        /// <summary>Steps frames until the game screen opens and its check asks to quit.</summary>
+        public void ReachGameScreen()
+        {
             for (int i = 0; i < 300 && !IsOpen("Game_Main"); i++)
                 StandIn.Step(Host.Program.FrameTime);
             Assert.True(IsOpen("Game_Main"));

@@ -3,9 +3,10 @@
  * SceneResources on this object) and of the current scene's SceneResources, each named after its
  * prefab, which is its panel name (such as Game_Main), and given the PanelType that Panels lists
  * for that name. A shown panel sits in its layer, a child named after its PanelType under the child
- * "CanvasController"; a hidden one sits under an inactive holder. Layers whose PanelTypeData
- * hasStack share one current panel: opening another hides it, and pushes it when asked, and
- * ReturnToPreviousPanel closes the current one and shows the last one pushed. A layer with
+ * "CanvasController"; a hidden one sits under an inactive holder. Each layer whose PanelTypeData
+ * hasStack has one current panel: opening another of that layer hides it, and pushes it when asked,
+ * and ReturnToPreviousPanel closes the current one of the topmost such layer and shows the last one
+ * pushed there; a popup opens over the current window and leaves it shown. A layer with
  * hasBGFade shows its background fade while one of its panels is shown. On each scene load the
  * panels that neither the new scene nor all scenes offer are destroyed and the new ones are made.
  */
@@ -25,8 +26,8 @@ namespace FenleLio.UI
         readonly Dictionary<string, UI_PanelBase> panels = new Dictionary<string, UI_PanelBase>();
         readonly Dictionary<PanelType, Transform> layers = new Dictionary<PanelType, Transform>();
         readonly Dictionary<PanelType, UI_Fade> fades = new Dictionary<PanelType, UI_Fade>();
-        readonly List<UI_PanelBase> previousPanels = new List<UI_PanelBase>();
-        UI_PanelBase currentPanel;
+        readonly Dictionary<PanelType, List<UI_PanelBase>> previousPanels = new Dictionary<PanelType, List<UI_PanelBase>>();
+        readonly Dictionary<PanelType, UI_PanelBase> currentPanels = new Dictionary<PanelType, UI_PanelBase>();
         Transform inactiveParent;
         bool isInit;
 
@@ -50,6 +51,7 @@ namespace FenleLio.UI
             foreach (PanelType type in Enum.GetValues(typeof(PanelType)))
             {
                 layers[type] = NewChild(type.ToString(), canvas);
+                previousPanels[type] = new List<UI_PanelBase>();
                 PanelTypeData data = PanelManager.GetLayerData(type);
                 if (!data.hasBGFade)
                     continue;
@@ -89,9 +91,9 @@ namespace FenleLio.UI
                 if (offered.Contains(panel.name))
                     continue;
                 panels.Remove(panel.name);
-                previousPanels.Remove(panel);
-                if (currentPanel == panel)
-                    currentPanel = null;
+                previousPanels[panel.panelType].Remove(panel);
+                if (currentPanels.GetValueOrDefault(panel.panelType) == panel)
+                    currentPanels.Remove(panel.panelType);
                 Destroy(panel.gameObject);
             }
             AddPanels(sceneResources);
@@ -164,17 +166,25 @@ namespace FenleLio.UI
         }
 
         /// <summary>
-        /// Closes the current stacked panel, then shows the last one pushed, then calls onReturned.
+        /// Closes the current panel of the topmost stacked layer that has one (or else has a pushed
+        /// one), then shows the last one pushed in that layer, then calls onReturned.
         /// </summary>
         public static void ReturnToPreviousPanel(Action onReturned = null)
         {
             CanvasController controller = Instance;
-            UI_PanelBase closing = controller.currentPanel;
+            controller.Initialize();
+            PanelType layer = PanelType.Window;
+            bool hasCurrent = controller.currentPanels.Count > 0;
+            foreach (PanelType type in Enum.GetValues(typeof(PanelType)))
+                if (hasCurrent ? controller.currentPanels.ContainsKey(type) : controller.previousPanels[type].Count > 0)
+                    layer = type;
+            UI_PanelBase closing = controller.currentPanels.GetValueOrDefault(layer);
+            List<UI_PanelBase> stack = controller.previousPanels[layer];
             UI_PanelBase previous = null;
-            while (previous == null && controller.previousPanels.Count > 0)
+            while (previous == null && stack.Count > 0)
             {
-                previous = controller.previousPanels[controller.previousPanels.Count - 1];
-                controller.previousPanels.RemoveAt(controller.previousPanels.Count - 1);
+                previous = stack[stack.Count - 1];
+                stack.RemoveAt(stack.Count - 1);
             }
 
             Action reopen = () => {
@@ -196,8 +206,9 @@ namespace FenleLio.UI
         {
             CanvasController controller = Instance;
             controller.Initialize();
-            controller.previousPanels.Clear();
-            controller.currentPanel = null;
+            foreach (List<UI_PanelBase> stack in controller.previousPanels.Values)
+                stack.Clear();
+            controller.currentPanels.Clear();
             foreach (UI_PanelBase panel in new List<UI_PanelBase>(controller.panels.Values))
             {
                 if (!PanelManager.GetLayerData(panel.panelType).isUIPanel && panel.gameObject.activeInHierarchy)
@@ -224,13 +235,13 @@ namespace FenleLio.UI
 
             if (PanelManager.GetLayerData(panel.panelType).hasStack)
             {
-                UI_PanelBase current = currentPanel;
-                currentPanel = panel;
-                previousPanels.Remove(panel);
+                UI_PanelBase current = currentPanels.GetValueOrDefault(panel.panelType);
+                currentPanels[panel.panelType] = panel;
+                previousPanels[panel.panelType].Remove(panel);
                 if (current != null && current != panel)
                 {
                     if (addCurrentPanelToStack)
-                        previousPanels.Add(current);
+                        previousPanels[panel.panelType].Add(current);
                     current.HidePanel(null, skipAnimation);
                 }
             }
@@ -253,10 +264,10 @@ namespace FenleLio.UI
 
             if (PanelManager.GetLayerData(panel.panelType).hasStack)
             {
-                if (currentPanel == panel)
-                    currentPanel = null;
+                if (currentPanels.GetValueOrDefault(panel.panelType) == panel)
+                    currentPanels.Remove(panel.panelType);
                 if (addPanelToStack)
-                    previousPanels.Add(panel);
+                    previousPanels[panel.panelType].Add(panel);
             }
             Debug.Log("Panel closed: " + panelName);
             panel.HidePanel(onClosed, skipAnimation);
