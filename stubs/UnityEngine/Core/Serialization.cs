@@ -262,10 +262,18 @@ namespace UnityEngine
                     child.transform.SetParent(owner, false);
                     if (t == typeof(GameObject))
                     {
-                        // A GameObject written inline holds components as a prefab does: {"TypeName": {fields}}.
+                        // A GameObject written inline holds components as a prefab does: {"TypeName": {fields}};
+                        // any other key is a child GameObject of that name, written the same way.
                         foreach (JProperty p in part.Properties())
                         {
                             Type ct = Resources.ComponentType(p.Name);
+                            if (ct == null && p.Value is JObject sub)
+                            {
+                                Transform parent = owner;
+                                owner = child.transform;
+                                ((GameObject)ReadJson(sub.CreateReader(), t, null, serializer)).name = p.Name;
+                                owner = parent;
+                            }
                             if (ct == null) continue;
                             Component component = child.AddComponent(ct);
                             if (p.Value is JObject fields) serializer.Populate(fields.CreateReader(), component);
