@@ -73,6 +73,9 @@ namespace Tests
         {
             using var game = new Behind("XP", "19");
             Assert.Equal(1, Behind.Player.level);
+            game.Type("Game_Main.ClickedLevel");
+            Assert.Equal("Your level. Upgrade items to earn experience.", Panel<UI_Game_Main>().popupTextBox.bodyText.text);
+            Assert.DoesNotContain("at UI_TextBox.Open", game.Log.ToString());
             game.Type("Game_Main.LevelUp");
             game.Run(1f);
             Assert.True(Behind.IsOpen("Menu_PlayerLevelUp"));

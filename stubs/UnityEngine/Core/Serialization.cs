@@ -283,7 +283,11 @@ namespace UnityEngine
                     Component c = typeof(Transform).IsAssignableFrom(t) ? child.transform : child.AddComponent(t);
                     Transform outer = owner;
                     owner = child.transform;
-                    serializer.Populate(token.CreateReader(), c);
+                    if (!(c is Transform)) serializer.Populate(token.CreateReader(), c);
+                    // A key naming a component type, not a field, adds that component to the part: {"TypeName": {fields}}.
+                    foreach (JProperty p in part.Properties())
+                        if (Resources.ComponentType(p.Name) is Type more && p.Value is JObject fields && !Array.Exists(Serialized(c.GetType()), f => f.Name == p.Name))
+                            serializer.Populate(fields.CreateReader(), child.AddComponent(more));
                     owner = outer;
                     return c;
                 }
