@@ -262,10 +262,18 @@ namespace UnityEngine
                     child.transform.SetParent(owner, false);
                     if (t == typeof(GameObject))
                     {
-                        // A GameObject written inline holds components as a prefab does: {"TypeName": {fields}}.
+                        // A GameObject written inline holds components as a prefab does: {"TypeName": {fields}};
+                        // any other key is a child GameObject of that name, written the same way.
                         foreach (JProperty p in part.Properties())
                         {
                             Type ct = Resources.ComponentType(p.Name);
+                            if (ct == null && p.Value is JObject sub)
+                            {
+                                Transform parent = owner;
+                                owner = child.transform;
+                                ((GameObject)ReadJson(sub.CreateReader(), t, null, serializer)).name = p.Name;
+                                owner = parent;
+                            }
                             if (ct == null) continue;
                             Component component = child.AddComponent(ct);
                             if (p.Value is JObject fields) serializer.Populate(fields.CreateReader(), component);
@@ -275,7 +283,11 @@ namespace UnityEngine
                     Component c = typeof(Transform).IsAssignableFrom(t) ? child.transform : child.AddComponent(t);
                     Transform outer = owner;
                     owner = child.transform;
-                    serializer.Populate(token.CreateReader(), c);
+                    if (!(c is Transform)) serializer.Populate(token.CreateReader(), c);
+                    // A key naming a component type, not a field, adds that component to the part: {"TypeName": {fields}}.
+                    foreach (JProperty p in part.Properties())
+                        if (Resources.ComponentType(p.Name) is Type more && p.Value is JObject fields && !Array.Exists(Serialized(c.GetType()), f => f.Name == p.Name))
+                            serializer.Populate(fields.CreateReader(), child.AddComponent(more));
                     owner = outer;
                     return c;
                 }
