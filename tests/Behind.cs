@@ -93,7 +93,8 @@ namespace Tests
             return first;
         }
 
-        static void Start()
+        /// <summary>Starts the game on the stored data, as a new process: scene 0 loads.</summary>
+        public static void Start()
         {
             foreach (KeyValuePair<FieldInfo, object> f in statics)
                 f.Key.SetValue(null, f.Value);

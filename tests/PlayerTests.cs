@@ -126,10 +126,7 @@ namespace Tests
             Assert.Equal(2, Regex.Matches(game.Log.ToString(), "Application.Quit").Count);
             Assert.Equal("12", game.Stored("GEMS"));
             Assert.Equal("", game.Stored("OWNED_HEROES"));
-            // The next start: Behind.Restart waits for the game screen, which a new account does not reach.
-            UnityEngine.StandIn.Reset();
-            Host.Scenes.Register();
-            UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+            Behind.Start();
             game.Run(5f);
             Assert.True(Behind.Player.IsShowingTutorial);
             Assert.True(Behind.IsOpen("InGame_Main"));
