@@ -1,9 +1,12 @@
 /*
  * The scenes of the build, as Unity's scene files would hold them. Scene 0 (the preloader) holds
  * PlayFabHandler, and the ChestManager (Resources/ChestManager) and PreloaderScene objects, inactive
- * until PlayFabHandler enables them. Every other scene is the prefab Resources/Scenes/<SceneName>
- * (its SceneManagerBase and SceneResources); the fight scene also gets the fight's objects.
+ * until PlayFabHandler enables them, and the NetworkConnection (with its PhotonView) that lives on.
+ * Every other scene is the prefab Resources/Scenes/<SceneName> (its SceneManagerBase and
+ * SceneResources); the fight scene also gets the fight's objects.
+ * The process's default web proxy is the connectivity-check stand-in, as this machine's way out.
  */
+using System.Net;
 using FenleLio.Loading;
 using FenleLio.Management;
 using UnityEngine;
@@ -15,6 +18,7 @@ namespace Host
     {
         public static void Register()
         {
+            WebRequest.DefaultWebProxy = new WebProxy(ConnectivityCheck.Start());
             StandIn.RegisterScene(0, SceneName.Preloader.ToString(), BuildPreloader);
             StandIn.RegisterScene((int)SceneName.InGameScene, SceneName.InGameScene.ToString(), BuildInGame);
             foreach (SceneName scene in new[] { SceneName.LoadingScene, SceneName.MenuScene, SceneName.GameScene, SceneName.HeroScene, SceneName.ShopScene })
@@ -36,12 +40,13 @@ namespace Host
             PlayFabHandler handler = new GameObject("PlayFabHandler").AddComponent<PlayFabHandler>();
             handler.enableWhenInited.Add(chests);
             handler.enableWhenInited.Add(preloader);
+            GameObject network = new GameObject("NetworkConnection");
+            network.AddComponent<NetworkConnection>().pv = network.AddComponent<PhotonView>();
         }
 
         /// <summary>
         /// The fight: InGameManager (it makes its two fighters) with the Tutorial (Resources/Tutorial),
-        /// the TimeLine with its debug view, InputManager with its gesture signs, the NetworkConnection
-        /// with its PhotonView, the emojis (Resources/EmojiSelector).
+        /// the TimeLine with its debug view, InputManager with its gesture signs, the emojis (Resources/EmojiSelector).
         /// </summary>
         static void BuildInGame()
         {
@@ -56,8 +61,6 @@ namespace Host
                 input.Signs.Add(Child(input.transform, "Sign" + i));
             for (int i = 0; i < 2; i++)
                 input.SpecialSigns.Add(Child(input.transform, "SpecialSign" + i));
-            GameObject network = new GameObject("NetworkConnection");
-            network.AddComponent<NetworkConnection>().pv = network.AddComponent<PhotonView>();
             UnityEngine.Object.Instantiate(Resources.Load<GameObject>("EmojiSelector")).name = "EmojiSelector";
         }
 

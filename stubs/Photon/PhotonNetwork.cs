@@ -1,6 +1,6 @@
 // Stand-in for Photon PUN (classic PhotonNetwork): an in-process game server on which no other player ever
 // appears. Connecting succeeds, a random join finds no room, a created room holds only this player. Answers
-// arrive on a later frame and reach every live Photon.PunBehaviour, as PUN's callbacks do.
+// arrive on a later frame and reach every live Photon.PunBehaviour, as PUN's callbacks do. Each step is logged.
 using System;
 using UnityEngine;
 
@@ -41,6 +41,8 @@ public static class PhotonNetwork
             if (behaviour != null) callback(behaviour);
     }
 
+    static void Log(string step) => Debug.Log("Photon: " + step);
+
     static void Later(Action answer)
     {
         int sent = generation;
@@ -67,6 +69,7 @@ public static class PhotonNetwork
         {
             player.UserId = player.UserId ?? Guid.NewGuid().ToString();
             state = ClientState.ConnectedToMaster;
+            Log("connected to the master server, version " + gameVersion);
             Send(b => b.OnConnectedToPhoton());
             ReachMaster();
         });
@@ -95,6 +98,7 @@ public static class PhotonNetwork
         Later(() =>
         {
             state = ClientState.PeerCreated;
+            Log("disconnected");
             if (LeftRoom()) Send(b => b.OnLeftRoom());
             Send(b => b.OnDisconnectedFromPhoton());
         });
@@ -107,7 +111,11 @@ public static class PhotonNetwork
             Debug.LogError("JoinRandomRoom failed. Client is not on Master Server or not yet ready to call operations. Wait for callback: OnJoinedLobby or OnConnectedToMaster.");
             return false;
         }
-        Later(() => Send(b => b.OnPhotonRandomJoinFailed(new object[] { (short)32760, "No match found" })));
+        Later(() =>
+        {
+            Log("random join " + sqlLobbyFilter + " in lobby " + typedLobby?.Name + ": no room");
+            Send(b => b.OnPhotonRandomJoinFailed(new object[] { (short)32760, "No match found" }));
+        });
         return true;
     }
 
@@ -128,6 +136,7 @@ public static class PhotonNetwork
             player.ID = 1;
             room.players.Add(player);
             state = ClientState.Joined;
+            Log("created and joined room " + room.Name + " for " + room.MaxPlayers + " players");
             Send(b => b.OnCreatedRoom());
             Send(b => b.OnJoinedRoom());
         });
@@ -144,6 +153,7 @@ public static class PhotonNetwork
         state = ClientState.Leaving;
         Later(() =>
         {
+            Log("left room " + room.Name);
             LeftRoom();
             Send(b => b.OnLeftRoom());
             ReachMaster();
