@@ -1,7 +1,8 @@
 /*
  * The scenes of the build, as Unity's scene files would hold them. Scene 0 (the preloader) holds
- * PlayFabHandler, and the ChestManager (Resources/ChestManager) and PreloaderScene objects, inactive
- * until PlayFabHandler enables them. Every other scene is the prefab Resources/Scenes/<SceneName>
+ * PlayFabHandler, the ChestManager (Resources/ChestManager, awake before PlayFabHandler loads the
+ * chests into it) and the PreloaderScene object, inactive until PlayFabHandler enables it. Every
+ * other scene is the prefab Resources/Scenes/<SceneName>
  * (its SceneManagerBase and SceneResources); the fight scene also gets the fight's objects.
  */
 using FenleLio.Loading;
@@ -32,9 +33,7 @@ namespace Host
             preloader.AddComponent<PreloaderScene>();
             GameObject chests = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("ChestManager"));
             chests.name = "ChestManager";
-            chests.SetActive(false);
             PlayFabHandler handler = new GameObject("PlayFabHandler").AddComponent<PlayFabHandler>();
-            handler.enableWhenInited.Add(chests);
             handler.enableWhenInited.Add(preloader);
         }
 

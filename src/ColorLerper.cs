@@ -8,6 +8,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
+[RequireComponent(typeof(Image))]
 public class ColorLerper : MonoBehaviour
 {
     public void LerpTo(Color from, Color to, float duration)

@@ -6,6 +6,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
+[RequireComponent(typeof(Image))]
 public class MaterialLerper : MonoBehaviour
 {
     public string propertyName = "_Progress";

@@ -33,7 +33,7 @@ public class UI_Menu_RewardOpen : UI_PanelBase
     private bool _hasOpenedChest;
     private int _totalRewards;
     private List<BaseReward> rewards;
-    private GameObject _horizontalPlacementGroup;
+    private GameObject _horizontalPlacementGroup => PlacementPrefab.transform.parent.gameObject;
     private int _numberOfRewardRows;
     private bool _showCustomRewards;
 
@@ -59,6 +59,13 @@ public class UI_Menu_RewardOpen : UI_PanelBase
     }
 
     public override void OnShowComplete()
+    {
+        // A frame later, as at the end of the panel's show animation: callers add a custom reward
+        // just after OpenPanel.
+        Invoke(nameof(ShowRewards), 0f);
+    }
+
+    private void ShowRewards()
     {
         if (_totalRewards == 0)
         {
@@ -94,7 +101,6 @@ public class UI_Menu_RewardOpen : UI_PanelBase
     }
     protected void OnEnable()
     {
-        _horizontalPlacementGroup = PlacementPrefab.transform.parent.gameObject;
         _horizontalPlacementGroup.SetActive(false);
         PlacementPrefab.SetActive(false);
     }
@@ -189,7 +195,7 @@ public class UI_Menu_RewardOpen : UI_PanelBase
         }
     }
 
-    private void ClickedOpenChest()
+    public void ClickedOpenChest()
     {
         if (!_hasOpenedChest)
         {

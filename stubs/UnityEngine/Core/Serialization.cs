@@ -255,6 +255,11 @@ namespace UnityEngine
             {
                 JToken token = JToken.Load(reader);
                 if (token.Type == JTokenType.String) return Resources.Load((string)token, t);
+                // A component written inline as the part that holds it, {"TypeName": {fields}, ...} (its concrete type,
+                // the components beside it): that part's component of the field's type.
+                if (token is JObject held && held.Count > 0 && owner != null && typeof(Component).IsAssignableFrom(t)
+                    && new List<JProperty>(held.Properties()).TrueForAll(p => Resources.ComponentType(p.Name) != null))
+                    return ((GameObject)ReadJson(held.CreateReader(), typeof(GameObject), null, serializer)).GetComponent(t);
                 // An object written inline for a GameObject or component: a child of the prefab being loaded, with those fields.
                 if (token is JObject part && part["instanceID"] == null && owner != null && (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract))
                 {
@@ -262,7 +267,10 @@ namespace UnityEngine
                     child.transform.SetParent(owner, false);
                     if (t == typeof(GameObject))
                     {
-                        // A GameObject written inline holds components as a prefab does: {"TypeName": {fields}}.
+                        // A GameObject written inline holds components as a prefab does: {"TypeName": {fields}};
+                        // "parent": {...} puts it under a part of its own (a template row holding a template cell).
+                        if (part["parent"] is JObject parent)
+                            child.transform.SetParent(((GameObject)ReadJson(parent.CreateReader(), t, null, serializer)).transform, false);
                         foreach (JProperty p in part.Properties())
                         {
                             Type ct = Resources.ComponentType(p.Name);
