@@ -125,6 +125,7 @@ namespace Tests
             game.Type("Game_Main.OpenFreeChest");
             Assert.False(Behind.IsOpen("Menu_RewardOpen"));
             Assert.True(CanvasController.GetPanel<UI_Game_Main>().popupTextBox.gameObject.activeSelf);
+            Assert.DoesNotContain("ERROR: System.NullReferenceException: Object reference not set to an instance of an object.\n   at UI_", game.Log.ToString().Replace("\r", ""));
         }
 
         [Fact]

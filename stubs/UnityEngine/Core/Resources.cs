@@ -79,9 +79,10 @@ namespace UnityEngine
                 if (t == null) { Debug.LogError("Resources: unknown component type '" + p.Name + "' in " + path); continue; }
                 Component c = typeof(Transform).IsAssignableFrom(t) ? root.transform : root.AddRaw(t);
                 if (c is null) continue;
+                Transform outer = Serial.owner;
                 Serial.owner = root.transform;
                 if (p.Value is JObject) Serial.Populate(p.Value, c);
-                Serial.owner = null;
+                Serial.owner = outer;
                 if (!(c is Transform)) made.Add(c);
             }
             foreach (Component c in made) Serial.Fill(c);
