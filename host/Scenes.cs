@@ -1,10 +1,11 @@
 /*
  * The scenes of the build, as Unity's scene files would hold them. Scene 0 (the preloader) holds
- * PlayFabHandler, and the ChestManager (Resources/ChestManager) and PreloaderScene objects, inactive
- * until PlayFabHandler enables them, and the NetworkConnection (with its PhotonView) that lives on.
- * Every other scene is the prefab Resources/Scenes/<SceneName> (its SceneManagerBase and
- * SceneResources); the fight scene also gets the fight's objects.
- * The process's default web proxy is the connectivity-check stand-in, as this machine's way out.
+ * PlayFabHandler, the ChestManager (Resources/ChestManager, awake before PlayFabHandler loads the
+ * chests into it), the PreloaderScene object, inactive until PlayFabHandler enables it, and the
+ * NetworkConnection (with its PhotonView) that lives on. Every other scene is the prefab
+ * Resources/Scenes/<SceneName> (its SceneManagerBase and SceneResources); the fight scene also gets
+ * the fight's objects. The process's default web proxy is the connectivity-check stand-in, as this
+ * machine's way out.
  */
 using System.Net;
 using FenleLio.Loading;
@@ -36,9 +37,7 @@ namespace Host
             preloader.AddComponent<PreloaderScene>();
             GameObject chests = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("ChestManager"));
             chests.name = "ChestManager";
-            chests.SetActive(false);
             PlayFabHandler handler = new GameObject("PlayFabHandler").AddComponent<PlayFabHandler>();
-            handler.enableWhenInited.Add(chests);
             handler.enableWhenInited.Add(preloader);
             GameObject network = new GameObject("NetworkConnection");
             network.AddComponent<NetworkConnection>().pv = network.AddComponent<PhotonView>();

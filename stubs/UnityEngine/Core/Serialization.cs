@@ -255,6 +255,11 @@ namespace UnityEngine
             {
                 JToken token = JToken.Load(reader);
                 if (token.Type == JTokenType.String) return Resources.Load((string)token, t);
+                // A component written inline as the part that holds it, {"TypeName": {fields}, ...} (its concrete type,
+                // the components beside it): that part's component of the field's type.
+                if (token is JObject held && held.Count > 0 && owner != null && typeof(Component).IsAssignableFrom(t)
+                    && new List<JProperty>(held.Properties()).TrueForAll(p => Resources.ComponentType(p.Name) != null))
+                    return ((GameObject)ReadJson(held.CreateReader(), typeof(GameObject), null, serializer)).GetComponent(t);
                 // An object written inline for a GameObject or component: a child of the prefab being loaded, with those fields.
                 if (token is JObject part && part["instanceID"] == null && owner != null && (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract))
                 {
@@ -263,11 +268,14 @@ namespace UnityEngine
                     if (t == typeof(GameObject))
                     {
                         // A GameObject written inline holds components as a prefab does: {"TypeName": {fields}};
-                        // any other key is a child GameObject of that name, written the same way.
+                        // any other key is a child GameObject of that name, written the same way, but
+                        // "parent": {...} puts it under a part of its own (a template row holding a template cell).
+                        if (part["parent"] is JObject parent)
+                            child.transform.SetParent(((GameObject)ReadJson(parent.CreateReader(), t, null, serializer)).transform, false);
                         foreach (JProperty p in part.Properties())
                         {
                             Type ct = Resources.ComponentType(p.Name);
-                            if (ct == null && p.Value is JObject sub)
+                            if (ct == null && p.Value is JObject sub && p.Name != "parent")
                             {
                                 Transform parent = owner;
                                 owner = child.transform;
