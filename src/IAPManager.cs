@@ -260,17 +260,14 @@ public class IAPManager : SingletonCreate<IAPManager>
         switch (item.shopItem)
         {
             case ShopItem.SWIPE_IAP_1_PileOfGems:
-                // Gem packs add a count read from the PlayFab balancing shopPrices array straight
-                // to hardCurrency, without opening a chest.
-                GameData.GetInstance().playerData.hardCurrency += PlayFabHandler.instance.balancing.shopPrices[14];
+                // Gem packs open no chest: the shop shows their gems (a count read from the PlayFab
+                // balancing shopPrices array) on the reward panel, which grants them.
                 GameAnalyticsManager.GemsAcquired(PlayFabHandler.instance.balancing.shopPrices[14], item.Identifier);
                 break;
             case ShopItem.SWIPE_IAP_2_BucketOfGems:
-                GameData.GetInstance().playerData.hardCurrency += PlayFabHandler.instance.balancing.shopPrices[16];
                 GameAnalyticsManager.GemsAcquired(PlayFabHandler.instance.balancing.shopPrices[16], item.Identifier);
                 break;
             case ShopItem.SWIPE_IAP_3_ChestOfGems:
-                GameData.GetInstance().playerData.hardCurrency += PlayFabHandler.instance.balancing.shopPrices[18];
                 GameAnalyticsManager.GemsAcquired(PlayFabHandler.instance.balancing.shopPrices[18], item.Identifier);
                 break;
             case ShopItem.SWIPE_IAP_4_StarterPack:

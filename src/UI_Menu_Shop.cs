@@ -179,7 +179,6 @@ public class UI_Menu_Shop : UI_PanelBase
 		{
 			case ShopItemType.GemsToCoins:
 				GameData.GetInstance().playerData.hardCurrency -= gemCost;
-				GameData.GetInstance().playerData.softCurrency += goldGiven;
 				CanvasController.ClosePanel(Panels.Menu.Shop, () =>
 				{
 					CanvasController.OpenPanel(Panels.Menu.RewardOpen, null, true, false);

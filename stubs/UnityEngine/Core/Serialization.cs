@@ -270,8 +270,8 @@ namespace UnityEngine
                         // A GameObject written inline holds components as a prefab does: {"TypeName": {fields}};
                         // any other key is a child GameObject of that name, written the same way, but
                         // "parent": {...} puts it under a part of its own (a template row holding a template cell).
-                        if (part["parent"] is JObject parent)
-                            child.transform.SetParent(((GameObject)ReadJson(parent.CreateReader(), t, null, serializer)).transform, false);
+                        if (part["parent"] is JObject holder)
+                            child.transform.SetParent(((GameObject)ReadJson(holder.CreateReader(), t, null, serializer)).transform, false);
                         foreach (JProperty p in part.Properties())
                         {
                             Type ct = Resources.ComponentType(p.Name);
