@@ -22,6 +22,7 @@ public class UI_Menu_DailyReward : UI_PanelBase
     {
         instance = this;
         string loadedData = PlayFabHandler.instance.GetDataFor(PlayFabHandler.UserDataEnum.DAILY_REWARD);
+        SetupCheckmarkReferences();
         // Check if the Playerdata is empty, if so, do a "first time" creation.
         if (String.IsNullOrEmpty(loadedData) || loadedData == "{}")
         {
@@ -40,8 +41,6 @@ public class UI_Menu_DailyReward : UI_PanelBase
                 loadedData = PlayFabSimpleJson.SerializeObject(tempDict);
                 PlayFabHandler.instance.SetDataFor(PlayFabHandler.UserDataEnum.DAILY_REWARD, loadedData, true);
 
-                SetupCheckmarkReferences();
-
                 UpdateUI();
             });
         }
@@ -54,8 +53,6 @@ public class UI_Menu_DailyReward : UI_PanelBase
 
             claimedRewards = claimedRewards % rewards.Length;
 
-
-            SetupCheckmarkReferences();
 
             UpdateUI();
         }

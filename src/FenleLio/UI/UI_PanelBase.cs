@@ -51,10 +51,10 @@ namespace FenleLio.UI{
         }
 
 		public void ShowPanel( Action onShowComplete = null, bool skipAnimation = false){
+			transform.SetParent(activeParent);
 			OnShowStarted();
 			if (!string.IsNullOrEmpty(showSoundName))
 				SoundManager.PlaySingleFire(showSoundName,0);
-			transform.SetParent(activeParent);
 			if ( animator != null ){
 				// Normalized time 1 starts the state at its end, so a skipped show appears in its
 				// final pose at once.

@@ -260,23 +260,14 @@ namespace UnityEngine
                 {
                     var child = new GameObject(t.Name);
                     child.transform.SetParent(owner, false);
-                    if (t == typeof(GameObject))
-                    {
-                        // A GameObject written inline holds components as a prefab does: {"TypeName": {fields}}.
-                        foreach (JProperty p in part.Properties())
-                        {
-                            Type ct = Resources.ComponentType(p.Name);
-                            if (ct == null) continue;
-                            Component component = child.AddComponent(ct);
-                            if (p.Value is JObject fields) serializer.Populate(fields.CreateReader(), component);
-                        }
-                        return child;
-                    }
+                    if (t == typeof(GameObject)) return Part(child, part, null, serializer);
                     Component c = typeof(Transform).IsAssignableFrom(t) ? child.transform : child.AddComponent(t);
                     Transform outer = owner;
                     owner = child.transform;
                     serializer.Populate(token.CreateReader(), c);
                     owner = outer;
+                    // The keys that name no field of the component: more of its object, as in a GameObject part.
+                    Part(child, part, new HashSet<string>(Array.ConvertAll(Serialized(t), f => f.Name)), serializer);
                     return c;
                 }
                 if (token is JObject inline && inline["instanceID"] == null && typeof(ScriptableObject).IsAssignableFrom(t) && !t.IsAbstract)
@@ -286,6 +277,28 @@ namespace UnityEngine
                     return so;
                 }
                 return null;
+            }
+
+            // A GameObject written inline holds components as a prefab does: {"TypeName": {fields}}; a key that names
+            // no component type is a child GameObject of that name, written the same way.
+            static GameObject Part(GameObject go, JObject part, HashSet<string> skip, JsonSerializer serializer)
+            {
+                foreach (JProperty p in part.Properties())
+                {
+                    if (skip != null && skip.Contains(p.Name)) continue;
+                    Type ct = Resources.ComponentType(p.Name);
+                    if (ct == null)
+                    {
+                        if (!(p.Value is JObject named)) continue;
+                        var child = new GameObject(p.Name);
+                        child.transform.SetParent(go.transform, false);
+                        Part(child, named, null, serializer);
+                        continue;
+                    }
+                    Component component = go.GetComponent(ct) ?? go.AddComponent(ct);
+                    if (p.Value is JObject fields) serializer.Populate(fields.CreateReader(), component);
+                }
+                return go;
             }
 
             public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)

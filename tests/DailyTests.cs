@@ -1,0 +1,42 @@
+using System;
+using Xunit;
+
+namespace Tests
+{
+    public class DailyTests
+    {
+        // DAILY_REWARD as the calendar stores it: the last claim (server time, hours back) and the days claimed.
+        static string Calendar(int hoursAgo, int claimed) =>
+            "{\"LastClaimed\":" + DateTime.SpecifyKind(DateTime.UtcNow.AddHours(-hoursAgo), DateTimeKind.Local).ToBinary() + ",\"ClaimedRewards\":" + claimed + "}";
+
+        [Fact]
+        public void TheFirstDailyRewardIsClaimedFromTheGameScreen()
+        {
+            using var game = new Behind();
+            game.Type("Game_Main.ShowDailyReward");
+            game.Run(1f);
+            Assert.True(Behind.IsOpen("Menu_DailyReward"));
+            game.Type("Menu_DailyReward.Reward1Clicked");
+            game.Run(1f);
+            Assert.Contains("Panel opened: Menu_RewardOpen", game.Log.ToString());
+            Assert.Contains("\"ClaimedRewards\":1", game.Stored("DAILY_REWARD"));
+            Assert.DoesNotContain("Exception", game.Log.ToString());
+        }
+
+        [Theory]
+        [InlineData(1, 1, "Reward2Clicked", 1)]   // the same day: refused
+        [InlineData(23, 1, "Reward2Clicked", 2)]  // the next day
+        [InlineData(72, 1, "Reward2Clicked", 2)]  // days missed: the next reward all the same
+        [InlineData(23, 6, "Reward7Clicked", 0)]  // the seventh day wraps the cycle
+        public void TheNextRewardWaitsForTheTimeBetweenClaims(int hoursAgo, int claimed, string day, int claimedAfter)
+        {
+            using var game = new Behind("DAILY_REWARD", Calendar(hoursAgo, claimed));
+            game.Type("Game_Main.ShowDailyReward");
+            game.Run(1f);
+            game.Type("Menu_DailyReward." + day);
+            game.Run(1f);
+            Assert.Contains("\"ClaimedRewards\":" + claimedAfter, game.Stored("DAILY_REWARD"));
+            Assert.Equal(claimedAfter == claimed, Behind.IsOpen("Menu_DailyReward"));
+        }
+    }
+}
