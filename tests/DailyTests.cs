@@ -38,5 +38,31 @@ namespace Tests
             Assert.Contains("\"ClaimedRewards\":" + claimedAfter, game.Stored("DAILY_REWARD"));
             Assert.Equal(claimedAfter == claimed, Behind.IsOpen("Menu_DailyReward"));
         }
+
+        // DAILY_CHALLENGE: wins so far and the completion, hours back (0 for none).
+        static string Challenge(int wins, int completedHoursAgo) =>
+            "{\"matchesWon\":" + wins + ",\"completedTicks\":" + (completedHoursAgo == 0 ? 0 : DateTime.UtcNow.AddHours(-completedHoursAgo).Ticks) + "}";
+
+        [Theory]
+        [InlineData(0, 0, "0/10 wins")]
+        [InlineData(10, 1, "Claim")]
+        [InlineData(0, 1, "22h59min")]  // the countdown to the next challenge
+        public void TheDailyChallengeButtonShowsWinsClaimOrCountdown(int wins, int completedHoursAgo, string text)
+        {
+            using var game = new Behind("DAILY_CHALLENGE", Challenge(wins, completedHoursAgo));
+            Assert.Contains(text, UnityEngine.Object.FindObjectOfType<DailyChallengeButton>().text.text);
+        }
+
+        [Fact]
+        public void TenWinsClaimTheDailyChallengeOnce()
+        {
+            using var game = new Behind("DAILY_CHALLENGE", Challenge(10, 1));
+            game.Type("Game_Main.ClickedDailyChallenge");
+            game.Run(1.5f);
+            game.Type("Game_Main.ClickedDailyChallenge");
+            Assert.Equal(2, game.Log.ToString().Split("DailyChallenge:Completed").Length);
+            Assert.Contains("\"matchesWon\":0", game.Stored("DAILY_CHALLENGE"));
+            Assert.Contains("22h59min", UnityEngine.Object.FindObjectOfType<DailyChallengeButton>().text.text);
+        }
     }
 }

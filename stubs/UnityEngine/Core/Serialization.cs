@@ -264,7 +264,7 @@ namespace UnityEngine
                     Component c = typeof(Transform).IsAssignableFrom(t) ? child.transform : child.AddComponent(t);
                     Transform outer = owner;
                     owner = child.transform;
-                    serializer.Populate(token.CreateReader(), c);
+                    if (!(c is Transform)) serializer.Populate(token.CreateReader(), c);
                     owner = outer;
                     // The keys that name no field of the component: more of its object, as in a GameObject part.
                     Part(child, part, new HashSet<string>(Array.ConvertAll(Serialized(t), f => f.Name)), serializer);
