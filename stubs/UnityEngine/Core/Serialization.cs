@@ -267,36 +267,18 @@ namespace UnityEngine
                     child.transform.SetParent(owner, false);
                     if (t == typeof(GameObject))
                     {
-                        // A GameObject written inline holds components as a prefab does: {"TypeName": {fields}};
-                        // any other key is a child GameObject of that name, written the same way, but
                         // "parent": {...} puts it under a part of its own (a template row holding a template cell).
                         if (part["parent"] is JObject holder)
                             child.transform.SetParent(((GameObject)ReadJson(holder.CreateReader(), t, null, serializer)).transform, false);
-                        foreach (JProperty p in part.Properties())
-                        {
-                            Type ct = Resources.ComponentType(p.Name);
-                            if (ct == null && p.Value is JObject sub && p.Name != "parent")
-                            {
-                                Transform parent = owner;
-                                owner = child.transform;
-                                ((GameObject)ReadJson(sub.CreateReader(), t, null, serializer)).name = p.Name;
-                                owner = parent;
-                            }
-                            if (ct == null) continue;
-                            Component component = child.AddComponent(ct);
-                            if (p.Value is JObject fields) serializer.Populate(fields.CreateReader(), component);
-                        }
-                        return child;
+                        return Part(child, part, new HashSet<string> { "parent" }, serializer);
                     }
                     Component c = typeof(Transform).IsAssignableFrom(t) ? child.transform : child.AddComponent(t);
                     Transform outer = owner;
                     owner = child.transform;
                     if (!(c is Transform)) serializer.Populate(token.CreateReader(), c);
-                    // A key naming a component type, not a field, adds that component to the part: {"TypeName": {fields}}.
-                    foreach (JProperty p in part.Properties())
-                        if (Resources.ComponentType(p.Name) is Type more && p.Value is JObject fields && !Array.Exists(Serialized(c.GetType()), f => f.Name == p.Name))
-                            serializer.Populate(fields.CreateReader(), child.AddComponent(more));
                     owner = outer;
+                    // The keys that name no field of the component: more of its object, as in a GameObject part.
+                    Part(child, part, new HashSet<string>(Array.ConvertAll(Serialized(t), f => f.Name)), serializer);
                     return c;
                 }
                 if (token is JObject inline && inline["instanceID"] == null && typeof(ScriptableObject).IsAssignableFrom(t) && !t.IsAbstract)
@@ -306,6 +288,28 @@ namespace UnityEngine
                     return so;
                 }
                 return null;
+            }
+
+            // A GameObject written inline holds components as a prefab does: {"TypeName": {fields}}; a key that names
+            // no component type is a child GameObject of that name, written the same way.
+            static GameObject Part(GameObject go, JObject part, HashSet<string> skip, JsonSerializer serializer)
+            {
+                foreach (JProperty p in part.Properties())
+                {
+                    if (skip != null && skip.Contains(p.Name)) continue;
+                    Type ct = Resources.ComponentType(p.Name);
+                    if (ct == null)
+                    {
+                        if (!(p.Value is JObject named)) continue;
+                        var child = new GameObject(p.Name);
+                        child.transform.SetParent(go.transform, false);
+                        Part(child, named, null, serializer);
+                        continue;
+                    }
+                    Component component = go.GetComponent(ct) ?? go.AddComponent(ct);
+                    if (p.Value is JObject fields) serializer.Populate(fields.CreateReader(), component);
+                }
+                return go;
             }
 
             public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)

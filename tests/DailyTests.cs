@@ -1,0 +1,68 @@
+using System;
+using Xunit;
+
+namespace Tests
+{
+    public class DailyTests
+    {
+        // DAILY_REWARD as the calendar stores it: the last claim (server time, hours back) and the days claimed.
+        static string Calendar(int hoursAgo, int claimed) =>
+            "{\"LastClaimed\":" + DateTime.SpecifyKind(DateTime.UtcNow.AddHours(-hoursAgo), DateTimeKind.Local).ToBinary() + ",\"ClaimedRewards\":" + claimed + "}";
+
+        [Fact]
+        public void TheFirstDailyRewardIsClaimedFromTheGameScreen()
+        {
+            using var game = new Behind();
+            game.Type("Game_Main.ShowDailyReward");
+            game.Run(1f);
+            Assert.True(Behind.IsOpen("Menu_DailyReward"));
+            game.Type("Menu_DailyReward.Reward1Clicked");
+            game.Run(1f);
+            Assert.Contains("Panel opened: Menu_RewardOpen", game.Log.ToString());
+            Assert.Contains("\"ClaimedRewards\":1", game.Stored("DAILY_REWARD"));
+            Assert.DoesNotContain("Exception", game.Log.ToString());
+        }
+
+        [Theory]
+        [InlineData(1, 1, "Reward2Clicked", 1)]   // the same day: refused
+        [InlineData(23, 1, "Reward2Clicked", 2)]  // the next day
+        [InlineData(72, 1, "Reward2Clicked", 2)]  // days missed: the next reward all the same
+        [InlineData(23, 6, "Reward7Clicked", 0)]  // the seventh day wraps the cycle
+        public void TheNextRewardWaitsForTheTimeBetweenClaims(int hoursAgo, int claimed, string day, int claimedAfter)
+        {
+            using var game = new Behind("DAILY_REWARD", Calendar(hoursAgo, claimed));
+            game.Type("Game_Main.ShowDailyReward");
+            game.Run(1f);
+            game.Type("Menu_DailyReward." + day);
+            game.Run(1f);
+            Assert.Contains("\"ClaimedRewards\":" + claimedAfter, game.Stored("DAILY_REWARD"));
+            Assert.Equal(claimedAfter == claimed, Behind.IsOpen("Menu_DailyReward"));
+        }
+
+        // DAILY_CHALLENGE: wins so far and the completion, hours back (0 for none).
+        static string Challenge(int wins, int completedHoursAgo) =>
+            "{\"matchesWon\":" + wins + ",\"completedTicks\":" + (completedHoursAgo == 0 ? 0 : DateTime.UtcNow.AddHours(-completedHoursAgo).Ticks) + "}";
+
+        [Theory]
+        [InlineData(0, 0, "0/10 wins")]
+        [InlineData(10, 1, "Claim")]
+        [InlineData(0, 1, "22h59min")]  // the countdown to the next challenge
+        public void TheDailyChallengeButtonShowsWinsClaimOrCountdown(int wins, int completedHoursAgo, string text)
+        {
+            using var game = new Behind("DAILY_CHALLENGE", Challenge(wins, completedHoursAgo));
+            Assert.Contains(text, UnityEngine.Object.FindObjectOfType<DailyChallengeButton>().text.text);
+        }
+
+        [Fact]
+        public void TenWinsClaimTheDailyChallengeOnce()
+        {
+            using var game = new Behind("DAILY_CHALLENGE", Challenge(10, 1));
+            game.Type("Game_Main.ClickedDailyChallenge");
+            game.Run(1.5f);
+            game.Type("Game_Main.ClickedDailyChallenge");
+            Assert.Equal(2, game.Log.ToString().Split("DailyChallenge:Completed").Length);
+            Assert.Contains("\"matchesWon\":0", game.Stored("DAILY_CHALLENGE"));
+            Assert.Contains("22h59min", UnityEngine.Object.FindObjectOfType<DailyChallengeButton>().text.text);
+        }
+    }
+}
