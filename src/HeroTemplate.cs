@@ -1,6 +1,6 @@
 /*
  * One hero tile in the heroes grid: portrait, name and gold price. An owned hero shows no price,
- * a hero the player cannot buy yet shows a lock, and clicking the tile calls the given action.
+ * a hero the player cannot buy yet shows a lock, and a tap on the tile (Clicked) calls the given action.
  */
 using System;
 using TMPro;
@@ -16,6 +16,8 @@ public class HeroTemplate : MonoBehaviour
 	public GameObject lockedOverlay;
 	public Button button;
 
+	private Action onClick;
+
 	public void Setup(string heroName, string cost, Sprite heroIcon, bool purchased, bool canBuy, Transform parent, Action onClick)
 	{
 		transform.SetParent(parent, false);
@@ -25,7 +27,13 @@ public class HeroTemplate : MonoBehaviour
 		priceTag.SetActive(!purchased && canBuy);
 		lockedOverlay.SetActive(!purchased && !canBuy);
 
+		this.onClick = onClick;
 		button.onClick.RemoveAllListeners();
-		button.onClick.AddListener(() => onClick());
+		button.onClick.AddListener(Clicked);
+	}
+
+	public void Clicked()
+	{
+		onClick();
 	}
 }

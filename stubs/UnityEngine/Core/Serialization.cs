@@ -273,6 +273,10 @@ namespace UnityEngine
                         return child;
                     }
                     Component c = typeof(Transform).IsAssignableFrom(t) ? child.transform : child.AddComponent(t);
+                    // Other components of that part, written by type name among its fields: {"text": "", "AnimationManager": {}}.
+                    foreach (JProperty p in part.Properties())
+                        if (p.Value is JObject && Resources.ComponentType(p.Name) is Type other && other != t)
+                            serializer.Populate(p.Value.CreateReader(), child.AddComponent(other));
                     Transform outer = owner;
                     owner = child.transform;
                     serializer.Populate(token.CreateReader(), c);
