@@ -124,17 +124,16 @@ public class UI_Game_Hero : UI_PanelBase
 		}
 	}
 
+	private void Awake()
+	{
+		this.CreateItems();
+		this.CreateHeroes();
+	}
 	private GameObject _chestGraphic;
 	public GameObject inProgressSection;
 	public GameObject completedSection;
 	public override void OnShowStarted()
 	{
-		// Made on the first show: the panel wakes only after it (a hidden panel is inactive).
-		if (heroes.Count == 0)
-		{
-			this.CreateItems();
-			this.CreateHeroes();
-		}
 		if (_chestGraphic)
 			Destroy(_chestGraphic.gameObject);
 

@@ -273,10 +273,6 @@ namespace UnityEngine
                         return Part(child, part, new HashSet<string> { "parent" }, serializer);
                     }
                     Component c = typeof(Transform).IsAssignableFrom(t) ? child.transform : child.AddComponent(t);
-                    // Other components of that part, written by type name among its fields: {"text": "", "AnimationManager": {}}.
-                    foreach (JProperty p in part.Properties())
-                        if (p.Value is JObject && Resources.ComponentType(p.Name) is Type other && other != t)
-                            serializer.Populate(p.Value.CreateReader(), child.AddComponent(other));
                     Transform outer = owner;
                     owner = child.transform;
                     if (!(c is Transform)) serializer.Populate(token.CreateReader(), c);
