@@ -23,10 +23,15 @@ namespace Tests
             game.Type("Game_BottomBar.ShowShop");
             Assert.True(Behind.IsOpen("Game_Shop"));
             Assert.False(Behind.IsOpen("Game_Main"));
+            game.Type("Game_BottomBar.ShowHeroes");
+            Assert.True(Behind.IsOpen("Game_Hero"));
+            Assert.False(Behind.IsOpen("Game_Shop"));
+            game.Type("Game_BottomBar.ShowItems");
+            Assert.True(UI_Game_Hero.showItems);
             game.Type("Game_BottomBar.ShowHome");
             game.Run(0.5f);
             Assert.True(Behind.IsOpen("Game_Main"));
-            Assert.False(Behind.IsOpen("Game_Shop"));
+            Assert.False(Behind.IsOpen("Game_Hero"));
             Assert.DoesNotContain("Exception", game.Log.ToString());
         }
 

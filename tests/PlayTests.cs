@@ -1,3 +1,4 @@
+using FenleLio.UI;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -38,6 +39,8 @@ namespace Tests
             game.Type("InGame_FightEnd.ClickedBackToMenu");
             game.Run(4f);
             Assert.True(Behind.IsOpen("Game_Main"));
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<ChestButton>(), c => c.isChest && c.Index == 0);
+            Assert.DoesNotContain("Exception", game.Log.ToString());
         }
 
         [Fact]
@@ -64,6 +67,10 @@ namespace Tests
             game.Type("Game_Main.PlayGameClicked");
             Assert.True(Behind.IsOpen("Alert_Generic"));
             Assert.False(Behind.IsOpen("Menu_Matchmaking"));
+            // Its button closes it.
+            CanvasController.GetPanel<UI_Alert_Generic>().okButton.onClick.Invoke();
+            game.Run(0.5f);
+            Assert.False(Behind.IsOpen("Alert_Generic"));
         }
     }
 }

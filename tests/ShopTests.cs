@@ -26,6 +26,26 @@ namespace Tests
         }
 
         [Fact]
+        public void AGoldChestBoughtWithGemsOpensAndGrants()
+        {
+            using var game = new Behind("GEMS", "5000", "INVENTORY", "");
+            OpenShop(game);
+            game.Type("Game_Shop.BuyWinChestGold");
+            game.Run(1f);
+            game.Type("Menu_Shop.BuyClicked");
+            game.Run(2f);
+            Assert.True(Behind.IsOpen("Menu_RewardOpen"));
+            Assert.Equal(5000 - UI_Game_Shop._GoldChestPrice, int.Parse(game.Stored("GEMS")));
+            for (int i = 0; i < 8; i++)
+            {
+                game.Type("Menu_RewardOpen.ClickedOpenChest");
+                game.Run(1f);
+            }
+            Assert.NotEqual("", game.Stored("INVENTORY"));
+            Assert.DoesNotContain("Exception", game.Log.ToString());
+        }
+
+        [Fact]
         public void TooFewGemsShowTheAlertAndMoveNothing()
         {
             using var game = new Behind("GEMS", "59", "GOLD", "100");
