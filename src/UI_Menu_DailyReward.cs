@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using PlayFab.Json;
 using FenleLio.Singletons;
+using FenleLio.TextLocalization;
 using FenleLio.UI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -125,7 +126,7 @@ public class UI_Menu_DailyReward : UI_PanelBase
             {
                 rewards[i].transform.FindChild("amount").GetComponent<TMPro.TextMeshProUGUI>().color = claimedColor;
             }
-            rewards[i].transform.FindChild("description").GetComponent<TextLocalizer>().SetText("Menu_DailyReward_Claimed");
+            rewards[i].transform.FindChild("description").GetComponent<TextLocalizer>().SetText("Menu_DailyReward_Claimed", TextType.SwipeFighters);
             rewards[i].GetComponent<Image>().material = null;
         }
 
@@ -147,7 +148,7 @@ public class UI_Menu_DailyReward : UI_PanelBase
             rewards[claimedRewards].transform.FindChild("amount").GetComponent<TMPro.TextMeshProUGUI>().color = new Color(1, 1, 1, 1);
         }
 
-        rewards[claimedRewards].transform.FindChild("description").GetComponent<TextLocalizer>().SetText(dailyRewardReady ? "Menu_DailyReward_Claim" : "Menu_DailyReward_Next");
+        rewards[claimedRewards].transform.FindChild("description").GetComponent<TextLocalizer>().SetText(dailyRewardReady ? "Menu_DailyReward_Claim" : "Menu_DailyReward_Next", TextType.SwipeFighters);
         rewards[claimedRewards].GetComponent<Image>().material = dailyRewardReady ? null : disableMaterial;
 
 		exitButton.SetActive(!dailyRewardReady);
@@ -167,7 +168,7 @@ public class UI_Menu_DailyReward : UI_PanelBase
             {
                 rewards[i].transform.FindChild("amount").GetComponent<TMPro.TextMeshProUGUI>().color = new Color(1f, 1f, 1f, 1.0f);
             }
-            rewards[i].transform.FindChild("description").GetComponent<TextLocalizer>().SetText("Menu_DailyReward_Day" + (i+1));
+            rewards[i].transform.FindChild("description").GetComponent<TextLocalizer>().SetText("Menu_DailyReward_Day" + (i+1), TextType.SwipeFighters);
             rewards[i].GetComponent<Image>().material = disableMaterial;
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using FenleLio.UI;
 using Xunit;
 
 namespace Tests
@@ -13,12 +14,17 @@ namespace Tests
         public void TheFirstDailyRewardIsClaimedFromTheGameScreen()
         {
             using var game = new Behind();
+            int gold = Behind.Player.softCurrency;
             game.Type("Game_Main.ShowDailyReward");
             game.Run(1f);
             Assert.True(Behind.IsOpen("Menu_DailyReward"));
+            // The day slots show their looked-up text, not the id.
+            Assert.Equal("Day 2", CanvasController.GetPanel<UI_Menu_DailyReward>().rewards[1].transform.Find("description").GetComponent<TMPro.TextMeshProUGUI>().text);
             game.Type("Menu_DailyReward.Reward1Clicked");
             game.Run(1f);
-            Assert.Contains("Panel opened: Menu_RewardOpen", game.Log.ToString());
+            Assert.True(Behind.IsOpen("Menu_RewardOpen"));
+            Assert.Equal(gold + 25, Behind.Player.softCurrency);
+            Assert.Equal((gold + 25).ToString(), game.Stored("GOLD"));
             Assert.Contains("\"ClaimedRewards\":1", game.Stored("DAILY_REWARD"));
             Assert.DoesNotContain("Exception", game.Log.ToString());
         }
@@ -37,6 +43,7 @@ namespace Tests
             game.Run(1f);
             Assert.Contains("\"ClaimedRewards\":" + claimedAfter, game.Stored("DAILY_REWARD"));
             Assert.Equal(claimedAfter == claimed, Behind.IsOpen("Menu_DailyReward"));
+            Assert.DoesNotContain("Exception", game.Log.ToString());
         }
 
         // DAILY_CHALLENGE: wins so far and the completion, hours back (0 for none).
@@ -51,18 +58,25 @@ namespace Tests
         {
             using var game = new Behind("DAILY_CHALLENGE", Challenge(wins, completedHoursAgo));
             Assert.Contains(text, UnityEngine.Object.FindObjectOfType<DailyChallengeButton>().text.text);
+            Assert.DoesNotContain("Exception", game.Log.ToString());
         }
 
         [Fact]
         public void TenWinsClaimTheDailyChallengeOnce()
         {
             using var game = new Behind("DAILY_CHALLENGE", Challenge(10, 1));
+            int gold = Behind.Player.softCurrency;
             game.Type("Game_Main.ClickedDailyChallenge");
             game.Run(1.5f);
+            Assert.True(Behind.IsOpen("Menu_RewardOpen"));
+            game.Type("Menu_RewardOpen.ClickedOpenChest");
+            game.Run(1f);
+            Assert.True(Behind.Player.softCurrency > gold);  // the chest's first reward, its gold, is granted
             game.Type("Game_Main.ClickedDailyChallenge");
             Assert.Equal(2, game.Log.ToString().Split("DailyChallenge:Completed").Length);
             Assert.Contains("\"matchesWon\":0", game.Stored("DAILY_CHALLENGE"));
             Assert.Contains("22h59min", UnityEngine.Object.FindObjectOfType<DailyChallengeButton>().text.text);
+            Assert.DoesNotContain("Exception", game.Log.ToString());
         }
     }
 }
