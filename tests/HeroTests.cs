@@ -19,7 +19,10 @@ namespace Tests
             Assert.Equal("BlackWidow", game.Stored("SELECTED_HERO"));
             game.Restart();
             Assert.Equal("BlackWidow", Behind.Player.GetSelectedHero().Id);
-            Assert.DoesNotContain("at UI_Game_Hero", game.Log.ToString());
+            game.Type("Game_BottomBar.ShowHeroes");
+            game.Type("Game_Hero.ClickedHeroInfo");
+            Assert.True(Behind.IsOpen("Menu_Hero"));
+            Assert.DoesNotContain("Exception", game.Log.ToString());
         }
 
         [Fact]
@@ -41,6 +44,7 @@ namespace Tests
             Assert.Equal("JackieChan,BlackWidow", game.Stored("OWNED_HEROES"));
             Assert.Equal("10", game.Stored("GOLD"));
             Assert.Equal("BlackWidow", game.Stored("SELECTED_HERO"));
+            Assert.DoesNotContain("Exception", game.Log.ToString());
         }
 
         [Fact]
@@ -69,8 +73,31 @@ namespace Tests
             game.Type("Menu_Item.UpgradeButtonClicked");
             Assert.True(Behind.IsOpen("Alert_Generic"));
             Assert.Equal(2, uzi.level);
-            Assert.DoesNotContain("at UI_Game_Hero", game.Log.ToString());
-            Assert.DoesNotContain("at UI_Menu_Item", game.Log.ToString());
+            Assert.DoesNotContain("Exception", game.Log.ToString());
+        }
+
+        [Fact]
+        public void AWonProgressionStarGrantsTheHeroChestOnce()
+        {
+            using var game = new Behind("HERO_PROGRESSION", "{\"heroes\":[{\"heroId\":\"JackieChan\",\"playedBattles\":4,\"wonBattles\":3}]}");
+            game.Type("Game_BottomBar.ShowHeroes");
+            game.Type("Game_Hero.ClickedClaimProgressionButton");
+            Assert.True(Behind.IsOpen("Menu_RewardOpen"));
+            for (int i = 0; i < 10 && Behind.IsOpen("Menu_RewardOpen"); i++)
+            {
+                game.Type("Menu_RewardOpen.ClickedOpenChest");
+                game.Run(1f);
+            }
+            string gold = game.Stored("GOLD"), inventory = game.Stored("INVENTORY");
+            Assert.True(int.Parse(gold) > 100);
+            Assert.NotEmpty(inventory);
+            Assert.Contains("\"highestClaimed\":1", game.Stored("HERO_PROGRESSION"));
+
+            game.Type("Game_Hero.ClickedClaimProgressionButton");
+            game.Run(1f);
+            Assert.False(Behind.IsOpen("Menu_RewardOpen"));
+            Assert.Equal((gold, inventory), (game.Stored("GOLD"), game.Stored("INVENTORY")));
+            Assert.DoesNotContain("Exception", game.Log.ToString());
         }
 
         [Fact]
