@@ -17,8 +17,8 @@ public class GameSceneManager : SceneManagerBase {
         }
         
         //Open
-        CanvasController.ForceOpenPanel( Panels.Game.Main, null, true );
         CanvasController.ForceOpenPanel( Panels.Game.BottomBar, null, true );
+        CanvasController.ForceOpenPanel( Panels.Game.Main, null, true );
     }
 
     public override void EnteredScene()

@@ -1,4 +1,5 @@
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -7,19 +8,34 @@ namespace Tests
     {
         static readonly string Punch = "InputManager.SendShape LineH 90 swipe";
 
-        [Fact]
-        public void NewPlayerGoesFromTheTutorialFightToANameAStartingHeroAndTheChestStep()
+        // The asked-for gestures, then punches to the fight's end, then back to the game screen.
+        static void Fight(Behind game, params string[] first)
         {
-            using var game = Behind.NewPlayer();
-            game.Run(3f);
-            foreach (string swipe in new[] { Punch, "InputManager.SendShape Side 90 swipe", "InputManager.SendShape LineV 90 swipe" }.Concat(Enumerable.Repeat(Punch, 30)))
+            foreach (string swipe in first)
             {
                 game.Type(swipe);
                 game.Run(2f);
             }
+            for (int i = 0; i < 100 && !Behind.IsOpen("InGame_FightEnd"); i++)
+            {
+                game.Type(Punch);
+                game.Run(1f);
+            }
+            game.Run(3f);
             game.Type("Menu_Reward.ClickedClose");
             game.Type("InGame_FightEnd.ClickedBackToMenu");
             game.ReachGameScreen();
+        }
+
+        // Where the game screen's tutorial points at a step.
+        static RectTransform Target(int step) => BottomBar.ourInstance.mainTutorial.infos[step].shaderInfos[0].tutorialImg.target;
+
+        [Fact]
+        public void NewPlayerGoesThroughTheWholeTutorialToItsRewardPaidOnce()
+        {
+            using var game = Behind.NewPlayer();
+            game.Run(3f);
+            Fight(game, Punch, "InputManager.SendShape Side 90 swipe", "InputManager.SendShape LineV 90 swipe");
 
             // The name comes first, under the level-up popup; the hero choice follows it.
             Assert.True(Behind.IsOpen("Menu_SelectName"));
@@ -36,12 +52,64 @@ namespace Tests
             game.Type("Menu_StartingHero.SelectChampion");
             game.Run(1f);
 
+            UI_Game_Main main = Object.FindObjectOfType<UI_Game_Main>();
             Assert.Equal(0, UI_Game_Main.tutorialStep);
-            Tutorial tutorial = BottomBar.ourInstance.mainTutorial;
-            Assert.Same(UnityEngine.Object.FindObjectOfType<UI_Game_Main>().chest1TopbarRect, tutorial.infos[0].shaderInfos[0].tutorialImg.target);
+            Assert.Same(main.chest1TopbarRect, Target(0));
             Assert.Equal("Bobby", (string)((Newtonsoft.Json.Linq.JProperty)game.Accounts().First).Value["DisplayName"]);
             Assert.Equal("BlackWidow", game.Stored("OWNED_HEROES"));
             Assert.Equal("BlackWidow", game.Stored("SELECTED_HERO"));
+
+            // The chest: start its timer, open it at once with the gems the tutorial gives, take its rewards.
+            game.Type("ChestButton#0.ClickedChest");
+            game.Run(1f);
+            game.Type("Menu_ChestOptions.ClickedStartTimer");
+            Assert.Equal(2, UI_Game_Main.tutorialStep);
+            game.Type("Menu_ChestOptions.ClickedComplete");
+            for (int i = 0; i < 10 && Behind.IsOpen("Menu_RewardOpen"); i++)
+            {
+                game.Run(2f);
+                game.Type("Menu_RewardOpen.ClickedOpenChest");
+            }
+            Assert.Equal(3, UI_Game_Main.tutorialStep);
+            Assert.Same(BottomBar.ourInstance.itemButton.transform, Target(3));
+
+            // The items: pick the weapon, upgrade it, use it, back to the fight tab and the daily reward.
+            game.Type("Game_BottomBar.ShowItems");
+            game.Type("Item#0.Clicked");
+            game.Type("Menu_Item.UpgradeButtonClicked");
+            game.Type("Menu_Item.UpgradeOkClicked");
+            game.Type("Menu_Item.UseClicked");
+            Assert.Equal(Tutorial.TutorialStepEnum.GoToFightTab, UI_Game_Hero.tutorialId);
+            game.Type("Game_BottomBar.ShowHome");
+            game.Run(1f);
+            game.Type("Menu_DailyReward.Reward1Clicked");
+            game.Run(2f);
+            Assert.Equal(4, UI_Game_Main.tutorialStep);
+            Assert.Same(main.playButton.transform, Target(4));
+
+            // The second fight; the game screen then points at Play again, also after a restart.
+            game.Type("Game_Main.PlayGameClicked");
+            game.Run(15f);
+            Fight(game, "InputManager.SendShape W 90 swipe", "InputManager.SendShape Z 90 swipe", "InputManager.SendShape Bag 90 swipe");
+            game.Restart();
+            Assert.Equal(5, UI_Game_Main.tutorialStep);
+            Assert.Same(Object.FindObjectOfType<UI_Game_Main>().playButton.transform, Target(5));
+
+            // The third fight, with its emoji; closing the last step pays the reward, once.
+            game.Type("Game_Main.PlayGameClicked");
+            game.Run(15f);
+            game.Type("EmojiSelector.ClickedEmoji 0");
+            Fight(game);
+            int gold = Behind.Player.softCurrency, gems = Behind.Player.hardCurrency;
+            game.Type("Tutorial.TutorialClosed");
+            game.Run(1f);
+            Assert.Equal(gold + GameData.TutorialGoldReward, Behind.Player.softCurrency);
+            Assert.Equal(gems + GameData.TutorialGemReward, Behind.Player.hardCurrency);
+            game.Restart();
+            Assert.False(Behind.Player.IsShowingTutorial);
+            Assert.Equal((gold + GameData.TutorialGoldReward).ToString(), game.Stored("GOLD"));
+            Assert.Equal((gems + GameData.TutorialGemReward).ToString(), game.Stored("GEMS"));
+            Assert.Equal(gold + GameData.TutorialGoldReward, Behind.Player.softCurrency);
         }
     }
 }
