@@ -109,6 +109,17 @@ namespace Tests
                 StandIn.Step(Host.Program.FrameTime);
         }
 
+        /// <summary>Taps the chest on Menu_RewardOpen until every reward is out and the panel closes.</summary>
+        public void OpenAllRewards()
+        {
+            for (int i = 0; i < 20 && IsOpen("Menu_RewardOpen"); i++)
+            {
+                Type("Menu_RewardOpen.ClickedOpenChest");
+                Run(1f);
+            }
+            Assert.False(IsOpen("Menu_RewardOpen"));
+        }
+
         /// <summary>A typed command, as the host takes it.</summary>
         public object Type(string line) => Host.Program.Execute(line);
 

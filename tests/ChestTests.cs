@@ -17,17 +17,6 @@ namespace Tests
 
         static DateTime Now => GameManager.Instance.GetServerTime();
 
-        // Taps the chest on Menu_RewardOpen until every reward is out and the panel closes.
-        static void OpenAllRewards(Behind game)
-        {
-            for (int i = 0; i < 20 && Behind.IsOpen("Menu_RewardOpen"); i++)
-            {
-                game.Type("Menu_RewardOpen.ClickedOpenChest");
-                game.Run(1f);
-            }
-            Assert.False(Behind.IsOpen("Menu_RewardOpen"));
-        }
-
         [Fact]
         public void AWonFightFillsTheFirstFreeSlotAndALostOneNothing()
         {
@@ -72,7 +61,7 @@ namespace Tests
             // Gold comes first, the items on later taps.
             Assert.True(Behind.Player.softCurrency > gold);
             Assert.Empty(Behind.Player.ownedItems);
-            OpenAllRewards(game);
+            game.OpenAllRewards();
             Assert.NotEmpty(Behind.Player.ownedItems);
             Assert.Equal(Behind.Player.softCurrency.ToString(), game.Stored("GOLD"));
             Assert.StartsWith(Behind.Player.ownedItems[0].Id, game.Stored("INVENTORY"));
@@ -117,7 +106,7 @@ namespace Tests
         {
             using var game = new Behind();
             game.Type("Game_Main.OpenFreeChest");
-            OpenAllRewards(game);
+            game.OpenAllRewards();
             Assert.True(Behind.Player.softCurrency > 100);
             DateTime ready = DateTime.FromBinary(long.Parse(game.Stored("FREE_CHEST")));
             Assert.InRange((ready - Now).TotalHours, 3.9, 4);

@@ -83,11 +83,7 @@ namespace Tests
             game.Type("Game_BottomBar.ShowHeroes");
             game.Type("Game_Hero.ClickedClaimProgressionButton");
             Assert.True(Behind.IsOpen("Menu_RewardOpen"));
-            for (int i = 0; i < 10 && Behind.IsOpen("Menu_RewardOpen"); i++)
-            {
-                game.Type("Menu_RewardOpen.ClickedOpenChest");
-                game.Run(1f);
-            }
+            game.OpenAllRewards();
             string gold = game.Stored("GOLD"), inventory = game.Stored("INVENTORY");
             Assert.True(int.Parse(gold) > 100);
             Assert.NotEmpty(inventory);

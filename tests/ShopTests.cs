@@ -36,11 +36,7 @@ namespace Tests
             game.Run(2f);
             Assert.True(Behind.IsOpen("Menu_RewardOpen"));
             Assert.Equal(5000 - UI_Game_Shop._GoldChestPrice, int.Parse(game.Stored("GEMS")));
-            for (int i = 0; i < 8; i++)
-            {
-                game.Type("Menu_RewardOpen.ClickedOpenChest");
-                game.Run(1f);
-            }
+            game.OpenAllRewards();
             Assert.NotEqual("", game.Stored("INVENTORY"));
             Assert.DoesNotContain("Exception", game.Log.ToString());
         }

@@ -65,11 +65,8 @@ namespace Tests
             game.Type("Menu_ChestOptions.ClickedStartTimer");
             Assert.Equal(2, UI_Game_Main.tutorialStep);
             game.Type("Menu_ChestOptions.ClickedComplete");
-            for (int i = 0; i < 10 && Behind.IsOpen("Menu_RewardOpen"); i++)
-            {
-                game.Run(2f);
-                game.Type("Menu_RewardOpen.ClickedOpenChest");
-            }
+            game.Run(2f);
+            game.OpenAllRewards();
             Assert.Equal(3, UI_Game_Main.tutorialStep);
             Assert.Same(BottomBar.ourInstance.itemButton.transform, Target(3));
 
