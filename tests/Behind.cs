@@ -23,7 +23,7 @@ namespace Tests
         public readonly StringWriter Log = new StringWriter();
         readonly TextWriter console = Console.Out;
 
-        /// <summary>A returning player (a hero, played matches, a name) with the given user data ("KEY", "value" pairs) on the game screen.</summary>
+        /// <summary>A returning player (a hero, played matches, a name, today's daily reward claimed) with the given user data ("KEY", "value" pairs) on the game screen.</summary>
         public Behind(params string[] userData) : this(userData, true) { }
 
         /// <summary>A new player, in the tutorial fight.</summary>
@@ -43,6 +43,8 @@ namespace Tests
             JObject data = (JObject)account["Data"];
             data["OWNED_HEROES"]["Value"] = "JackieChan";
             data["HERO_PROGRESSION"]["Value"] = "{\"heroes\":[{\"heroId\":\"JackieChan\",\"playedBattles\":3,\"wonBattles\":2}]}";
+            // claimed today's daily reward an hour ago, so that it does not pop up
+            data["DAILY_REWARD"] = new JObject { ["Value"] = "{\"LastClaimed\":" + DateTime.Now.AddHours(-1).ToBinary() + ",\"ClaimedRewards\":1}" };
             for (int i = 0; i + 1 < userData.Length; i += 2)
                 data[userData[i]] = new JObject { ["Value"] = userData[i + 1] };
             File.WriteAllText(AccountsFile, accounts.ToString());

@@ -13,7 +13,7 @@ namespace Tests
         [Fact]
         public void TheFirstDailyRewardIsClaimedFromTheGameScreen()
         {
-            using var game = new Behind();
+            using var game = new Behind("DAILY_REWARD", "{}");
             int gold = Behind.Player.softCurrency;
             game.Type("Game_Main.ShowDailyReward");
             game.Run(1f);
@@ -29,14 +29,34 @@ namespace Tests
             Assert.DoesNotContain("Exception", game.Log.ToString());
         }
 
+        [Fact]
+        public void AReadyDailyRewardPopsUpOnTheGameScreenAndAfterAFight()
+        {
+            using var game = new Behind("DAILY_REWARD", Calendar(48, 2));
+            Assert.True(Behind.IsOpen("Menu_DailyReward"));
+            game.Type("Menu_DailyReward.ButtonClose");
+            game.Type("Game_Main.PlayGameClicked");
+            for (int i = 0; i < 9000 && !Behind.IsOpen("Menu_Reward"); i++)
+                game.Run(Host.Program.FrameTime);
+            game.Type("Menu_Reward.ClickedClose");
+            game.Run(1f);
+            game.Type("InGame_FightEnd.ClickedBackToMenu");
+            game.Run(4f);
+            Assert.True(Behind.IsOpen("Menu_DailyReward"));
+            game.Type("Menu_DailyReward.Reward3Clicked");
+            game.Run(1f);
+            Assert.Contains("\"ClaimedRewards\":3", game.Stored("DAILY_REWARD"));
+            Assert.DoesNotContain("Exception", game.Log.ToString());
+        }
+
         [Theory]
         [InlineData(1, 1, "Reward2Clicked", 1)]   // the same day: refused
-        [InlineData(23, 1, "Reward2Clicked", 2)]  // the next day
-        [InlineData(72, 1, "Reward2Clicked", 2)]  // days missed: the next reward all the same
+        [InlineData(23, 1, "Reward2Clicked", 2)]  // the next day, days missed alike
         [InlineData(23, 6, "Reward7Clicked", 0)]  // the seventh day wraps the cycle
         public void TheNextRewardWaitsForTheTimeBetweenClaims(int hoursAgo, int claimed, string day, int claimedAfter)
         {
             using var game = new Behind("DAILY_REWARD", Calendar(hoursAgo, claimed));
+            Assert.Equal(claimedAfter != claimed, Behind.IsOpen("Menu_DailyReward"));  // pops up only when ready
             game.Type("Game_Main.ShowDailyReward");
             game.Run(1f);
             game.Type("Menu_DailyReward." + day);

@@ -120,10 +120,11 @@ namespace Tests
         public void ResetDeviceStoresANewAccountAndQuitsToTheTutorial()
         {
             using var game = new Behind("GEMS", "500");
+            int quits = Regex.Matches(game.Log.ToString(), "Application.Quit").Count;
             game.Type("Game_Main.ShowSettings");
             game.Type("Menu_Settings.ResetDevice");
             game.Run(1f);
-            Assert.Equal(2, Regex.Matches(game.Log.ToString(), "Application.Quit").Count);
+            Assert.Equal(quits + 1, Regex.Matches(game.Log.ToString(), "Application.Quit").Count);
             Assert.Equal("12", game.Stored("GEMS"));
             Assert.Equal("", game.Stored("OWNED_HEROES"));
             Behind.Start();

@@ -2,8 +2,9 @@
  * The panel stack. Panels are made from the UI_PanelBase prefabs of the all-scenes resources (the
  * SceneResources on this object) and of the current scene's SceneResources, each named after its
  * prefab, which is its panel name (such as Game_Main), and given the PanelType that Panels lists
- * for that name. A shown panel sits in its layer, a child named after its PanelType under the child
- * "CanvasController"; a hidden one sits under an inactive holder. Each layer whose PanelTypeData
+ * for that name. A panel is made awake, as a scene's panels are when the scene loads; a shown panel sits in its
+ * layer, a child named after its PanelType under the child "CanvasController"; a hidden one sits
+ * under an inactive holder. Each layer whose PanelTypeData
  * hasStack has one current panel: opening another of that layer hides it, and pushes it when asked,
  * and ReturnToPreviousPanel closes the current one of the topmost such layer and shows the last one
  * pushed there; a popup opens over the current window and leaves it shown. A layer with
@@ -108,7 +109,7 @@ namespace FenleLio.UI
             {
                 if (data.prefab == null || panels.ContainsKey(data.prefab.name))
                     continue;
-                UI_PanelBase panel = Instantiate(data.prefab, inactiveParent);
+                UI_PanelBase panel = Instantiate(data.prefab, transform);
                 panel.name = data.prefab.name;
                 panel.panelType = PanelTypeOf(panel.name, panel.panelType);
                 panel.Initialize(layers[panel.panelType], inactiveParent);
