@@ -254,20 +254,30 @@ public class IAPManager : SingletonCreate<IAPManager>
     static void BoughtItem(string itemId)
     {
         var item = IAPItems.First(s => s.Identifier == itemId);
+        // The shop that bought it shows a gem pack's gems on the reward panel, which grants them; a
+        // purchase found owned (at start or by a restore) is granted here.
+        bool grantGems = purchaseResponse == null;
         if(purchaseResponse != null)
             purchaseResponse(true, item.Identifier);
+        purchaseResponse = null;
 
         switch (item.shopItem)
         {
             case ShopItem.SWIPE_IAP_1_PileOfGems:
-                // Gem packs open no chest: the shop shows their gems (a count read from the PlayFab
-                // balancing shopPrices array) on the reward panel, which grants them.
+                // Gem packs add a count read from the PlayFab balancing shopPrices array straight
+                // to hardCurrency, without opening a chest.
+                if (grantGems)
+                    GameData.GetInstance().playerData.hardCurrency += PlayFabHandler.instance.balancing.shopPrices[14];
                 GameAnalyticsManager.GemsAcquired(PlayFabHandler.instance.balancing.shopPrices[14], item.Identifier);
                 break;
             case ShopItem.SWIPE_IAP_2_BucketOfGems:
+                if (grantGems)
+                    GameData.GetInstance().playerData.hardCurrency += PlayFabHandler.instance.balancing.shopPrices[16];
                 GameAnalyticsManager.GemsAcquired(PlayFabHandler.instance.balancing.shopPrices[16], item.Identifier);
                 break;
             case ShopItem.SWIPE_IAP_3_ChestOfGems:
+                if (grantGems)
+                    GameData.GetInstance().playerData.hardCurrency += PlayFabHandler.instance.balancing.shopPrices[18];
                 GameAnalyticsManager.GemsAcquired(PlayFabHandler.instance.balancing.shopPrices[18], item.Identifier);
                 break;
             case ShopItem.SWIPE_IAP_4_StarterPack:

@@ -78,7 +78,7 @@ public class UI_Menu_WatchAdVideo : UI_PanelBase
 			key = "Menu_WatchAdVideo_Watch";
 		}
 
-		watchAdButton.textLocalizer.SetText(key);
+		watchAdButton.textLocalizer.SetText(key, TextType.SwipeFighters);
 
 		watchAdButton.interactable = showButton;
 	}

@@ -69,7 +69,8 @@ namespace Tests
         }
 
         // What the game keeps in static fields, as a new process has it: plain values as first set,
-        // objects, events and persistent values unset (they are made again on first use).
+        // collections as first made, objects, events and persistent values unset (they are
+        // made again on first use).
         static readonly Dictionary<FieldInfo, object> statics = FirstStatics();
 
         static Dictionary<FieldInfo, object> FirstStatics()
@@ -90,6 +91,13 @@ namespace Tests
                         RuntimeHelpers.RunClassConstructor(t.TypeHandle);
                         first[f] = f.GetValue(null);
                     }
+                    else if (typeof(System.Collections.ICollection).IsAssignableFrom(ft) && !ft.IsArray)
+                    {
+                        RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+                        object made = f.GetValue(null);
+                        object copy = made == null ? null : Activator.CreateInstance(made.GetType(), made);
+                        first[f] = made == null ? null : new Func<object>(() => Activator.CreateInstance(made.GetType(), copy));
+                    }
                 }
             }
             return first;
@@ -99,7 +107,7 @@ namespace Tests
         public static void Start()
         {
             foreach (KeyValuePair<FieldInfo, object> f in statics)
-                f.Key.SetValue(null, f.Value);
+                f.Key.SetValue(null, f.Value is Func<object> make ? make() : f.Value);
             StandIn.Reset();
             Host.Scenes.Register();
             SceneManager.LoadScene(0);

@@ -86,6 +86,7 @@ namespace Tests
             }
             finally { GoogleIAB.StandInPaid = false; }
             Assert.Equal(90, Behind.Player.hardCurrency);
+            Assert.Equal("90", game.Stored("GEMS"));
             Assert.Equal("SWIPE_IAP_4_StarterPack", game.Stored("PACKAGES_BOUGHT"));
             Assert.False(Behind.IsOpen("Menu_Loader"));
             UI_Game_Shop shop = Object.FindObjectOfType<UI_Game_Shop>();
@@ -109,13 +110,24 @@ namespace Tests
         }
 
         [Fact]
-        public void RestoreOnUnpaidBillingGrantsNothing()
+        public void AGemPackFoundOwnedAtStartIsConsumedAndGrantedOnce()
         {
             using var game = new Behind("GEMS", "10");
+            GoogleIAB.StandInPaid = true;
+            try
+            {
+                // Paid on the device, but the game ended before it was consumed.
+                GoogleIAB.purchaseProduct("swipe_iap_1_pileofgems");
+                game.Restart();
+                game.Run(2f);
+            }
+            finally { GoogleIAB.StandInPaid = false; }
+            Assert.Equal(90, Behind.Player.hardCurrency);
+            Assert.Equal("90", game.Stored("GEMS"));
             game.Type("Game_Main.ShowSettings");
             game.Type("Menu_Settings.RestorePurchases");
             game.Run(2f);
-            Assert.Equal(10, Behind.Player.hardCurrency);
+            Assert.Equal(90, Behind.Player.hardCurrency);
             Assert.DoesNotContain("at IAPManager", game.Log.ToString());
         }
 
@@ -168,6 +180,8 @@ namespace Tests
             using var game = new Behind();
             game.Type("Game_Main.OpenShowIncentivisedAd");
             game.Run(1f);
+            TMPro.TMP_Text button = FenleLio.UI.CanvasController.GetPanel<UI_Menu_WatchAdVideo>().watchAdButton.textLocalizer.GetComponent<TMPro.TMP_Text>();
+            Assert.Equal("Watch", button.text);
             for (int i = 0; i < 4; i++)
             {
                 game.Type("Menu_WatchAdVideo.WatchAd");
@@ -175,6 +189,7 @@ namespace Tests
             }
             Assert.Equal(3, Behind.Player.currentAdBoost);
             Assert.StartsWith("3,", game.Stored("AD_BOOST"));
+            Assert.Equal("Full", button.text);
             Assert.Equal(3, game.Log.ToString().Split("Appodeal: show").Length - 1);
             Assert.DoesNotContain("at UI_Menu_WatchAdVideo", game.Log.ToString());
         }
