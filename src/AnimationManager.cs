@@ -33,11 +33,6 @@ public class AnimationManager : MonoBehaviour
         return animationNames.IndexOf(animationName);
     }
 
-    public int GetMaxId()
-    {
-        return animationClips.Count - 1;
-    }
-
     public bool IsPlaying()
     {
         return playing != null && (looping || Time.time < endTime);

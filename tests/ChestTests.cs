@@ -129,20 +129,6 @@ namespace Tests
         }
 
         [Fact]
-        public void GoldBoughtWithGemsShowsItsRewardOnTheRewardPanel()
-        {
-            using var game = new Behind("GEMS", "500");
-            game.Type("Game_BottomBar.ShowShop");
-            game.Type("Game_Shop.BuyGoldCoins");
-            game.Type("Menu_Shop.BuyClicked");
-            game.Run(1f);
-            Assert.True(Behind.IsOpen("Menu_RewardOpen"));
-            Assert.DoesNotContain("No rewards to add", game.Log.ToString());
-            game.Type("Menu_RewardOpen.CustomRewardDone");
-            Assert.False(Behind.IsOpen("Menu_RewardOpen"));
-        }
-
-        [Fact]
         public void ACustomRewardIsGrantedWhenShown()
         {
             using var game = new Behind();

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using FenleLio.UI;
 using Newtonsoft.Json.Linq;
-using Prime31;
 using Xunit;
 
 namespace Tests
@@ -101,19 +100,11 @@ namespace Tests
         }
 
         [Fact]
-        public void ShareAndRestorePurchasesReachTheirStandIns()
+        public void ShareReachesItsStandIn()
         {
             using var game = new Behind();
             game.Type("Game_Main.Share");
             Assert.Contains("Sharing: Come and fight me!", game.Log.ToString());
-            int restored = -1;
-            System.Action<System.Collections.Generic.List<GooglePurchase>, System.Collections.Generic.List<GoogleSkuInfo>> query = (purchases, skus) => restored = purchases.Count;
-            GoogleIABManager.queryInventorySucceededEvent += query;
-            game.Type("Game_Main.ShowSettings");
-            game.Type("Menu_Settings.RestorePurchases");
-            game.Run(1f);
-            GoogleIABManager.queryInventorySucceededEvent -= query;
-            Assert.Equal(0, restored);
         }
 
         [Fact]

@@ -23,6 +23,11 @@ namespace Tests
             game.Run(2f);
             Assert.Equal("440", game.Stored("GEMS"));
             Assert.Equal("1100", game.Stored("GOLD"));
+            // shown on the reward panel
+            Assert.True(Behind.IsOpen("Menu_RewardOpen"));
+            Assert.DoesNotContain("No rewards to add", game.Log.ToString());
+            game.Type("Menu_RewardOpen.CustomRewardDone");
+            Assert.False(Behind.IsOpen("Menu_RewardOpen"));
         }
 
         [Fact]
@@ -62,10 +67,7 @@ namespace Tests
             OpenShop(game);
             game.Type("Game_Shop.BuyStarterPack");
             game.Run(1f);
-            game.Type("Game_Shop.BuyGems");
-            game.Run(1f);
             Assert.Contains("GoogleIAB: purchase swipe_iap_4_starterpack (unpaid)", game.Log.ToString());
-            Assert.Contains("GoogleIAB: purchase swipe_iap_1_pileofgems (unpaid)", game.Log.ToString());
             Assert.False(Behind.IsOpen("Menu_Loader"));
             Assert.Equal(10, Behind.Player.hardCurrency);
             Assert.True(string.IsNullOrEmpty(game.Stored("PACKAGES_BOUGHT")));

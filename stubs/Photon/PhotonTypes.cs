@@ -64,7 +64,6 @@ public struct PhotonMessageInfo
 public class PhotonView : Photon.MonoBehaviour
 {
     public int viewID;
-    public bool isMine => true;
 
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
@@ -104,7 +103,6 @@ namespace Photon
         public virtual void OnPhotonRandomJoinFailed(object[] codeAndMsg) { }
         public virtual void OnPhotonCreateRoomFailed(object[] codeAndMsg) { }
         public virtual void OnPhotonJoinRoomFailed(object[] codeAndMsg) { }
-        public virtual void OnPhotonPlayerConnected(PhotonPlayer newPlayer) { }
         public virtual void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer) { }
         public virtual void OnDisconnectedFromPhoton() { }
     }

@@ -1,10 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.Audio): mixer groups are named assets the sources point at.
 namespace UnityEngine.Audio
 {
-    public class AudioMixer : Object { }
-
-    public class AudioMixerGroup : Object
-    {
-        public AudioMixer audioMixer { get; internal set; }
-    }
+    public class AudioMixerGroup : Object { }
 }

@@ -7,9 +7,7 @@ using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
 
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
 
     public enum SystemLanguage
     {
@@ -33,13 +31,11 @@ namespace UnityEngine
         }
         public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
         public static bool isPlaying { get { return true; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static string version { get { return "1.0"; } }
         public static string identifier { get { return "com.example.game"; } }
         public static string bundleIdentifier { get { return identifier; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
         public static void Quit() { Debug.Log("Application.Quit"); StandIn.QuitRequested = true; }
         public static void CaptureScreenshot(string filename) { Debug.Log("Application.CaptureScreenshot: " + filename); }
@@ -57,10 +53,6 @@ namespace UnityEngine
         public static void LogError(object message, Object context) { Write("ERROR: ", message); }
         public static void LogException(Exception exception) { Write("ERROR: ", exception); }
         public static void LogException(Exception exception, Object context) { Write("ERROR: ", exception); }
-        public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
-        public static void LogFormat(Object context, string format, params object[] args) { Write("", string.Format(format, args)); }
-        public static void LogErrorFormat(string format, params object[] args) { Write("ERROR: ", string.Format(format, args)); }
-        public static void LogErrorFormat(Object context, string format, params object[] args) { Write("ERROR: ", string.Format(format, args)); }
         public static void Assert(bool condition) { if (!condition) Write("ERROR: ", "Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) Write("ERROR: ", message); }
         public static void Assert(bool condition, object message, Object context) { Assert(condition, message); }
@@ -101,9 +93,7 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
         public static float GetFloat(string key, float defaultValue = 0f) { return Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
 
         public static void Save()
         {

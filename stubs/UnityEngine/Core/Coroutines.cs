@@ -27,8 +27,6 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
     // Yielded like a nested IEnumerator: the coroutine waits while keepWaiting is true, checked once a frame.
     public abstract class CustomYieldInstruction : IEnumerator
     {

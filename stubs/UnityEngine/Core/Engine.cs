@@ -28,9 +28,6 @@ namespace UnityEngine
         public static float deltaTime { get { return Engine.deltaTime; } }
         public static float unscaledTime { get { return (float)Engine.unscaledTime; } }
         public static float unscaledDeltaTime { get { return Engine.unscaledDeltaTime; } }
-        // Simulated: the stand-in's clock is the stepped one, so realtime waits follow Step too.
-        public static float realtimeSinceStartup { get { return (float)Engine.unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return (float)(Engine.time - Engine.timeAtLevelLoad); } }
         public static int frameCount { get { return Engine.frameCount; } }
         public static float timeScale { get { return Engine.timeScale; } set { Engine.timeScale = value; } }
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
@@ -44,7 +41,7 @@ namespace UnityEngine
 
     internal static class Engine
     {
-        internal static double time, unscaledTime, timeAtLevelLoad;
+        internal static double time, unscaledTime;
         internal static float deltaTime, unscaledDeltaTime, timeScale = 1f;
         internal static int frameCount;
         internal static bool inStep;
@@ -381,7 +378,7 @@ namespace UnityEngine
             objects.Clear(); components.Clear(); coroutines.Clear(); invokes.Clear();
             toDestroy.Clear(); timedDestroy.Clear(); later.Clear(); buildChecks.Clear();
             building = null; awakening = false; buildQueue = new List<Component>();
-            time = unscaledTime = timeAtLevelLoad = 0; deltaTime = unscaledDeltaTime = 0; frameCount = 0; timeScale = 1f;
+            time = unscaledTime = 0; deltaTime = unscaledDeltaTime = 0; frameCount = 0; timeScale = 1f;
             Time.maximumDeltaTime = 1f / 3f; Time.fixedDeltaTime = 0.02f;
             SceneManager.Reset();
             Resources.Reset();

@@ -33,7 +33,6 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public Scene scene { get { return new Scene(RootScene); } }
-        public bool CompareTag(string tag) { return this.tag == tag; }
 
         internal GameObject Root { get { Transform t = transformField; while (t.parentT != null) t = t.parentT; return t.go; } }
         internal int RootScene { get { GameObject r = Root; return r.asset ? 0 : r.sceneHandle; } }
@@ -134,7 +133,6 @@ namespace UnityEngine
             return null;
         }
         public T[] GetComponents<T>() { var l = new List<Component>(); FindAll(typeof(T), l); return Cast<T>(l); }
-        public Component[] GetComponents(Type type) { var l = new List<Component>(); FindAll(type, l); return l.ToArray(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return (T)(object)FindInChildren(typeof(T), includeInactive); }
         public Component GetComponentInChildren(Type type, bool includeInactive = false) { return FindInChildren(type, includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { var l = new List<Component>(); FindAllInChildren(typeof(T), includeInactive, l); return Cast<T>(l); }

@@ -23,7 +23,6 @@ namespace UnityEngine.SceneManagement
         public int buildIndex { get { return Data?.buildIndex ?? -1; } }
         public string name { get { return Data?.name; } }
         public bool isLoaded { get { return Data != null && Data.loaded; } }
-        public bool IsValid() { return Data != null; }
         public static bool operator ==(Scene a, Scene b) { return a.id == b.id; }
         public static bool operator !=(Scene a, Scene b) { return a.id != b.id; }
         public bool Equals(Scene other) { return id == other.id; }
@@ -51,9 +50,7 @@ namespace UnityEngine.SceneManagement
 
         internal static void Register(int buildIndex, string name, Action build) { registered[buildIndex] = new KeyValuePair<string, Action>(name, build); }
 
-        public static int sceneCount { get { return loaded.Count; } }
         public static Scene GetActiveScene() { return new Scene(active.handle); }
-        public static Scene GetSceneAt(int index) { return new Scene(loaded[index].handle); }
 
         public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
@@ -99,7 +96,6 @@ namespace UnityEngine.SceneManagement
             scenes[s.handle] = s;
             loaded.Add(s);
             if (mode == LoadSceneMode.Single) active = s;
-            Engine.timeAtLevelLoad = Engine.time;
             Engine.Build(s, registered[buildIndex].Value);
             Raise(sceneLoaded, h => h(new Scene(s.handle), mode));
         }

@@ -18,7 +18,6 @@ namespace UnityEngine
         public Vector3 position { get { return localPos; } set { localPos = value; } }
         public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
         public Quaternion rotation { get { return localRot; } set { localRot = value; } }
-        public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
         public Vector3 eulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
         public Vector3 localScale { get { return localScl; } set { localScl = value; } }
         public Vector3 lossyScale { get { return localScl; } }
@@ -26,8 +25,6 @@ namespace UnityEngine
         public Vector3 up { get { return localRot * Vector3.up; } }
         public Vector3 forward { get { return localRot * Vector3.forward; } }
 
-        public void Translate(Vector3 translation) { localPos += translation; }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
         public void Rotate(Vector3 eulers) { localRot = localRot * Quaternion.Euler(eulers); }
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
         public Vector3 InverseTransformPoint(Vector3 p) { return p - localPos; }
@@ -59,7 +56,6 @@ namespace UnityEngine
             p?.children.Add(this);
         }
 
-        public void DetachChildren() { foreach (Transform t in children.ToArray()) t.SetParent(null); }
 
         public Transform Find(string path)
         {
@@ -75,7 +71,6 @@ namespace UnityEngine
         }
         public Transform FindChild(string path) { return Find(path); }
 
-        public int GetSiblingIndex() { return parentT == null ? 0 : parentT.children.IndexOf(this); }
         public void SetSiblingIndex(int index)
         {
             if (parentT == null) return;
@@ -93,8 +88,6 @@ namespace UnityEngine
 
     public sealed class RectTransform : Transform
     {
-        public enum Axis { Horizontal = 0, Vertical = 1 }
-
         public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
@@ -125,13 +118,6 @@ namespace UnityEngine
                 sizeDelta += d;
                 anchoredPosition += Vector2.Scale(d, pivot);
             }
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Vector2 s = sizeDelta;
-            if (axis == Axis.Horizontal) s.x = size; else s.y = size;
-            sizeDelta = s;
         }
 
         // Bottom-left, top-left, top-right, bottom-right of rect, placed at position.

@@ -23,8 +23,6 @@ namespace UnityEngine.Events
         protected Delegate[] Current() { return listeners == null ? Array.Empty<Delegate>() : listeners.ToArray(); }
 
         public void RemoveAllListeners() { listeners?.Clear(); }
-        public int GetPersistentEventCount() { return 0; }
-        public string GetPersistentMethodName(int index) { return null; }
         public override string ToString() { return base.ToString() + " " + GetType().FullName; }
     }
 

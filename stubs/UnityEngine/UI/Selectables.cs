@@ -83,8 +83,6 @@ namespace UnityEngine.UI
         [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
         public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, false); } }
-        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, false); } }
         public virtual float value { get { return m_Value; } set { Set(value, true); } }
 
         void Set(float input, bool sendCallback)
@@ -102,17 +100,14 @@ namespace UnityEngine.UI
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
 
         [SerializeField] RectTransform m_Content;
-        [SerializeField] bool m_Horizontal = true, m_Vertical = true;
+        [SerializeField] bool m_Horizontal = true;
         [SerializeField] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
         Vector2 m_Position = new Vector2(0f, 1f), m_PrevPosition = new Vector2(0f, 1f), m_Velocity;
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
         public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
-        public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
         public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
         public Vector2 normalizedPosition { get { return m_Position; } set { m_Position = value; } }
-        public float horizontalNormalizedPosition { get { return m_Position.x; } set { m_Position.x = value; } }
         public float verticalNormalizedPosition { get { return m_Position.y; } set { m_Position.y = value; } }
 
         public virtual void StopMovement() { m_Velocity = Vector2.zero; }
