@@ -96,7 +96,7 @@ namespace Tests
                         RuntimeHelpers.RunClassConstructor(t.TypeHandle);
                         object made = f.GetValue(null);
                         object copy = made == null ? null : Activator.CreateInstance(made.GetType(), made);
-                        first[f] = made == null ? null : new Func<object>(() => Activator.CreateInstance(made.GetType(), copy));
+                        first[f] = copy == null ? null : new Func<object>(() => Activator.CreateInstance(copy.GetType(), copy));
                     }
                 }
             }
@@ -117,6 +117,27 @@ namespace Tests
         {
             for (float t = 0; t < seconds; t += Host.Program.FrameTime)
                 StandIn.Step(Host.Program.FrameTime);
+        }
+
+        public static readonly string Punch = "InputManager.SendShape LineH 90 swipe";
+
+        /// <summary>In a fight: the given gestures, then punches to the fight's end, then back to the game screen.</summary>
+        public void Fight(params string[] first)
+        {
+            foreach (string swipe in first)
+            {
+                Type(swipe);
+                Run(2f);
+            }
+            for (int i = 0; i < 100 && !IsOpen("InGame_FightEnd"); i++)
+            {
+                Type(Punch);
+                Run(1f);
+            }
+            Run(3f);
+            Type("Menu_Reward.ClickedClose");
+            Type("InGame_FightEnd.ClickedBackToMenu");
+            ReachGameScreen();
         }
 
         /// <summary>Taps the chest on Menu_RewardOpen until every reward is out and the panel closes.</summary>

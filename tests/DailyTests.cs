@@ -36,12 +36,8 @@ namespace Tests
             Assert.True(Behind.IsOpen("Menu_DailyReward"));
             game.Type("Menu_DailyReward.ButtonClose");
             game.Type("Game_Main.PlayGameClicked");
-            for (int i = 0; i < 9000 && !Behind.IsOpen("Menu_Reward"); i++)
-                game.Run(Host.Program.FrameTime);
-            game.Type("Menu_Reward.ClickedClose");
-            game.Run(1f);
-            game.Type("InGame_FightEnd.ClickedBackToMenu");
-            game.Run(4f);
+            game.Run(15f);
+            game.Fight();
             Assert.True(Behind.IsOpen("Menu_DailyReward"));
             game.Type("Menu_DailyReward.Reward3Clicked");
             game.Run(1f);

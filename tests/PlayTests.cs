@@ -26,7 +26,7 @@ namespace Tests
 
             // Punches whenever the computer attacks: the hit breaks its attack.
             for (int i = 0; i < 3000 && !Behind.IsOpen("InGame_FightEnd"); i++)
-                if (InGameManager.instance.Players[1].isAttacking) game.Type("InputManager.SendShape LineH 90 swipe");
+                if (InGameManager.instance.Players[1].isAttacking) game.Type(Behind.Punch);
                 else game.Run(Host.Program.FrameTime);
             Assert.Equal(GameStatusEnum.Victory, InGameManager.instance.GameStatus);
             game.Run(2f);

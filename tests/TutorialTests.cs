@@ -6,27 +6,6 @@ namespace Tests
 {
     public class TutorialTests
     {
-        static readonly string Punch = "InputManager.SendShape LineH 90 swipe";
-
-        // The asked-for gestures, then punches to the fight's end, then back to the game screen.
-        static void Fight(Behind game, params string[] first)
-        {
-            foreach (string swipe in first)
-            {
-                game.Type(swipe);
-                game.Run(2f);
-            }
-            for (int i = 0; i < 100 && !Behind.IsOpen("InGame_FightEnd"); i++)
-            {
-                game.Type(Punch);
-                game.Run(1f);
-            }
-            game.Run(3f);
-            game.Type("Menu_Reward.ClickedClose");
-            game.Type("InGame_FightEnd.ClickedBackToMenu");
-            game.ReachGameScreen();
-        }
-
         // Where the game screen's tutorial points at a step.
         static RectTransform Target(int step) => BottomBar.ourInstance.mainTutorial.infos[step].shaderInfos[0].tutorialImg.target;
 
@@ -35,7 +14,7 @@ namespace Tests
         {
             using var game = Behind.NewPlayer();
             game.Run(3f);
-            Fight(game, Punch, "InputManager.SendShape Side 90 swipe", "InputManager.SendShape LineV 90 swipe");
+            game.Fight(Behind.Punch, "InputManager.SendShape Side 90 swipe", "InputManager.SendShape LineV 90 swipe");
 
             // The name comes first, under the level-up popup; the hero choice follows it.
             Assert.True(Behind.IsOpen("Menu_SelectName"));
@@ -87,7 +66,7 @@ namespace Tests
             // The second fight; the game screen then points at Play again, also after a restart.
             game.Type("Game_Main.PlayGameClicked");
             game.Run(15f);
-            Fight(game, "InputManager.SendShape W 90 swipe", "InputManager.SendShape Z 90 swipe", "InputManager.SendShape Bag 90 swipe");
+            game.Fight("InputManager.SendShape W 90 swipe", "InputManager.SendShape Z 90 swipe", "InputManager.SendShape Bag 90 swipe");
             game.Restart();
             Assert.Equal(5, UI_Game_Main.tutorialStep);
             Assert.Same(Object.FindObjectOfType<UI_Game_Main>().playButton.transform, Target(5));
@@ -96,7 +75,7 @@ namespace Tests
             game.Type("Game_Main.PlayGameClicked");
             game.Run(15f);
             game.Type("EmojiSelector.ClickedEmoji 0");
-            Fight(game);
+            game.Fight();
             int gold = Behind.Player.softCurrency, gems = Behind.Player.hardCurrency;
             game.Type("Tutorial.TutorialClosed");
             game.Run(1f);

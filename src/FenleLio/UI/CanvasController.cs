@@ -2,11 +2,11 @@
  * The panel stack. Panels are made from the UI_PanelBase prefabs of the all-scenes resources (the
  * SceneResources on this object) and of the current scene's SceneResources, each named after its
  * prefab, which is its panel name (such as Game_Main), and given the PanelType that Panels lists
- * for that name. A panel is made awake, as a scene's panels are when the scene loads; a shown panel sits in its
- * layer, a child named after its PanelType under the child "CanvasController"; a hidden one sits
- * under an inactive holder. Each layer whose PanelTypeData
- * hasStack has one current panel: opening another of that layer hides it, and pushes it when asked,
- * and ReturnToPreviousPanel closes the current one of the topmost such layer and shows the last one
+ * for that name. A panel is made awake, as a scene's panels are when the scene loads. A shown
+ * panel sits in its layer, a child named after its PanelType under the child "CanvasController"; a
+ * hidden one sits under an inactive holder. Each layer whose PanelTypeData hasStack has one current
+ * panel: opening another of that layer hides it, and pushes it when asked, and
+ * ReturnToPreviousPanel closes the current one of the topmost such layer and shows the last one
  * pushed there; a popup opens over the current window and leaves it shown. A layer with
  * hasBGFade shows its background fade while one of its panels is shown. On each scene load the
  * panels that neither the new scene nor all scenes offer are destroyed and the new ones are made.
