@@ -90,12 +90,14 @@ public class PhotonManager : PunBehaviour {
     public void StopAndClear()
     {
         StopAllCoroutines();
+        _disconnecting = true;
         PhotonNetwork.Disconnect();
         NetworkConnection.DoneSendingUserInfo.Clear();
     }
 
     private void Connect()
     {
+        _disconnecting = false;
         if (!PhotonNetwork.connected)
         {
             _state = MatchMakingState.Connecting;
@@ -212,6 +214,7 @@ public class PhotonManager : PunBehaviour {
             if (NetworkConnection.DoneSendingUserInfo.Count < 2)
             {
                 yield return new WaitForSeconds(0.5f);
+                seconds += 0.5f;
                 if (NetworkConnection.DoneSendingUserInfo.Count < 2)
                 {
                     NetworkConnection.pv.RPC("DoneSendingUserInfoRPC", PhotonTargets.All, PhotonNetwork.player.UserId, GameData.GetInstance().GetCharacterInfo().ToArray());
@@ -268,7 +271,7 @@ public class PhotonManager : PunBehaviour {
             yield return null;
         }
 
-        if (myRoom.PlayerCount == myRoom.MaxPlayers)
+        if (myRoom != null && myRoom.PlayerCount == myRoom.MaxPlayers)
         {
             _state = MatchMakingState.OtherPlayerJoined;
         }
@@ -344,7 +347,8 @@ public class PhotonManager : PunBehaviour {
     public override void OnDisconnectedFromPhoton()
     {
         _state = MatchMakingState.Limbo;
-        Connect();
+        if (!_disconnecting)
+            Connect();
     }
 
     public override void OnConnectedToPhoton()

@@ -57,6 +57,7 @@ namespace Tests
             Assert.False(Behind.IsOpen("Menu_Matchmaking"));
             Assert.DoesNotContain("Photon: random join", after);
             Assert.DoesNotContain("InGameScene", after);
+            Assert.False(PhotonNetwork.connected);
         }
 
         [Fact]
