@@ -192,6 +192,7 @@ public class PlayerData {
 
 			string hmm = PlayFabHandler.instance.GetDataFor(PlayFabHandler.UserDataEnum.HAS_LIKED_FACEBOOK);
 			if (!int.TryParse(hmm, out _hasLikedFB)){
+				_hasLikedFB = 1;
 				return true;
 			}
 			
@@ -481,7 +482,7 @@ public class PlayerData {
 		        continue;
 		    }
 		    
-		    if (i != 0) {
+		    if (saveString.Length != 0) {
                 saveString += ",";   
 		    }
 

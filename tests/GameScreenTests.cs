@@ -66,6 +66,17 @@ namespace Tests
         }
 
         [Fact]
+        public void AnUnreadableLikeFlagCountsAsLikedOnEveryTap()
+        {
+            using var game = new Behind("HAS_LIKED_FACEBOOK", "");
+            game.Type("Game_Main.ShowSettings");
+            game.Type("Menu_Settings.OpenCCFaceBook");
+            game.Type("Menu_Settings.OpenCCFaceBook");
+            game.Run(1f);
+            Assert.False(Behind.IsOpen("Menu_RewardOpen"));
+        }
+
+        [Fact]
         public void ANewerLiveVersionAsksForAnUpdate()
         {
             using var game = new Behind();
