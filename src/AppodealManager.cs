@@ -30,7 +30,8 @@ public class AppodealManager : FenleLio.Singletons.SingletonCreate<AppodealManag
     private System.Action<bool> _onWatchedAd;
 
     /// <summary>
-    /// _isWatchingAd blocks a second request until the ad closes or fails to load; _requestedAd
+    /// _isWatchingAd blocks a second request until the ad closes, fails to load or is cancelled
+    /// before it loads; _requestedAd
     /// means the next load should show the ad at once.
     /// </summary>
     private bool _isWatchingAd;
@@ -69,6 +70,8 @@ public class AppodealManager : FenleLio.Singletons.SingletonCreate<AppodealManag
         Debug.LogError("appodeal video loaded");
         bool val = Instance._requestedAd;
         Instance._requestedAd = false;
+        if (val)
+            Instance._isWatchingAd = false;
         return val;
     }
 
@@ -96,6 +99,8 @@ public class AppodealManager : FenleLio.Singletons.SingletonCreate<AppodealManag
     {
         Debug.LogError("appodeal video shown");
         _requestedAd = false;
+        if (_onWatchStart != null)
+            _onWatchStart();
     }
 
     /// <summary>

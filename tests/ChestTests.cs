@@ -96,6 +96,11 @@ namespace Tests
             game.Type("ChestButton#1.ClickedChest");
             game.Type("Menu_ChestOptions.ClickedHalfTimer");
             DateTime started = ChestManager.Instance.Chests[0].ReadyToOpenTime;
+            // The loader closes as the ad starts, before it ends.
+            for (int i = 0; i < 30 && !game.Log.ToString().Contains("video shown"); i++)
+                game.Run(Host.Program.FrameTime);
+            Assert.False(Behind.IsOpen("Menu_Loader"));
+            Assert.DoesNotContain("video closed", game.Log.ToString());
             game.Run(2f);
             Assert.Equal(started.AddMinutes(-30), DateTime.FromBinary((long)StoredSlot(game, 0)["Time"]));
             Assert.Equal(1, (int)StoredSlot(game, 0)["AdCount"]);
