@@ -55,7 +55,7 @@ public class RewardObject : ScriptableObject
                 customReward.mainReward = new ItemReward()
                 {
                     Item = GameData.GetInstance().GetRandomItemTemplateAnyType(ItemTemplate.ItemDropRate.Common),
-                    Amount = 25
+                    Amount = 20
                 };
                 break;
             case RewardType.SilverChest:

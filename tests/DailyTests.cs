@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using FenleLio.UI;
 using Xunit;
 
@@ -39,9 +40,12 @@ namespace Tests
             game.Run(15f);
             game.Fight();
             Assert.True(Behind.IsOpen("Menu_DailyReward"));
+            int items = Behind.Player.ownedItems.Sum(i => i.stackCount);
             game.Type("Menu_DailyReward.Reward3Clicked");
             game.Run(1f);
             Assert.Contains("\"ClaimedRewards\":3", game.Stored("DAILY_REWARD"));
+            // the third day's twenty common items
+            Assert.Equal(items + 20, Behind.Player.ownedItems.Sum(i => i.stackCount));
             Assert.DoesNotContain("Exception", game.Log.ToString());
         }
 
