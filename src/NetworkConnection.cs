@@ -23,6 +23,10 @@ public class NetworkConnection : MonoBehaviour
 		{
 			instance = this;
 		}
+		else
+		{
+			Destroy(gameObject);
+		}
 	}
 	
 	float _rageUpdateTimer = 0;
