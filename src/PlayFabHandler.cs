@@ -239,6 +239,8 @@ public class PlayFabHandler : MonoBehaviour
             Debug.Log(error.ErrorMessage);
         });
 
+        balancing.itemIds.Clear();
+        balancing.itemData.Clear();
         reloadWeapons = true;
         reloadHelmets = true;
         reloadCharms = true;
@@ -389,7 +391,7 @@ public class PlayFabHandler : MonoBehaviour
 
     private void OnLoginFailure(PlayFabError error) //If PlayFab errors for any given reason, alert us.
     {
-        StopCoroutine("InvokeRepeating");
+        CancelInvoke("SendToPlayfab");
         updateTextIn = 3;
         failedToConnect = true;
 
@@ -498,6 +500,7 @@ public class PlayFabHandler : MonoBehaviour
             }
         }, error =>
         {
+            CancelInvoke("SendToPlayfab");
             failedToConnect = true;
             Debug.Log(("Got error retrieving user data:"));
             Debug.Log(error.ErrorMessage);
