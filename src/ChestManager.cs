@@ -179,8 +179,9 @@ public class ChestManager : SingletonCreate<ChestManager>
     {
         if (_onChestOpened != null)
         {
-            _onChestOpened();
+            System.Action onChestOpened = _onChestOpened;
             _onChestOpened = null;
+            onChestOpened();
         }
 
         // At tutorial step 2, shows the tutorial hand, points the next step at the bottom bar's
