@@ -90,10 +90,10 @@ public class IniFileReader
         for (int i = 0; i < ids.Count; i++)
         {
 
-            // Each line is split at its last space: the value is taken first, then the line is cut
+            // Each line is split at its first space: the value is taken first, then the line is cut
             // down to the name.
-            values.Add(ids[i].RemoveBeforeLast(' ', true));
-            ids[i] = ids[i].RemoveAfterLast(' ', true);
+            values.Add(ids[i].Substring(ids[i].IndexOf(' ') + 1));
+            ids[i] = ids[i].Split(' ')[0];
         }
     }
 }
