@@ -28,6 +28,12 @@ public class NetworkTransportHandler : MonoBehaviour
         socketId = NetworkTransport.AddHost(topology, socketPort);
     }
 
+    private void OnDestroy()
+    {
+        NetworkTransport.RemoveHost(socketId);
+        NetworkTransport.Shutdown();
+    }
+
     private void Update()
     {
         if (Input.GetKeyDown(KeyCode.Space))
