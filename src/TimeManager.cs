@@ -61,14 +61,15 @@ public class TimeManager : MonoBehaviour
             _deltaTime = Mathf.Min(Time.unscaledDeltaTime*timeSpeed, spikeCap);
             _timeSinceLevelStarted += _deltaTime;
         }
+        else return;
         
 		for (int i = 0; i < timers.Count; i++)
 		{
-			timers[i].delay -= Time.deltaTime;    
+			timers[i].delay -= _deltaTime;    
 
-			if(timers[i].delay <= 0 && timers[i].owner != null)
+			if(timers[i].delay <= 0 || timers[i].owner == null)
 			{
-				timers[i].callback();
+				if(timers[i].owner != null) timers[i].callback();
 				timers.RemoveAt(i--);
 				continue;
 			}
