@@ -42,9 +42,10 @@ public static class SwipeUtilities
 			array = new ChestContainer[maxLength];
 			if (array.Length < chests.Count)
 			{
+				int currentChestPointer = -1;
 				for (int i = 0; i < array.Length; i++)
 				{
-					int currentChestPointer = i;
+					currentChestPointer++;
 					while (currentChestPointer < chests.Count && chests[currentChestPointer].ChestType == ChestType.None) currentChestPointer++;
 
 					if (chests.Count > currentChestPointer && chests[currentChestPointer] != null) array[i] = chests[currentChestPointer];

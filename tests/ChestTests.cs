@@ -162,6 +162,13 @@ namespace Tests
             Assert.Equal(0, (int)stored[2]["Type"]);
         }
 
+        [Fact]
+        public void MoreStoredChestsThanSlotsSkipAnEmptyOneOnce()
+        {
+            using var game = new Behind("CHESTS", Chests((ChestType.Bronze, 0), (ChestType.None, 0), (ChestType.Silver, 0), (ChestType.Magic, 0), (ChestType.Bronze, 0)));
+            Assert.Equal(new[] { ChestType.Bronze, ChestType.Silver, ChestType.Magic, ChestType.Bronze }, ChestManager.Instance.Chests.Select(c => c.ChestType));
+        }
+
         [Theory]
         [InlineData(5, 0)]
         [InlineData(1, 4)]
