@@ -239,7 +239,7 @@ public class RewardItem : MonoBehaviour
 				Transform.localScale = Vector2.Lerp(new Vector3(1.5f, 1.5f, 1.5f), Vector3.one, curve.Evaluate(currentDuration / maxDuration));
 			}
 		}
-		if (progressStart < progressEnd)
+		if (progressbar != null && progressStart < progressEnd)
 		{
 			progressStart += Time.deltaTime * 65f;
 			progressbar.SetWidth(progressStart);
