@@ -8,7 +8,7 @@ public class SmoothMover : MonoBehaviour
     private GameObject moveTo;
     
     public float maxDuration = 1;
-    private float duration = 1;
+    private float duration = float.MaxValue;
 
     void Start()
     {
@@ -43,7 +43,7 @@ public class SmoothMover : MonoBehaviour
         moveTo = targetObj;
         startPosition = transform.position;
         startRotation = transform.rotation;
-        startScale = transform.lossyScale;
+        startScale = transform.localScale;
 
     }
 }
