@@ -19,9 +19,9 @@ public class XPShower : MonoBehaviour
 	private void OnEnable()
 	{
 		int lastLevelXP =
-			GameData.GetInstance().playerData.level - 1 < 0 ?
+			Mathf.Min(GameData.GetInstance().playerData.level, PlayFabHandler.instance.balancing.cumulativeXpNeeded.Count - 1) - 1 < 0 ?
 				0 :
-				PlayFabHandler.instance.balancing.cumulativeXpNeeded[GameData.GetInstance().playerData.level - 1];
+				PlayFabHandler.instance.balancing.cumulativeXpNeeded[Mathf.Min(GameData.GetInstance().playerData.level, PlayFabHandler.instance.balancing.cumulativeXpNeeded.Count - 1) - 1];
 
 		int levelToDisplayIndex =
 			GameData.GetInstance().playerData.level < 0 ?
@@ -58,9 +58,9 @@ public class XPShower : MonoBehaviour
 		}
 
 		int lastLevelXP =
-			GameData.GetInstance().playerData.level - 1 < 0 ?
+			Mathf.Min(GameData.GetInstance().playerData.level, PlayFabHandler.instance.balancing.cumulativeXpNeeded.Count - 1) - 1 < 0 ?
 				0 :
-				PlayFabHandler.instance.balancing.cumulativeXpNeeded[GameData.GetInstance().playerData.level - 1];
+				PlayFabHandler.instance.balancing.cumulativeXpNeeded[Mathf.Min(GameData.GetInstance().playerData.level, PlayFabHandler.instance.balancing.cumulativeXpNeeded.Count - 1) - 1];
 
 		int levelToDisplayIndex =
 			GameData.GetInstance().playerData.level < 0 ?
