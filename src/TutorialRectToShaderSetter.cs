@@ -88,6 +88,11 @@ public class TutorialRectToShaderSetter : MonoBehaviour , ICanvasRaycastFilter
                         tempTarget = tempTarget2.targetGraphic as Image;
                     }
                 }
+
+                if (tempTarget != null && tempTarget.sprite != null)
+                {
+                    tempMaterial.SetTexture("_MainTex", tempTarget.sprite.texture);
+                }
             }
             else
             {
@@ -96,6 +101,13 @@ public class TutorialRectToShaderSetter : MonoBehaviour , ICanvasRaycastFilter
 
             image.material = tempMaterial;
         }
+    }
+
+    void OnDestroy()
+    {
+        // Only the play mode copy is destroyed; in the editor tempMaterial is the asset itself.
+        if (Application.isPlaying && tempMaterial != null)
+            Destroy(tempMaterial);
     }
 
     void OnDrawGizmos()
