@@ -43,7 +43,7 @@ public class PointDrawer : MonoBehaviour
 		for (int i = 0; i < points.Count; i++) 
 		{
 			Gizmos.DrawLine(transform.position + points[i], transform.position + points[i + 1 >= points.Count ? 0: i + 1]);
-			if (targets.Count == 0)
+			if (targets.Count <= i)
 				Gizmos.DrawLine(transform.position + points[i], transform.position + target);
 			else
 				Gizmos.DrawLine(transform.position + points[i], transform.position + targets[i]);
@@ -63,8 +63,10 @@ public class PointDrawer : MonoBehaviour
 					tri.myPoints = triangles[i].points;
 					if (Intersection.LineVsTriangle(line, tri, out intersection)) {
 						triangles[i].Draw(Color.red, transform.position);
-						if (!wasUsing)
+						if (!wasUsing) {
 							debugTriangle = tri;
+							wasUsing = true;
+						}
 					}else
 						triangles[i].Draw(Color.white, transform.position);
 				}
@@ -113,7 +115,7 @@ public class PointDrawer : MonoBehaviour
 	public void LoadTriangles()
 	{
 		System.DateTime timeA = SingletonCreate<GameManager>.Instance.GetServerTime(null);
-		int triCount = 0;
+		int triCount = triangles.Count;
 		for (int i = 0; i < loadFrom.triangles.Length; i+=3) {
 			triangles.Add(new Triangle());
 			triangles [triCount].points [0] = loadFrom.vertices [loadFrom.triangles [i + 0]];
@@ -121,7 +123,7 @@ public class PointDrawer : MonoBehaviour
 			triangles [triCount].points [2] = loadFrom.vertices [loadFrom.triangles [i + 2]];
 			triCount++;
 		}
-		Debug.LogError("Time:" + (timeA - SingletonCreate<GameManager>.Instance.GetServerTime(null)).TotalMilliseconds);
+		Debug.LogError("Time:" + (SingletonCreate<GameManager>.Instance.GetServerTime(null) - timeA).TotalMilliseconds);
 	}
 
 	[ContextMenu("Sort points")]
@@ -143,7 +145,10 @@ public class PointDrawer : MonoBehaviour
 				targets.RemoveAt (lowestIndex);
 			}
 		}
+		result.AddRange(targets);
 		targets = result;
+		if (targets.Count < 3 || points.Count < 3)
+			return;
 		float area = ((Vector3.Lerp (targets [0], targets [1], 0.5f) - targets [2]).magnitude * (targets [0] - targets [1]).magnitude) / 2f;
 		float net = ((Vector3.Lerp (points [0], points [1], 0.5f) - points [2]).magnitude * (points [0] - points [1]).magnitude) / 2f;
 		volume = Mathf.Lerp(area, net, 0.5f) * (Vector3.Lerp(points[2],Vector3.Lerp(points[0],points[1],0.5f),0.5f) - Vector3.Lerp(targets[2],Vector3.Lerp(targets[0],targets[1],0.5f),0.5f)).magnitude;
