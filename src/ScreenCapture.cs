@@ -2,8 +2,8 @@
  * Renders the assigned camera to image files. PrintScreen renders one frame at resWidth by
  * resHeight and writes a PNG. CreateSpriteSheet arms a timed capture: LateUpdate advances a clock
  * and marks the next cell due, and OnRenderImage copies the rendered frame into that cell of one
- * large atlas texture. Once every cell is filled, LateUpdate saves the atlas and turns the camera
- * off. CaptureScreen fills one cell on demand.
+ * large atlas texture. Once every cell is filled, LateUpdate restores the frame step cap, saves the
+ * atlas and turns the camera off. CaptureScreen fills one cell on demand.
  */
 using System;
 using System.IO;
@@ -39,6 +39,10 @@ public class ScreenCapture : MonoBehaviour
     /// Cell being captured, -1 before the first; each row holds xCount cells.
     /// </summary>
     int nextId = -1;
+    /// <summary>
+    /// Time.maximumDeltaTime before CreateSpriteSheet capped it; restored when the sheet is saved.
+    /// </summary>
+    float maximumDeltaTimeBefore;
     RenderTexture cameraTexture;
     /// <summary>
     /// Set by LateUpdate and consumed by the next OnRenderImage, so one frame is copied per marked
@@ -77,6 +81,7 @@ public class ScreenCapture : MonoBehaviour
             if (nextId == xCount * yCount)
             {
                 duration = -1f;
+                Time.maximumDeltaTime = maximumDeltaTimeBefore;
                 Save(completeTexture);
                 camera.enabled = false;
             }
@@ -136,6 +141,7 @@ public class ScreenCapture : MonoBehaviour
         completeTexture.Apply();
         camera.targetTexture = null;
         RenderTexture.active = null;
+        Destroy(tempRenderT);
     }
 
 
@@ -148,6 +154,8 @@ public class ScreenCapture : MonoBehaviour
         camera.enabled = true;
         // Matches the camera to one cell's proportions.
         camera.aspect = (float)resWidth / resHeight;
+        if (duration < 0)
+            maximumDeltaTimeBefore = Time.maximumDeltaTime;
         duration = 0f;
 
 
@@ -194,10 +202,13 @@ public class ScreenCapture : MonoBehaviour
 
         camera.Render();
         //Read pixels
-        Texture2D screenShotx = new Texture2D(resWidth, resHeight);
+        Texture2D screenShotx = screenShotPNG;
         // Copies from the active RenderTexture, which the camera has just rendered into.
         screenShotx.ReadPixels(new Rect(0, 0, resWidth, resHeight), 0, 0);
         screenShotx.Apply();
+        camera.targetTexture = null;
+        RenderTexture.active = null;
+        Destroy(tempRenderT);
 
         screenShotx.SetPixels(screenShotx.GetPixels().SetNonBlackAToVisible());
 
