@@ -105,8 +105,9 @@ public class ItemTester : MonoBehaviour
 		RemoveCurrent(checkFor);
 		int i = 0;
 		at--;
-		if(at == -1)
+		if(at <= 0)
 		{
+			at = 0;
 			for(int t=0; t<GameData.GetInstance().allItems.Count; t++)
 			{
 				if(GameData.GetInstance().allItems[t].type == checkFor)
