@@ -291,6 +291,12 @@ public class Tutorial : MonoBehaviour
                         }
                     }
                 }
+                else
+                {
+                    var shownCallback = callback;
+                    callback = null;
+                    shownCallback?.Invoke();
+                }
 
                 return;
             }
@@ -527,6 +533,24 @@ public class Tutorial : MonoBehaviour
                 lastOpenedTutorial, true, false);
             
             infos[lastOpenedTutorialId].hasShown = true;
+
+            if (infos[lastOpenedTutorialId].anim.anim != null)
+            {
+                infos[lastOpenedTutorialId].anim.anim.gameObject.SetActive(false);
+            }
+
+            for (int j = 0; j < infos[lastOpenedTutorialId].shaderInfos.Count; j++)
+            {
+                if (infos[lastOpenedTutorialId].shaderInfos[j] != null)
+                {
+                    infos[lastOpenedTutorialId].shaderInfos[j].tutorialImg.gameObject.SetActive(false);
+                }
+            }
+
+            for (int j = 0; j < infos[lastOpenedTutorialId].enableWhenActive.Count; j++)
+            {
+                infos[lastOpenedTutorialId].enableWhenActive[j].SetActive(false);
+            }
 
             if(infos[lastOpenedTutorialId].soundId != null)
             {

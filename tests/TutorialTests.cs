@@ -8,6 +8,7 @@ namespace Tests
     {
         // Where the game screen's tutorial points at a step.
         static RectTransform Target(int step) => BottomBar.ourInstance.mainTutorial.infos[step].shaderInfos[0].tutorialImg.target;
+        static bool Lit(int step) => BottomBar.ourInstance.mainTutorial.infos[step].shaderInfos[0].tutorialImg.gameObject.activeSelf;
 
         [Fact]
         public void NewPlayerGoesThroughTheWholeTutorialToItsRewardPaidOnce()
@@ -48,6 +49,9 @@ namespace Tests
             game.OpenAllRewards();
             Assert.Equal(3, UI_Game_Main.tutorialStep);
             Assert.Same(BottomBar.ourInstance.itemButton.transform, Target(3));
+            // Only the open step's highlight shows; the closed chest steps' are off.
+            Assert.True(Lit(3));
+            Assert.False(Lit(0) || Lit(1) || Lit(2));
 
             // The items: pick the weapon, upgrade it, use it, back to the fight tab and the daily reward.
             game.Type("Game_BottomBar.ShowItems");
