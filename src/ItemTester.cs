@@ -105,7 +105,7 @@ public class ItemTester : MonoBehaviour
 		RemoveCurrent(checkFor);
 		int i = 0;
 		at--;
-		if(at <= 0)
+		if(at == -1)
 		{
 			at = 0;
 			for(int t=0; t<GameData.GetInstance().allItems.Count; t++)
