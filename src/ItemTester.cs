@@ -107,6 +107,7 @@ public class ItemTester : MonoBehaviour
 		at--;
 		if(at == -1)
 		{
+			at = 0;
 			for(int t=0; t<GameData.GetInstance().allItems.Count; t++)
 			{
 				if(GameData.GetInstance().allItems[t].type == checkFor)
