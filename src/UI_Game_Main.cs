@@ -61,7 +61,7 @@ public class UI_Game_Main : UI_PanelBase
     {
         var currentTime = GameManager.Instance.GetServerTime();
         var chestManager = ChestManager.Instance;
-        var onlyMediumChestsLeft = chestManager.Chests.All(chest => chest.ChestType != ChestType.None && !chest.IsReady && !chest.IsCountingDown);
+        var onlyMediumChestsLeft = chestManager.Chests.All(chest => chest != null && chest.ChestType != ChestType.None && !chest.IsReady && !chest.IsCountingDown);
         if (onlyMediumChestsLeft)
         {
             var smallestChestType = chestManager.Chests.Min(c => c.ChestType);
@@ -513,7 +513,7 @@ public class UI_Game_Main : UI_PanelBase
 
     private bool GetIsCorrectVersion()
     {
-        return !(float.Parse(GameData.CURRENT_VERSION) < float.Parse(GameData.GetInstance().LiveVersion));
+        return !(new Version(GameData.CURRENT_VERSION) < new Version(GameData.GetInstance().LiveVersion));
     }
 
     private void Init()
@@ -738,7 +738,7 @@ public class UI_Game_Main : UI_PanelBase
                 
                 float timeMounting = 0;
 
-                var largestChest = ChestManager.Instance.Chests.FirstOrDefault(c => c.ChestType == ct);
+                var largestChest = ChestManager.Instance.Chests.FirstOrDefault(c => c != null && c.ChestType == ct);
                 if (largestChest != null)
                 {
                     timeMounting=(float)largestChest.UnlockTime.TotalSeconds;

@@ -1,3 +1,4 @@
+using System.Globalization;
 using FenleLio.Audio;
 using FenleLio.TextLocalization;
 using FenleLio.UI;
@@ -70,10 +71,17 @@ namespace Tests
         {
             using var game = new Behind();
             Assert.False(Behind.IsOpen("Menu_UpdateNeeded"));
-            GameData.GetInstance().LiveVersion = "1.3";
-            game.Type("Game_BottomBar.ShowShop");
-            game.Type("Game_BottomBar.ShowHome");
-            game.Run(0.5f);
+            // 1.10 is newer than 1.2, also on a device whose numbers take a decimal comma.
+            GameData.GetInstance().LiveVersion = "1.10";
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+            try
+            {
+                game.Type("Game_BottomBar.ShowShop");
+                game.Type("Game_BottomBar.ShowHome");
+                game.Run(0.5f);
+            }
+            finally { CultureInfo.CurrentCulture = culture; }
             Assert.True(Behind.IsOpen("Menu_UpdateNeeded"));
         }
 
