@@ -181,7 +181,14 @@ public class UI_Menu_RewardOpen : UI_PanelBase
 
     public void CustomRewardDone()
     {
-        CanvasController.ReturnToPreviousPanel();
+        if (rewards.Count > 0)
+        {
+            ShowNextCustomReward();
+        }
+        else
+        {
+            CanvasController.ReturnToPreviousPanel();
+        }
     }
     
     private void ShowNextCustomReward()
@@ -248,7 +255,7 @@ public class UI_Menu_RewardOpen : UI_PanelBase
                 ItemTemplate item = ((ItemReward)reward).Item;
 
                 rewardGraphic.Show(item, reward.Amount);
-                float finalPercentage = Mathf.Min(1, (item.IsMaxUpgraded() ? 1 : item.stackCount + (float)reward.Amount)/ item.GetStackUpgradeCost());
+                float finalPercentage = Mathf.Min(1, item.IsMaxUpgraded() ? 1 : (item.stackCount + (float)reward.Amount)/ item.GetStackUpgradeCost());
                 float initPercentage = Mathf.Min(1, item.IsMaxUpgraded() ? 1 : item.stackCount / (float)item.GetStackUpgradeCost());
                 rewardGraphic.AnimateItemProgress(initPercentage, finalPercentage, finalPercentage >= 1, true);
 
@@ -277,7 +284,7 @@ public class UI_Menu_RewardOpen : UI_PanelBase
             case RewardType.Item:
                 ItemTemplate item = ((ItemReward)reward).Item;
                 rewardGraphic.Show(item, reward.Amount);
-                float finalPercentage = Mathf.Min(1, (item.IsMaxUpgraded() ? 1 : item.stackCount + (float)reward.Amount) / item.GetStackUpgradeCost());
+                float finalPercentage = Mathf.Min(1, item.IsMaxUpgraded() ? 1 : (item.stackCount + (float)reward.Amount) / item.GetStackUpgradeCost());
                 float initPercentage = Mathf.Min(1, item.IsMaxUpgraded() ? 1 : item.stackCount / (float)item.GetStackUpgradeCost());
                 rewardGraphic.AnimateItemProgress(initPercentage, finalPercentage, finalPercentage >= 1, true);
                 if (!GameData.GetInstance().playerData.ownedItems.Contains(r => r.Id == item.Id))

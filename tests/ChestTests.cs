@@ -140,6 +140,59 @@ namespace Tests
             Assert.Equal(gems + 5, Behind.Player.hardCurrency);
         }
 
+        static ItemTemplate Maxed()
+        {
+            ItemTemplate item = UnityEngine.Object.Instantiate(GameData.GetInstance().GetItem("DaggersItem"));
+            item.level = 99;
+            return item;
+        }
+
+        // The bar of the shown reward, at its end.
+        static float Bar() => UnityEngine.Object.FindObjectsOfType<RewardItem>().Last().progressbar.sizeDelta.x;
+
+        [Fact]
+        public void ACustomRewardShowsItsExtrasThenItsMainOneAndAMaxedItemFillsItsBar()
+        {
+            using var game = new Behind();
+            int gold = Behind.Player.softCurrency, gems = Behind.Player.hardCurrency;
+            CanvasController.OpenPanel(Panels.Menu.RewardOpen, null, true, false);
+            CanvasController.GetPanel<UI_Menu_RewardOpen>().AddCustomReward(new CustomReward
+            {
+                rewards = new List<BaseReward> { new ItemReward { Item = Maxed(), Amount = 1 }, new GoldReward { Amount = 10 } },
+                mainReward = new GemReward { Amount = 5 }
+            });
+            game.Run(5f);
+            Assert.True(Bar() >= 244f);
+            for (int i = 0; i < 2; i++)
+            {
+                game.Type("Menu_RewardOpen.CustomRewardDone");
+                game.Run(1f);
+                Assert.True(Behind.IsOpen("Menu_RewardOpen"));
+            }
+            Assert.Equal((gold + 10, gems + 5), (Behind.Player.softCurrency, Behind.Player.hardCurrency));
+            game.Type("Menu_RewardOpen.CustomRewardDone");
+            Assert.False(Behind.IsOpen("Menu_RewardOpen"));
+        }
+
+        [Fact]
+        public void AMaxedItemFromAChestFillsItsBar()
+        {
+            using var game = new Behind();
+            ChestManager.Instance.OpenChest(ChestType.Silver, new List<BaseReward> { new ItemReward { Item = Maxed(), Amount = 1 } });
+            game.Run(1f);
+            game.Type("Menu_RewardOpen.ClickedOpenChest");
+            game.Run(5f);
+            Assert.True(Bar() >= 244f);
+        }
+
+        [Fact]
+        public void UnstoredSlotsStayEmptyOnTheGameScreen()
+        {
+            using var game = new Behind("CHESTS", "");
+            game.Run(1f);
+            Assert.DoesNotContain("Exception", game.Log.ToString());
+        }
+
         [Fact]
         public void NoChestWhenAllSlotsAreFull()
         {
