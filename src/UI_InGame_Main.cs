@@ -80,7 +80,7 @@ public class UI_InGame_Main : UI_PanelBase
     public void ShowHeroes()
     {
         UI_Game_Hero.showItems = false;
-        LoadingController.LoadSceneNow( SceneName.InGameScene );
+        LoadingController.LoadSceneNow( SceneName.HeroScene );
     }
 
     public void ShowItems()

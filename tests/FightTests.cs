@@ -51,6 +51,15 @@ namespace Tests
             Assert.DoesNotContain("on Player2", log.Substring(from, to - from));
         }
 
+        [Fact]
+        public void TheFightScreensHeroesButtonLoadsTheHeroScene()
+        {
+            using var game = Behind.NewPlayer();
+            game.Type("InGame_Main.ShowHeroes");
+            game.Run(3f);
+            Assert.Equal("HeroScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        }
+
         [Theory]
         [InlineData(1500, 1500, true, 1515)]
         [InlineData(1500, 1500, false, 1485)]
