@@ -215,7 +215,7 @@ public class UI_Menu_Leaderboard : UI_PanelBase {
     private void SnapTo(int focusPlacement) {
         Canvas.ForceUpdateCanvases();
         var value = 1 - Mathf.Clamp01((float) (focusPlacement - topEntryPosition) /
-                                      (lastEntryPosition - topEntryPosition));
+                                      Mathf.Max(1, lastEntryPosition - topEntryPosition));
         _lastScrollPosition = new Vector2(value, value);
         ScrollRect.verticalNormalizedPosition = value;
     }

@@ -42,6 +42,15 @@ namespace Tests
         }
 
         [Fact]
+        public void ALeaderboardOfOneScrollsToItsTop()
+        {
+            using var game = new Behind();
+            game.Type("Game_Main.ShowLeaderboard");
+            game.Run(1f);
+            Assert.Equal(1f, Panel<UI_Menu_Leaderboard>().ScrollRect.verticalNormalizedPosition);
+        }
+
+        [Fact]
         public void SelectNameStoresANewNameAndRefusesATakenOrShortOne()
         {
             using var game = WithOthers();
