@@ -22,6 +22,7 @@ public class UI_Menu_Matchmaking : UI_PanelBase
     public TextLocalizer        hintText;
     public TextMeshProUGUI      SearchingText;
     private float               _searchEffectTimer = 0;
+    private bool                _searching;
 
 
 
@@ -39,11 +40,13 @@ public class UI_Menu_Matchmaking : UI_PanelBase
             PhotonManager.Instance.StopAndClear();
             Debug.LogError("ReturningToPreviouspanel OnApplicationPause - (PhotonManager 198)");
             CanvasController.ReturnToPreviousPanel();
+            SoundManager.StopSound("SearchingForOponent", -1);
         }
     }
     public override void OnShowStarted()
     {
         Instance = this;
+        _searching = true;
 
         var network = NetworkConnection.instance;
         network.DoneSendingUserInfo.Clear();
@@ -79,14 +82,17 @@ public class UI_Menu_Matchmaking : UI_PanelBase
         hideSoundName = string.Empty;
         SoundManager.StopSound("SearchingForOponent", -1);
         hideSoundName = hideTemp;
+        _searching = false;
         SearchingText.text = Localizer.GetString("Menu_MatchMaking_FoundOpponent", TextType.SwipeFighters);
     }
 
     public void SetStartingMatchText() {
+        _searching = false;
         SearchingText.text = Localizer.GetString("Menu_MatchMaking_Starting", TextType.SwipeFighters);
     }
     
     protected void Update() {
+        if (!_searching) return;
         _searchEffectTimer += Time.deltaTime;
         string searchText = Localizer.GetString("Menu_MatchMaking_Searching", TextType.SwipeFighters);
         if (_searchEffectTimer > 1.5f) {

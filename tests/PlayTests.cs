@@ -1,3 +1,7 @@
+using System.Collections.Generic;
+using System.Linq;
+using FenleLio.Audio;
+using FenleLio.TextLocalization;
 using FenleLio.UI;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -57,6 +61,32 @@ namespace Tests
             Assert.False(Behind.IsOpen("Menu_Matchmaking"));
             Assert.DoesNotContain("Photon: random join", after);
             Assert.DoesNotContain("InGameScene", after);
+        }
+
+        [Fact]
+        public void APauseStopsTheSearchSoundAndAFoundOpponentStaysShown()
+        {
+            using var game = new Behind();
+            bool Searching() => SoundManager.Instance.playingSounds.Exists(s => s.audioData.clipName == "SearchingForOponent" && s.audioSrc.isPlaying);
+            game.Type("Game_Main.PlayGameClicked");
+            game.Run(1f);
+            Assert.True(Searching());
+            game.Type("Menu_Matchmaking.OnApplicationPause true");
+            game.Run(0.5f);
+            Assert.True(Behind.IsOpen("Game_Main"));
+            Assert.False(Searching());
+
+            game.Type("Game_Main.PlayGameClicked");
+            UI_Menu_Matchmaking panel = CanvasController.GetPanel<UI_Menu_Matchmaking>();
+            var shown = new List<string>();
+            for (int i = 0; i < 900 && panel != null; i++)
+            {
+                game.Run(Host.Program.FrameTime);
+                shown.Add(panel.SearchingText.text);
+            }
+            string found = Localizer.GetString("Menu_MatchMaking_FoundOpponent"), starting = Localizer.GetString("Menu_MatchMaking_Starting");
+            Assert.Contains(found, shown);
+            Assert.All(shown.SkipWhile(t => t != found), t => Assert.Contains(t, new[] { found, starting }));
         }
 
         [Fact]
