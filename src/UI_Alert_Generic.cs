@@ -185,7 +185,7 @@ public class UI_Alert_Generic : UI_PanelBase
         if (ps.autoClosePanel)
             CanvasController.ReturnToPreviousPanel(ps.onYes);
         else ps.onYes?.Invoke();
-        ps = null;
+        if (ps.autoClosePanel) ps = null;
     }
 
     private void ClickedNo()
@@ -193,7 +193,7 @@ public class UI_Alert_Generic : UI_PanelBase
         if (ps.autoClosePanel)
             CanvasController.ReturnToPreviousPanel(ps.onNo);
         else ps.onNo?.Invoke();
-        ps = null;
+        if (ps.autoClosePanel) ps = null;
     }
 
     private void ClickedClose()
@@ -209,7 +209,7 @@ public class UI_Alert_Generic : UI_PanelBase
             else                ps.onYes?.Invoke();
         }
         
-        ps = null;
+        if (ps.autoClosePanel) ps = null;
     }
     
     public class PanelSetup : PanelSetupBase

@@ -62,5 +62,19 @@ namespace Tests
             Assert.False(canvas.IsPanelActive("Menu_NoConnection"));
             Assert.False(canvas.IsPanelActive("Alert_Generic"));
         }
+
+        [Fact]
+        public void AnAlertThatStaysOpenTakesItsButtonAgain()
+        {
+            CanvasController canvas = Canvas();
+            int oks = 0;
+            UI_Alert_Generic.Open(UI_Alert_Generic.Alert1Button.NoVideoes, () => oks++, true, false);
+            StandIn.Step(0.1f);
+            UI_Alert_Generic alert = CanvasController.GetPanel<UI_Alert_Generic>();
+            alert.okButton.onClick.Invoke();
+            alert.okButton.onClick.Invoke();
+            Assert.Equal(2, oks);
+            Assert.True(canvas.IsPanelActive("Alert_Generic"));
+        }
     }
 }
