@@ -182,8 +182,10 @@ namespace Tests
             using var game = new Behind();
             game.Type("Game_Main.OpenShowIncentivisedAd");
             game.Run(1f);
-            TMPro.TMP_Text button = FenleLio.UI.CanvasController.GetPanel<UI_Menu_WatchAdVideo>().watchAdButton.textLocalizer.GetComponent<TMPro.TMP_Text>();
+            FenleLio.UI.UI_Button watch = FenleLio.UI.CanvasController.GetPanel<UI_Menu_WatchAdVideo>().watchAdButton;
+            TMPro.TMP_Text button = watch.textLocalizer.GetComponent<TMPro.TMP_Text>();
             Assert.Equal("Watch", button.text);
+            Assert.True(watch.interactable);
             for (int i = 0; i < 4; i++)
             {
                 game.Type("Menu_WatchAdVideo.WatchAd");
@@ -192,6 +194,7 @@ namespace Tests
             Assert.Equal(3, Behind.Player.currentAdBoost);
             Assert.StartsWith("3,", game.Stored("AD_BOOST"));
             Assert.Equal("Full", button.text);
+            Assert.False(watch.interactable);
             Assert.Equal(3, game.Log.ToString().Split("Appodeal: show").Length - 1);
             Assert.DoesNotContain("at UI_Menu_WatchAdVideo", game.Log.ToString());
         }
