@@ -65,6 +65,25 @@ namespace Tests
             Assert.True(SoundManager.SoundMuted);
         }
 
+        // The music track of that name that is playing, if any.
+        static AudioSourceController Music(string name) => System.Linq.Enumerable.FirstOrDefault(
+            UnityEngine.Object.FindObjectsOfType<AudioSourceController>(), a => a.audioDataBasic.clipName == name && a.audioSrc.isPlaying);
+
+        [Fact]
+        public void MusicStopsOnlyByItsOwnNameAndStaysInHandAfterAnUnknownTrack()
+        {
+            using var game = new Behind();
+            Assert.Equal(0, System.Linq.Enumerable.First(SoundManager.Instance.music, m => m.clipName == "Music1").lastPlayedId);
+            SoundManager.StopMusic("CombatMusic");
+            game.Run(1f);
+            Assert.NotNull(Music("Music1"));
+            SoundManager.PlayMusic("NoSuchTrack");
+            game.Type("Game_Main.ShowSettings");
+            game.Type("Menu_Settings.ToggleMusic");
+            game.Run(1f);
+            Assert.Null(Music("Music1"));
+        }
+
         [Fact]
         public void ANewerLiveVersionAsksForAnUpdate()
         {

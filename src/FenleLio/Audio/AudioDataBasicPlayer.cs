@@ -48,7 +48,7 @@ namespace FenleLio.Audio
 			// exactly.
 			AudioDataBasic data	= listData.Get(a => a.clipName == basicName);
 
-			if(null == data)	{ Debug.LogError("Music is not loaded in this scene?!?! " + basicName);		return null; }
+			if(null == data)	{ Debug.LogError("Music is not loaded in this scene?!?! " + basicName);		return current; }
 
 			// Asking for the track that is already playing keeps it running without restarting it.
 			if(null != current && current.audioDataBasic.clipName == basicName)	{ Debug.Log("Already playing: " + basicName);		return current; }
@@ -68,7 +68,7 @@ namespace FenleLio.Audio
 				{
 					listFading.Add(current);
 					current.FadeOut(fadeDuration, true, true, c => listFading.Remove(c));
-					asc.FadeIn(fadeDuration, asc.audioData.volume);
+					asc.FadeIn(fadeDuration, 1f);
 				}
 
 				current		= asc;

@@ -70,7 +70,7 @@ namespace FenleLio.Audio {
 			this.audioDataBasic = audioDataBasic;
 
 			name = audioDataBasic.clipName;
-			audioSrc.clip = audioDataBasic.clip == null ? null : audioDataBasic.clip.GetRandom (ref audioData.lastPlayedId);
+			audioSrc.clip = audioDataBasic.clip == null ? null : audioDataBasic.clip.GetRandom (ref audioDataBasic.lastPlayedId);
 			audioSrc.outputAudioMixerGroup = audioDataBasic.mixerGroup;
 			audioSrc.volume = audioDataBasic.volume;
 			audioSrc.loop = true;

@@ -511,6 +511,7 @@ namespace FenleLio.Audio
 		}
 
 		public static void StopMusic(string musicName, float fadeDuration = 0.5f) {
+			if (currentMusic != musicName) return;
 			Instance.musicPlayer.Stop(fadeDuration);
 			currentMusic = string.Empty;
 		}
