@@ -72,10 +72,7 @@ namespace FenleLio.Management
                     {
                         initializeBeforeSetActive.Invoke(pool[i]);
                     }
-                    else
-                    {
-                        GetObjectFromPool(pool[i]);
-                    }
+                    GetObjectFromPool(pool[i]);
                     
                     poolUseTime[i] = Time.time;
                     return pool[i];
@@ -91,10 +88,7 @@ namespace FenleLio.Management
                 {
                     initializeBeforeSetActive.Invoke(newObj);
                 }
-                else
-                {
-                    GetObjectFromPool(newObj);
-                }
+                GetObjectFromPool(newObj);
                 
                 return newObj;
             }
@@ -113,6 +107,12 @@ namespace FenleLio.Management
                     }
                 }
 
+                poolUseTime[oldestIndex] = Time.time;
+                if (initializeBeforeSetActive != null)
+                {
+                    initializeBeforeSetActive.Invoke(pool[oldestIndex]);
+                }
+                GetObjectFromPool(pool[oldestIndex]);
                 return pool[oldestIndex];
             }
 
@@ -127,6 +127,7 @@ namespace FenleLio.Management
         public virtual void DeleteAllObjects()
         {
             pool.Clear();
+            poolUseTime.Clear();
         }
     }
 }
