@@ -111,7 +111,7 @@ namespace FenleLio.Loading
         
         /// <summary>
         /// Loads without any fade-in or fade-out. forceEnableUI only adds a forced fade-on before
-        /// the loading screen is shown. A passed callback is added to OnEnteredScene, so it also
+        /// the loading screen is shown, forced off with it. A passed callback is added to OnEnteredScene, so it also
         /// runs on later loads until it is removed with RemoveOnEnteredSceneCallback.
         /// </summary>
         public static void LoadSceneNow(SceneName sceneName, Action<SceneName> onEnteredScene = null, bool forceEnableUI = false)
@@ -326,6 +326,7 @@ namespace FenleLio.Loading
 
             Instance.loadingScene.gameObject.SetActive(false);
             Instance.splashScene.gameObject.SetActive(false);
+            Instance.fade.ForceOff();
 
             if (OnEnteredScene != null)
                 OnEnteredScene(CurrentScene);

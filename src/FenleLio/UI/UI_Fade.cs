@@ -43,6 +43,7 @@ namespace FenleLio.UI{
 		public virtual void ForceOn()
 		{
 			Initialize();
+            _isActive = true;
             StopAllCoroutines();
             color.a = maxFade;
 			image.color = color;
@@ -51,6 +52,7 @@ namespace FenleLio.UI{
 
         public virtual void ForceOff(){
             Initialize();
+            _isActive = false;
             StopAllCoroutines();
             color.a = 0;
             image.color = color;

@@ -51,6 +51,7 @@ namespace FenleLio.UI{
         }
 
 		public void ShowPanel( Action onShowComplete = null, bool skipAnimation = false){
+			isFading = false;
 			transform.SetParent(activeParent);
 			OnShowStarted();
 			if (!string.IsNullOrEmpty(showSoundName))
@@ -89,8 +90,10 @@ namespace FenleLio.UI{
 				animator.Play(hideAnimationName, 0, skipAnimation ? 1 : 0);
 				animator.speed = 1;
 				// The hide always waits for AnimationComplete, even when skipAnimation jumps to
-				// the end, and passes false so OnShowComplete does not run.
+				// the end, and passes false so OnShowComplete does not run. A ShowPanel meanwhile
+				// cancels it.
 				StartCoroutine(WaitForAnimation(hideAnimationName, ()=>{
+					if ( !isFading ) return;
 					transform.SetParent(inactiveParent);
 					OnHideComplete();
 					isFading = false;
