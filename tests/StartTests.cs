@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -16,6 +17,20 @@ namespace Tests
             Assert.Equal(4, log.Split("PlayFab: GetCatalogItems").Length - 1);
             Assert.Contains("Scene loaded: InGameScene", log);
             Assert.DoesNotContain("Scene loaded: GameScene", log);
+        }
+
+        [Fact]
+        public void NewPlayerStartsInTheTutorialWhereTheDeviceWritesADecimalComma()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+            try
+            {
+                using var game = Behind.NewPlayer();
+                Assert.True(Behind.Player.IsShowingTutorial);
+                Assert.Equal("InGameScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            }
+            finally { CultureInfo.CurrentCulture = culture; }
         }
     
         [Fact]

@@ -5,6 +5,7 @@
  * returns trophies that were recorded as held back by a match left unfinished, and resets the
  * stored value so they are returned only once.
  */
+using System.Globalization;
 using UnityEngine;
 using FenleLio.Loading;
 using FenleLio.UI;
@@ -28,7 +29,7 @@ namespace FenleLio.Management
             // The tutorial redirect needs three things: a build version at or above the live
             // version, no bought heroes, and zero played matches. float.Parse throws if either
             // version string is not a number.
-            if (float.Parse(GameData.CURRENT_VERSION) >= float.Parse(GameData.GetInstance().LiveVersion) && GameData.GetInstance().playerData.boughtHeroes.Count == 0)
+            if (float.Parse(GameData.CURRENT_VERSION, CultureInfo.InvariantCulture) >= float.Parse(GameData.GetInstance().LiveVersion, CultureInfo.InvariantCulture) && GameData.GetInstance().playerData.boughtHeroes.Count == 0)
             {
                 int numPlayed = PlayFabHandler.instance.balancing.progression.GetTotalPlayedMatches();
                 if (numPlayed == 0)
