@@ -73,7 +73,7 @@ public class UI_Menu_Shop : UI_PanelBase
 
 	public void Show(ShopIconType showImage, int cost, string header, string description, System.Action onAccept, System.Action onDecline, bool closeTop = true, bool isShopScene = false)
 	{
-		Show(showImage, ShopItemType.GemsToCoins, 0, cost, header, description, onAccept, onDecline, closeTop, isShopScene);
+		Show(showImage, ShopItemType.ChestSkipWait, 0, cost, header, description, onAccept, onDecline, closeTop, isShopScene);
 	}
 
 	void Show(ShopIconType showImage, ShopItemType item, int rewardGold, int costGems, string header, string description, System.Action onAccept, System.Action onDecline, bool closeTop = true, bool isShopScene = false)

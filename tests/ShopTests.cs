@@ -41,6 +41,8 @@ namespace Tests
             game.Run(2f);
             Assert.True(Behind.IsOpen("Menu_RewardOpen"));
             Assert.Equal(5000 - UI_Game_Shop._GoldChestPrice, int.Parse(game.Stored("GEMS")));
+            Assert.Contains("Sink Gems " + UI_Game_Shop._GoldChestPrice + " Game ChestSkipWait", game.Log.ToString());
+            Assert.DoesNotContain("GemsToCoins", game.Log.ToString());
             game.OpenAllRewards();
             Assert.NotEqual("", game.Stored("INVENTORY"));
             Assert.DoesNotContain("Exception", game.Log.ToString());
