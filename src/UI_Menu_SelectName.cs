@@ -97,6 +97,8 @@ public class UI_Menu_SelectName : UI_PanelBase
 		}
 
 		var isNameValid = CheckIfAcceptable(currentName);
+		if (!isNameValid)
+			return;
 
 		errorMessage.text = Localizer.GetString("Menu_SelectName_Connecting");
 		continueButton.interactable = false;
@@ -106,6 +108,7 @@ public class UI_Menu_SelectName : UI_PanelBase
 			if (result.DisplayName == GameData.GetInstance().playerData.playerName)
 			{
 				continueButton.SetText("Check");
+				continueButton.interactable = true;
 				foundNameThatWorks = false;
 				errorMessage.text = Localizer.GetString("Menu_SelectName_AlreadyTaken").ToBoldString();
 			}

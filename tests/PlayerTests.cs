@@ -49,13 +49,15 @@ namespace Tests
             game.Type("Menu_Settings.OpenChangeName");
             game.Run(0.5f);
             var select = Panel<UI_Menu_SelectName>();
-            foreach (string refused in new[] { "Rival", "Ab" })
+            foreach (string refused in new[] { "Ab", "Tester", "Rival" })
             {
                 game.Type("Menu_SelectName.SetName " + refused);
                 game.Type("Menu_SelectName.CheckName");
                 game.Run(0.5f);
-                Assert.Equal(refused == "Ab" ? "Could not connect. Please try again." : "That name is already taken.", Regex.Replace(select.errorMessage.text, "<.*?>", ""));
+                Assert.Equal(refused == "Ab" ? "" : "That name is already taken.", Regex.Replace(select.errorMessage.text, "<.*?>", ""));
+                Assert.True(select.continueButton.interactable);
             }
+            Assert.DoesNotContain("Invalid input parameters", game.Log.ToString());
             Assert.Equal("Tester", Behind.Player.playerName);
             game.Type("Menu_SelectName.SetName Newbie");
             game.Type("Menu_SelectName.CheckName");
