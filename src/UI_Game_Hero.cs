@@ -756,7 +756,7 @@ public class UI_Game_Hero : UI_PanelBase
 			float process = ((float)wons / (float)needFightsToUnlockNext);
 			foreach (var imageWeWantDarkened in imagesToDarkenWhenUnclickable)
 			{
-				imageWeWantDarkened.color = process>1f?Color.white: inactiveColor;
+				imageWeWantDarkened.color = process>=1f?Color.white: inactiveColor;
 			}
 			heroProgressionBar.rectTransform.SetWidth(Mathf.Lerp(0f, 298f, Mathf.Clamp01(process)));
 		}

@@ -80,7 +80,11 @@ namespace Tests
         public void AWonProgressionStarGrantsTheHeroChestOnce()
         {
             using var game = new Behind("HERO_PROGRESSION", "{\"heroes\":[{\"heroId\":\"JackieChan\",\"playedBattles\":4,\"wonBattles\":3}]}");
+            // the chest's image, as the scene gives it; three wins of three make it claimable, not darkened
+            var chestImage = new GameObject("chest").AddComponent<UnityEngine.UI.Image>();
+            CanvasController.GetPanel<UI_Game_Hero>().imagesToDarkenWhenUnclickable.Add(chestImage);
             game.Type("Game_BottomBar.ShowHeroes");
+            Assert.Equal(Color.white, chestImage.color);
             game.Type("Game_Hero.ClickedClaimProgressionButton");
             Assert.True(Behind.IsOpen("Menu_RewardOpen"));
             game.OpenAllRewards();
