@@ -40,6 +40,7 @@ public class UI_Menu_ChestOptions : UI_PanelBase {
     public Tutorial tutorial;
 
     private bool isLoaderOpen;
+    private Coroutine loaderTimeout;
 
     private ChestContainer _chestInformation;
     private bool _ready;
@@ -155,7 +156,7 @@ public class UI_Menu_ChestOptions : UI_PanelBase {
         StartTimer();
 
         CanvasController.OpenPanel(Panels.Menu.Loader, null, true);
-        StartCoroutine(RemoveLoaderTimeout());
+        loaderTimeout = StartCoroutine(RemoveLoaderTimeout());
 
 
         AppodealManager.ShowRewardedVideo(CouldNotShowAd, RemoveLoader, RewardedVideoFinished);
@@ -305,7 +306,7 @@ public class UI_Menu_ChestOptions : UI_PanelBase {
             return;
         }
 
-        StopCoroutine(RemoveLoaderTimeout());
+        StopCoroutine(loaderTimeout);
         isLoaderOpen = false;
         CanvasController.ClosePanel(Panels.Menu.Loader);
     }

@@ -99,6 +99,8 @@ namespace Tests
             game.Run(2f);
             Assert.Equal(started.AddMinutes(-30), DateTime.FromBinary((long)StoredSlot(game, 0)["Time"]));
             Assert.Equal(1, (int)StoredSlot(game, 0)["AdCount"]);
+            game.Run(10f);  // the loader timeout stopped when the ad ended, so no AppodealManager.CancelAd (it logs this)
+            Assert.DoesNotContain("appodeal video loaded", game.Log.ToString());
         }
 
         [Fact]
