@@ -279,6 +279,7 @@ public class UI_Menu_DailyReward : UI_PanelBase
         lastClaimed = GameManager.Instance.GetServerTime(null);
         claimedRewards++;
         claimedRewards = claimedRewards % rewards.Length;
+        animationStarted = false;
 
         CanvasController.ReturnToPreviousPanel(() =>
         {

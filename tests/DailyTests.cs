@@ -62,6 +62,21 @@ namespace Tests
             Assert.DoesNotContain("Exception", game.Log.ToString());
         }
 
+        [Fact]
+        public void TheNextRewardTurnsClaimableWhileThePanelIsOpen()
+        {
+            using var game = new Behind("DAILY_REWARD", Calendar(23, 1));
+            game.Type("Menu_DailyReward.Reward2Clicked");
+            game.Run(1f);
+            game.Type("Game_Main.ShowDailyReward");
+            game.Run(1f);
+            var panel = CanvasController.GetPanel<UI_Menu_DailyReward>();
+            Assert.False(panel.rewards[2].interactable);
+            UI_Menu_DailyReward.SetBackLastClaimed();  // the time between claims passes
+            game.Run(1f);
+            Assert.True(panel.rewards[2].interactable);
+        }
+
         // DAILY_CHALLENGE: wins so far and the completion, hours back (0 for none).
         static string Challenge(int wins, int completedHoursAgo) =>
             "{\"matchesWon\":" + wins + ",\"completedTicks\":" + (completedHoursAgo == 0 ? 0 : DateTime.UtcNow.AddHours(-completedHoursAgo).Ticks) + "}";
