@@ -156,8 +156,8 @@ public class UI_Menu_Settings : UI_PanelBase
 
 	public void UnlockAll()
 	{
-		var coinDiff = GameData.GetInstance().playerData.softCurrency - 10000;
-		var gemDiff =  GameData.GetInstance().playerData.hardCurrency - 1000;
+		var coinDiff = 10000 - GameData.GetInstance().playerData.softCurrency;
+		var gemDiff =  1000 - GameData.GetInstance().playerData.hardCurrency;
 
 		if (coinDiff > 0)
 		{
@@ -178,11 +178,11 @@ public class UI_Menu_Settings : UI_PanelBase
 		var trophyDiff = 10000 - GameData.GetInstance().playerData.trophies;
 		if (trophyDiff > 0)
 		{
-			GameAnalyticsManager.TrophiesAcquired(trophyDiff, "ResetDevice");
+			GameAnalyticsManager.TrophiesAcquired(trophyDiff, "UnlockAll");
 		}
 		else
 		{
-			GameAnalyticsManager.TrophiesSpent(trophyDiff, "ResetDevice");
+			GameAnalyticsManager.TrophiesSpent(trophyDiff, "UnlockAll");
 		}
 
 		GameData.GetInstance().playerData.hardCurrency = 1000;

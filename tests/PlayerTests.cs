@@ -127,6 +127,19 @@ namespace Tests
         }
 
         [Fact]
+        public void UnlockAllReportsWhatItGives()
+        {
+            using var game = new Behind("GOLD", "100", "GEMS", "5");
+            int trophies = Behind.Player.trophies;
+            game.Type("Game_Main.ShowSettings");
+            game.Type("Menu_Settings.UnlockAll");
+            string log = game.Log.ToString();
+            Assert.Contains("resource Source Coins 9900 Game UnlockAll", log);
+            Assert.Contains("resource Source Gems 995 Game UnlockAll", log);
+            Assert.Contains("resource Source Trophies " + (10000 - trophies) + " Game UnlockAll", log);
+        }
+
+        [Fact]
         public void XpGivesTheLevelAndTrophiesTheArena()
         {
             using var game = new Behind();
