@@ -49,7 +49,7 @@ public class UI_Menu_StartingHero : UI_PanelBase
 			characterImages[tileId].sprite = arena.unlocksHeroes[tileId].icon;
 		}
 
-		HeroClicked(UnityEngine.Random.Range(0, 2));
+		HeroClicked(UnityEngine.Random.Range(0, 3));
 	}
 	public override void OnShowComplete()
 	{
@@ -80,7 +80,9 @@ public class UI_Menu_StartingHero : UI_PanelBase
 
 	public void ConfirmSkipClicked()
 	{
-		GameData.GetInstance().AddBoughtHero(GameData.GetInstance().allArenas[0].unlocksHeroes.GetRandom());
+		selectedChampion = UnityEngine.Random.Range(0, GameData.GetInstance().allArenas[0].unlocksHeroes.Count);
+		GameData.GetInstance().AddBoughtHero(GameData.GetInstance().allArenas[0].unlocksHeroes[selectedChampion]);
+		GameData.GetInstance().playerData.SetSelected(GameData.GetInstance().allArenas[0].unlocksHeroes[selectedChampion]);
 		ClickedClose();
 	}
 

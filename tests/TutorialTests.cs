@@ -10,6 +10,25 @@ namespace Tests
         static RectTransform Target(int step) => BottomBar.ourInstance.mainTutorial.infos[step].shaderInfos[0].tutorialImg.target;
 
         [Fact]
+        public void TheStartingHeroIsPreselectedAmongAllThreeAndSkippingSelectsTheOneGranted()
+        {
+            using var game = new Behind("OWNED_HEROES", "");
+            var panel = FenleLio.UI.CanvasController.GetPanel<UI_Menu_StartingHero>();
+            var preselected = new System.Collections.Generic.HashSet<int>();
+            for (int i = 0; i < 40; i++)  // 40 openings leave one of three heroes unpreselected about once in four million
+            {
+                FenleLio.UI.CanvasController.OpenPanel(FenleLio.UI.Panels.Menu.StartingHero);
+                preselected.Add(panel.characterOutline.FindIndex(o => o.activeSelf));
+                game.Type("Menu_StartingHero.ConfirmSkipClicked");
+                game.Run(0.5f);
+                string reported = System.Text.RegularExpressions.Regex.Matches(game.Log.ToString(), @"InitialSelected:(\w+)").Last().Groups[1].Value;
+                Assert.Equal(reported, game.Stored("SELECTED_HERO"));
+                Assert.Contains(reported, game.Stored("OWNED_HEROES"));
+            }
+            Assert.Equal(3, preselected.Count);
+        }
+
+        [Fact]
         public void NewPlayerGoesThroughTheWholeTutorialToItsRewardPaidOnce()
         {
             using var game = Behind.NewPlayer();
