@@ -58,13 +58,15 @@ namespace Tests
             game.Type("Menu_Settings.OpenChangeName");
             game.Run(0.5f);
             var select = Panel<UI_Menu_SelectName>();
-            foreach (string refused in new[] { "Rival", "Ab" })
+            foreach (string refused in new[] { "Ab", "Tester", "Rival" })
             {
                 game.Type("Menu_SelectName.SetName " + refused);
                 game.Type("Menu_SelectName.CheckName");
                 game.Run(0.5f);
-                Assert.Equal(refused == "Ab" ? "Could not connect. Please try again." : "That name is already taken.", Regex.Replace(select.errorMessage.text, "<.*?>", ""));
+                Assert.Equal(refused == "Ab" ? "" : "That name is already taken.", Regex.Replace(select.errorMessage.text, "<.*?>", ""));
+                Assert.True(select.continueButton.interactable);
             }
+            Assert.DoesNotContain("Invalid input parameters", game.Log.ToString());
             Assert.Equal("Tester", Behind.Player.playerName);
             game.Type("Menu_SelectName.SetName Newbie");
             game.Type("Menu_SelectName.CheckName");
@@ -131,6 +133,19 @@ namespace Tests
             game.Run(5f);
             Assert.True(Behind.Player.IsShowingTutorial);
             Assert.True(Behind.IsOpen("InGame_Main"));
+        }
+
+        [Fact]
+        public void UnlockAllReportsWhatItGives()
+        {
+            using var game = new Behind("GOLD", "100", "GEMS", "5");
+            int trophies = Behind.Player.trophies;
+            game.Type("Game_Main.ShowSettings");
+            game.Type("Menu_Settings.UnlockAll");
+            string log = game.Log.ToString();
+            Assert.Contains("resource Source Coins 9900 Game UnlockAll", log);
+            Assert.Contains("resource Source Gems 995 Game UnlockAll", log);
+            Assert.Contains("resource Source Trophies " + (10000 - trophies) + " Game UnlockAll", log);
         }
 
         [Fact]
