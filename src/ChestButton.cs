@@ -95,7 +95,7 @@ public class ChestButton : MonoBehaviour
         }
         else if (_information.IsCountingDown)
             CanvasController.OpenPanel(Panels.Menu.ChestOptions, new UI_Menu_ChestOptions.PanelSetup(_information, Index));
-        else if (ChestManager.Instance.Chests.Any(c => c.ReadyToOpenTime > DateTime.MinValue))
+        else if (ChestManager.Instance.Chests.Any(c => c != null && c.ReadyToOpenTime > DateTime.MinValue))
             UI_Alert_Generic.Open(UI_Alert_Generic.Alert1Button.OnlyActiveChestCanBeOpened);
         else
             CanvasController.OpenPanel(Panels.Menu.ChestOptions, new UI_Menu_ChestOptions.PanelSetup(_information, Index));

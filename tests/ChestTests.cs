@@ -193,10 +193,14 @@ namespace Tests
         }
 
         [Fact]
-        public void UnstoredSlotsStayEmptyOnTheGameScreen()
+        public void UnstoredSlotsStayEmptyAndAWonChestBesideThemOpensItsOptions()
         {
             using var game = new Behind("CHESTS", "");
             game.Run(1f);
+            GameEventsManager.GameOver(true);
+            game.Run(1f);
+            game.Type("ChestButton#1.ClickedChest");
+            Assert.True(Behind.IsOpen("Menu_ChestOptions"));
             Assert.DoesNotContain("Exception", game.Log.ToString());
         }
 
