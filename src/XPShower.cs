@@ -18,17 +18,17 @@ public class XPShower : MonoBehaviour
 
 	private void OnEnable()
 	{
-		int lastLevelXP =
-			Mathf.Min(GameData.GetInstance().playerData.level, PlayFabHandler.instance.balancing.cumulativeXpNeeded.Count - 1) - 1 < 0 ?
-				0 :
-				PlayFabHandler.instance.balancing.cumulativeXpNeeded[Mathf.Min(GameData.GetInstance().playerData.level, PlayFabHandler.instance.balancing.cumulativeXpNeeded.Count - 1) - 1];
-
 		int levelToDisplayIndex =
 			GameData.GetInstance().playerData.level < 0 ?
 				0 :
 				GameData.GetInstance().playerData.level >= PlayFabHandler.instance.balancing.cumulativeXpNeeded.Count ?
 					PlayFabHandler.instance.balancing.cumulativeXpNeeded.Count - 1 :
 					GameData.GetInstance().playerData.level;
+
+		int lastLevelXP =
+			levelToDisplayIndex - 1 < 0 ?
+				0 :
+				PlayFabHandler.instance.balancing.cumulativeXpNeeded[levelToDisplayIndex - 1];
 
 		int levelToDisplayXP =
 			PlayFabHandler.instance.balancing.cumulativeXpNeeded.Count == 0 ?
@@ -57,17 +57,17 @@ public class XPShower : MonoBehaviour
 			return;
 		}
 
-		int lastLevelXP =
-			Mathf.Min(GameData.GetInstance().playerData.level, PlayFabHandler.instance.balancing.cumulativeXpNeeded.Count - 1) - 1 < 0 ?
-				0 :
-				PlayFabHandler.instance.balancing.cumulativeXpNeeded[Mathf.Min(GameData.GetInstance().playerData.level, PlayFabHandler.instance.balancing.cumulativeXpNeeded.Count - 1) - 1];
-
 		int levelToDisplayIndex =
 			GameData.GetInstance().playerData.level < 0 ?
 				0 :
 				GameData.GetInstance().playerData.level >= PlayFabHandler.instance.balancing.cumulativeXpNeeded.Count ?
 					PlayFabHandler.instance.balancing.cumulativeXpNeeded.Count - 1 :
 					GameData.GetInstance().playerData.level;
+
+		int lastLevelXP =
+			levelToDisplayIndex - 1 < 0 ?
+				0 :
+				PlayFabHandler.instance.balancing.cumulativeXpNeeded[levelToDisplayIndex - 1];
 				
 
 		int levelToDisplayXP =
