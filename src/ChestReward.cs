@@ -19,27 +19,27 @@ public class ChestReward : ScriptableObject
 
 	public List<BaseReward> GetRewards(int chestGameStage)
 	{
-		List<BaseReward> list = new List<BaseReward>();
-		var arg = Gold.FirstOrDefault((RewardValue reward) => reward.GameStage == chestGameStage);
-		var arg2 = Gems.FirstOrDefault((RewardValue reward) => reward.GameStage == chestGameStage);
-		var arg3 = CommonItem.FirstOrDefault((RewardValue reward) => reward.GameStage == chestGameStage);
-		var arg4 = UncommonItem.FirstOrDefault((RewardValue reward) => reward.GameStage == chestGameStage);
-		var arg5 = RareItem.FirstOrDefault((RewardValue reward) => reward.GameStage == chestGameStage);
+		List<BaseReward> rewards = new List<BaseReward>();
+		var goldValue = Gold.FirstOrDefault((RewardValue reward) => reward.GameStage == chestGameStage);
+		var gemsValue = Gems.FirstOrDefault((RewardValue reward) => reward.GameStage == chestGameStage);
+		var commonItemValue = CommonItem.FirstOrDefault((RewardValue reward) => reward.GameStage == chestGameStage);
+		var uncommonItemValue = UncommonItem.FirstOrDefault((RewardValue reward) => reward.GameStage == chestGameStage);
+		var rareItemValue = RareItem.FirstOrDefault((RewardValue reward) => reward.GameStage == chestGameStage);
 		Dictionary<RewardType, RewardValue> dictionary = new Dictionary<RewardType, RewardValue>
 		{
-			{ RewardType.Gold, arg },
-			{ RewardType.Gem, arg2 },
-			{ RewardType.CommonItem, arg3 },
-			{ RewardType.UncommonItem, arg4 },
-			{ RewardType.RareItem, arg5 }
+			{ RewardType.Gold, goldValue },
+			{ RewardType.Gem, gemsValue },
+			{ RewardType.CommonItem, commonItemValue },
+			{ RewardType.UncommonItem, uncommonItemValue },
+			{ RewardType.RareItem, rareItemValue }
 		};
 		foreach (KeyValuePair<RewardType, RewardValue> item in dictionary)
 		{
 			if (item.Value != null)
 			{
-				list.AddRange(item.Value.CalculateReward(item.Key));
+				rewards.AddRange(item.Value.CalculateReward(item.Key));
 			}
 		}
-		return list;
+		return rewards;
 	}
 }
