@@ -26,33 +26,33 @@ public class RewardValue
 			return new List<BaseReward>(0);
 		}
 		Random random = new Random();
-		double num = random.NextDouble();
-		if (DropChance < num)
+		double roll = random.NextDouble();
+		if (DropChance < roll)
 		{
 			return new List<BaseReward>(0);
 		}
 		TypeVariants = Mathf.Max(1, TypeVariants);
 		MaxValue = Mathf.Max(MinValue, MaxValue);
-		List<BaseReward> list = new List<BaseReward>();
-		int max = random.Next(MinValue, MaxValue + 1);
-		if (max == 0)
+		List<BaseReward> rewards = new List<BaseReward>();
+		int totalAmount = random.Next(MinValue, MaxValue + 1);
+		if (totalAmount == 0)
 		{
-			return list;
+			return rewards;
 		}
-		int[] slots = GetSlots(TypeVariants, max);
-		List<ItemTemplate> list2 = new List<ItemTemplate>();
+		int[] slots = GetSlots(TypeVariants, totalAmount);
+		List<ItemTemplate> pickedItems = new List<ItemTemplate>();
 		for (int i = 0; i < TypeVariants; i++)
 		{
-			BaseReward rewardType = GetRewardType(type);
-			rewardType.Amount = ((slots.Length <= i || slots[i] == 0) ? 1 : slots[i]);
-			if ((type == RewardType.CommonItem || type == RewardType.UncommonItem || type == RewardType.RareItem) && rewardType is ItemReward itemReward)
+			BaseReward reward = GetRewardType(type);
+			reward.Amount = ((slots.Length <= i || slots[i] == 0) ? 1 : slots[i]);
+			if ((type == RewardType.CommonItem || type == RewardType.UncommonItem || type == RewardType.RareItem) && reward is ItemReward itemReward)
 			{
-				ItemTemplate itemTemplate = (itemReward.Item = RandomItem(type, list2));
-				list2.Add(itemTemplate);
+				ItemTemplate itemTemplate = (itemReward.Item = RandomItem(type, pickedItems));
+				pickedItems.Add(itemTemplate);
 			}
-			list.Add(rewardType);
+			rewards.Add(reward);
 		}
-		return list;
+		return rewards;
 	}
 
 	private static int[] GetSlots(int slots, int max)
@@ -87,7 +87,7 @@ public class RewardValue
 	{
 		List<ItemTemplate> allItems = GameData.GetInstance().allItems;
 		ItemTemplate.ItemDropRate itemRarity = ((type == RewardType.CommonItem) ? ItemTemplate.ItemDropRate.Common : ((type == RewardType.UncommonItem) ? ItemTemplate.ItemDropRate.Rare : ItemTemplate.ItemDropRate.Legendary));
-		List<ItemTemplate> list = allItems.Where((ItemTemplate item) => item.DropRate == itemRarity).Except(excludeList).ToList();
-		return list.RandomItem();
+		List<ItemTemplate> candidates = allItems.Where((ItemTemplate item) => item.DropRate == itemRarity).Except(excludeList).ToList();
+		return candidates.RandomItem();
 	}
 }
