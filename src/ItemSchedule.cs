@@ -97,14 +97,14 @@ public class ItemSchedule
 
 	private static List<ItemTemplate> GetShuffledItemsList(ItemTemplate.ItemType itemType)
 	{
-		List<ItemTemplate> list = new List<ItemTemplate>();
-		List<ItemTemplate> list2 = GameData.GetInstance().GetItemsOfType(itemType).FindAll((ItemTemplate a) => a.DropRate == ItemTemplate.ItemDropRate.Common);
-		List<ItemTemplate> list3 = GameData.GetInstance().GetItemsOfType(itemType).FindAll((ItemTemplate a) => a.DropRate == ItemTemplate.ItemDropRate.Rare);
-		List<ItemTemplate> list4 = GameData.GetInstance().GetItemsOfType(itemType).FindAll((ItemTemplate a) => a.DropRate == ItemTemplate.ItemDropRate.Legendary);
-		list.AddRange(list2);
-		list.AddRange(list3);
-		list.AddRange(list4);
-		list.Shuffle();
-		return list;
+		List<ItemTemplate> items = new List<ItemTemplate>();
+		List<ItemTemplate> commonItems = GameData.GetInstance().GetItemsOfType(itemType).FindAll((ItemTemplate a) => a.DropRate == ItemTemplate.ItemDropRate.Common);
+		List<ItemTemplate> rareItems = GameData.GetInstance().GetItemsOfType(itemType).FindAll((ItemTemplate a) => a.DropRate == ItemTemplate.ItemDropRate.Rare);
+		List<ItemTemplate> legendaryItems = GameData.GetInstance().GetItemsOfType(itemType).FindAll((ItemTemplate a) => a.DropRate == ItemTemplate.ItemDropRate.Legendary);
+		items.AddRange(commonItems);
+		items.AddRange(rareItems);
+		items.AddRange(legendaryItems);
+		items.Shuffle();
+		return items;
 	}
 }
