@@ -90,7 +90,7 @@ public class PseudoRandom
         // This is the elapsed fraction of three days, and Mathf.Lerp clamps it to 0..1. After 1.5
         // days, 0.9999 moves to about 0.5; after three days or more it reaches 0, which the setter
         // raises to 0.0001. Each call starts from the already lowered stored value.
-        var objectChain = (now - lastChestDate).TotalMinutes / TimeSpan.FromDays(3).TotalMinutes;
-        DistributionStrictness = Mathf.Lerp((float) DistributionStrictness, 0, (float) objectChain);
+        var elapsedFraction = (now - lastChestDate).TotalMinutes / TimeSpan.FromDays(3).TotalMinutes;
+        DistributionStrictness = Mathf.Lerp((float) DistributionStrictness, 0, (float) elapsedFraction);
     }
 }
