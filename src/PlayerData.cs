@@ -190,8 +190,8 @@ public class PlayerData {
 				return _hasLikedFB == 1;
 			}
 
-			string hmm = PlayFabHandler.instance.GetDataFor(PlayFabHandler.UserDataEnum.HAS_LIKED_FACEBOOK);
-			if (!int.TryParse(hmm, out _hasLikedFB)){
+			string hasLikedString = PlayFabHandler.instance.GetDataFor(PlayFabHandler.UserDataEnum.HAS_LIKED_FACEBOOK);
+			if (!int.TryParse(hasLikedString, out _hasLikedFB)){
 				_hasLikedFB = 1;
 				return true;
 			}
@@ -355,9 +355,9 @@ public class PlayerData {
 
     public BackendBalancing.DailyChallenge dailyChallenge {
         get {
-            string dir = PlayFabHandler.instance.GetDataFor(PlayFabHandler.UserDataEnum.DAILY_CHALLENGE);
-            if (!string.IsNullOrEmpty(dir)) {
-                return JsonUtility.FromJson<BackendBalancing.DailyChallenge>(dir);
+            string json = PlayFabHandler.instance.GetDataFor(PlayFabHandler.UserDataEnum.DAILY_CHALLENGE);
+            if (!string.IsNullOrEmpty(json)) {
+                return JsonUtility.FromJson<BackendBalancing.DailyChallenge>(json);
             }
             return default(BackendBalancing.DailyChallenge);
         } set {
@@ -367,9 +367,9 @@ public class PlayerData {
 
     public ItemSchedule itemSchedule {
         get {
-            string dir = PlayFabHandler.instance.GetDataFor(PlayFabHandler.UserDataEnum.ITEM_SCHEDULE);
-            if (!string.IsNullOrEmpty(dir)) {
-                return JsonUtility.FromJson<ItemSchedule>(dir);
+            string json = PlayFabHandler.instance.GetDataFor(PlayFabHandler.UserDataEnum.ITEM_SCHEDULE);
+            if (!string.IsNullOrEmpty(json)) {
+                return JsonUtility.FromJson<ItemSchedule>(json);
             }
             return ItemSchedule.GetScheduleForItemsInShop();
         } set {
@@ -388,14 +388,14 @@ public class PlayerData {
         }
     }
     public void LoadChests(string chestInfo, string freeChestBinarytime) {
-        var cMan = SingletonCreate<ChestManager>.Instance;
+        var chestManager = SingletonCreate<ChestManager>.Instance;
         
         long freeTime;
         if (long.TryParse(freeChestBinarytime, out freeTime)) {
-            cMan.FreeChest.ReadyToOpenTime = DateTime.FromBinary(freeTime);
+            chestManager.FreeChest.ReadyToOpenTime = DateTime.FromBinary(freeTime);
         }
 
-        cMan.Chests = new ChestContainer[4];
+        chestManager.Chests = new ChestContainer[4];
         if (!string.IsNullOrEmpty(chestInfo)) {
             try {
                 var container = Newtonsoft.Json.JsonConvert.DeserializeObject<ChestContainerList>(chestInfo);
@@ -413,11 +413,11 @@ public class PlayerData {
         var chestStrings = chestInfo.Split(',');
         var chestList = new List<ChestContainer>();
         for (int i = 0; i < chestStrings.Length; i += 3) {
-            int aktivKest;
-            if (!int.TryParse(chestStrings[i], out aktivKest)) {
-                aktivKest = -1;
+            int oldChestType;
+            if (!int.TryParse(chestStrings[i], out oldChestType)) {
+                oldChestType = -1;
             }
-            if (aktivKest != -1) {
+            if (oldChestType != -1) {
                 int lvl;
                 if (!int.TryParse(chestStrings[i + 1], out lvl)) {
                     lvl = -1;
@@ -426,7 +426,7 @@ public class PlayerData {
                 if (!long.TryParse(chestStrings[i + 2], out time)) {
                     time = -1;
                 }
-                chestList.Add(new ChestContainer() { ChestType = ConvertOldType(aktivKest), ChestLevel = lvl, ReadyToOpenTime = DateTime.FromBinary(time), IsNew = false });
+                chestList.Add(new ChestContainer() { ChestType = ConvertOldType(oldChestType), ChestLevel = lvl, ReadyToOpenTime = DateTime.FromBinary(time), IsNew = false });
             }
         }
         SwipeUtilities.Chests.FillChestArray(out SingletonCreate<ChestManager>.Instance.Chests, chestList, 4);
