@@ -634,7 +634,6 @@ public class PlayerData {
 		return false;
 	}
 
-    private static Predicate<Hero> lp;
 	public void AddHero(Hero hero) {
         if (_boughtHeroes == null) {
             _boughtHeroes = new List<Hero>();
