@@ -229,8 +229,8 @@ public class PlayFabHandler : MonoBehaviour
             GetAccountInfo();
         }
 
-        GetTitleDataRequest request1 = new GetTitleDataRequest();
-        PlayFabClientAPI.GetTitleData(request1, resultVal =>
+        GetTitleDataRequest titleDataRequest = new GetTitleDataRequest();
+        PlayFabClientAPI.GetTitleData(titleDataRequest, resultVal =>
         {
             balancing.Load(resultVal.Data);
         }, error =>
@@ -488,10 +488,10 @@ public class PlayFabHandler : MonoBehaviour
                 GameData.GetInstance().playerData.LoadChests(UserData[UserDataEnum.CHESTS], UserData[UserDataEnum.FREE_CHEST]);
                 if (UserData.ContainsKey(UserDataEnum.CHESTCOUNTS))
                 {
-                    var ints = JsonConvert.DeserializeObject<Dictionary<ChestType, int>>(UserData[UserDataEnum.CHESTCOUNTS]);
-                    if (ints != null)
+                    var chestCounts = JsonConvert.DeserializeObject<Dictionary<ChestType, int>>(UserData[UserDataEnum.CHESTCOUNTS]);
+                    if (chestCounts != null)
                     {
-                        PseudoRandom.ChestRewardCount = ints;
+                        PseudoRandom.ChestRewardCount = chestCounts;
                     }
                 }
 
@@ -640,18 +640,17 @@ public class PlayFabHandler : MonoBehaviour
 
     private void SetDataFor(UpdateUserDataRequest request, bool forceSend = false, bool isOldData = false)
     {
-        var list = Enum.GetValues(typeof(UserDataEnum)).Cast<UserDataEnum>().ToList();
-        foreach (var pairs in request.Data)
+        var userDataTypes = Enum.GetValues(typeof(UserDataEnum)).Cast<UserDataEnum>().ToList();
+        foreach (var pair in request.Data)
         {
-            var pairsPair = pairs;
-            if (list.Contains(k => k.ToString() == pairsPair.Key))
+            if (userDataTypes.Contains(k => k.ToString() == pair.Key))
             {
-                var userData = list.FirstOrDefault(k => k.ToString() == pairsPair.Key);
+                var userData = userDataTypes.FirstOrDefault(k => k.ToString() == pair.Key);
                 if (isOldData && _playfabRequests.ContainsKey(userData))
                 {
                     continue;
                 }
-                SetDataFor(userData, pairs.Value, false, forceSend);
+                SetDataFor(userData, pair.Value, false, forceSend);
             }
         }
         SaveUserDataToFile();
