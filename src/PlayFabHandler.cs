@@ -613,8 +613,7 @@ public class PlayFabHandler : MonoBehaviour
     /// </summary>
     public void SaveInventory()
     {
-        var tempString = MergeInventory();
-        SetDataFor(UserDataEnum.INVENTORY, tempString, true);
+        SetDataFor(UserDataEnum.INVENTORY, MergeInventory(), true);
     }
 
     public void SetDataFor(UserDataEnum dataType, string value, bool saveToFile = true, bool forceSend = false)
