@@ -97,19 +97,19 @@ public class NetworkConnection : MonoBehaviour
 	[PunRPC]
 	public void SendAddToTimeLineRPC(int aFrame, int aEventType, string aOwner, bool wasPerfect)
 	{
-		FrameEvent temp = new FrameEvent();
-		temp.AnimationEvent = (AnimationEventEnum)aEventType;
-		temp.PlayerOwner = aOwner;
-		temp.wasPerfect = wasPerfect;
+		FrameEvent frameEvent = new FrameEvent();
+		frameEvent.AnimationEvent = (AnimationEventEnum)aEventType;
+		frameEvent.PlayerOwner = aOwner;
+		frameEvent.wasPerfect = wasPerfect;
 		if (aEventType == 0)
 			aFrame = TimeLine.instance.Frames[1].FrameNr;
-		TimeLine.instance.AddEvent(aFrame, temp);
+		TimeLine.instance.AddEvent(aFrame, frameEvent);
 	}
 
-	public void SendValidateEvent(int aFram, int aEventType, string aOwner)
+	public void SendValidateEvent(int aFrame, int aEventType, string aOwner)
 	{
 		if (!GameData.GetInstance().Singleplayer)
-			pv.RPC("SendValidateEventRPC", PhotonTargets.Others, aFram, aEventType, aOwner);
+			pv.RPC("SendValidateEventRPC", PhotonTargets.Others, aFrame, aEventType, aOwner);
 	}
 
 	[PunRPC]
