@@ -68,11 +68,11 @@ public class AppodealManager : FenleLio.Singletons.SingletonCreate<AppodealManag
     public static bool CancelAd()
     {
         Debug.LogError("appodeal video loaded");
-        bool val = Instance._requestedAd;
+        bool wasRequested = Instance._requestedAd;
         Instance._requestedAd = false;
-        if (val)
+        if (wasRequested)
             Instance._isWatchingAd = false;
-        return val;
+        return wasRequested;
     }
 
     public void onRewardedVideoLoaded()
