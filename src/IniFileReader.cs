@@ -20,14 +20,14 @@ public class IniFileReader
     {
         string path = Application.dataPath;
 
-        string[] strings = path.Split('/');
+        string[] folders = path.Split('/');
 
         path = string.Empty;
         // Drops the last path segment, e.g. /Game/Game_Data splits into "", Game, Game_Data and
         // becomes /Game/.
-        for(int i=0;i<strings.Length - 1; i++)
+        for(int i=0;i<folders.Length - 1; i++)
         {
-            path += strings[i] + "/";
+            path += folders[i] + "/";
         }
 
         return path;
@@ -72,20 +72,20 @@ public class IniFileReader
 
         hasRead = true;
 
-        string tempPath = GetPath() + "/Init.ini";
+        string iniPath = GetPath() + "/Init.ini";
 
         ids.Clear();
         values.Clear();
 
-        if (!File.Exists(tempPath))
+        if (!File.Exists(iniPath))
         {
             // A missing file is created empty, so every lookup then falls back to its default.
-            File.Create(tempPath).Close();
+            File.Create(iniPath).Close();
             Thread.Sleep(10);
             return;
         }
 
-        ids.AddRange(File.ReadAllLines(tempPath));
+        ids.AddRange(File.ReadAllLines(iniPath));
 
         for (int i = 0; i < ids.Count; i++)
         {
