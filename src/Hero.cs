@@ -110,12 +110,12 @@ public class Hero : MonoBehaviour
         public List<ItemTemplate> GetUsedItems()
         {
                 // Collects each placed model's template in list order.
-                List<ItemTemplate> list = new List<ItemTemplate>();
+                List<ItemTemplate> usedItems = new List<ItemTemplate>();
                 for (int i = 0; i < items.Count; i++)
                 {
-                        list.Add(items[i].template);
+                        usedItems.Add(items[i].template);
                 }
-                return list;
+                return usedItems;
         }
          
         public void RemoveHair(bool removeIt = true)
