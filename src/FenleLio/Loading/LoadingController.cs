@@ -191,7 +191,7 @@ namespace FenleLio.Loading
             CanvasController.Instance.OnLoadedScene(sn);
             SoundManager.Instance.OnLoadedScene(sn);
             
-            if (sn != SceneName.LoadingScene && (int)sn != 0)
+            if (sn != SceneName.LoadingScene && sn != SceneName.Preloader)
             {
                 if (OnLoadedScene != null)
                     OnLoadedScene(sn);
@@ -222,7 +222,7 @@ namespace FenleLio.Loading
             if (isInit)
                 return;
 
-            lastScene = new PersistentData<int>("LoadingController:LastSceneOpen", 2);
+            lastScene = new PersistentData<int>("LoadingController:LastSceneOpen", (int)SceneName.MenuScene);
             overrideScene = new PersistentData<int>("LoadingController:OverrideSceneOpen", -1);
 
             isInit = true;
@@ -238,7 +238,7 @@ namespace FenleLio.Loading
         /// </summary>
         public void Startup()
         {
-            if (OverrideScene == 6)
+            if (OverrideScene == (int)SceneName.Tutorial)
                 StartupScene((SceneName)OverrideScene);
             else
                 StartupScene(SceneName.GameScene);
@@ -253,7 +253,7 @@ namespace FenleLio.Loading
             SceneName sceneName = (SceneName)sceneIdx;
             // Same redirect as the other loaders. For example, with an override of 4 and a target
             // of X, LastSceneOpen becomes X, scene 4 loads, and the override returns to -1.
-            if (sceneName != SceneName.GameScene && sceneName != SceneName.LoadingScene && (int)sceneName != 0)
+            if (sceneName != SceneName.GameScene && sceneName != SceneName.LoadingScene && sceneName != SceneName.Preloader)
             {
                 LastSceneOpen = sceneName;
             
@@ -297,7 +297,7 @@ namespace FenleLio.Loading
             SceneName sceneName = (SceneName)sceneIdx;
             // Scenes other than GameScene, LoadingScene and index 0 are recorded as the last scene
             // opened and may be replaced by a one-time override.
-            if (sceneName != SceneName.GameScene && sceneName != SceneName.LoadingScene && (int)sceneName != 0)
+            if (sceneName != SceneName.GameScene && sceneName != SceneName.LoadingScene && sceneName != SceneName.Preloader)
             {
                 LastSceneOpen = sceneName;
             
@@ -312,7 +312,7 @@ namespace FenleLio.Loading
 
             // Both calls use the default single mode, so the target scene replaces build index 1.
             // SceneManager applies each load at the end of the frame rather than immediately.
-            SceneManager.LoadScene(1);
+            SceneManager.LoadScene((int)SceneName.LoadingScene);
             SceneManager.LoadScene((int)sceneName);
             // There is no progress to track for a synchronous load, so the slider jumps straight
             // to full.
@@ -337,7 +337,7 @@ namespace FenleLio.Loading
             Instance.loadSlider.gameObject.SetActive(true);
 
             SceneName sceneName = (SceneName)sceneIdx;
-            if (sceneName != SceneName.GameScene && sceneName != SceneName.LoadingScene && (int)sceneName != 0)
+            if (sceneName != SceneName.GameScene && sceneName != SceneName.LoadingScene && sceneName != SceneName.Preloader)
             {
                 LastSceneOpen = sceneName;
 
@@ -352,7 +352,7 @@ namespace FenleLio.Loading
 
             // Build index 1 is fully loaded before the target is requested, so the two loads
             // happen one after the other.
-            AsyncOperation asynLoadGameScene = SceneManager.LoadSceneAsync(1);
+            AsyncOperation asynLoadGameScene = SceneManager.LoadSceneAsync((int)SceneName.LoadingScene);
 
             while (!asynLoadGameScene.isDone)
             {

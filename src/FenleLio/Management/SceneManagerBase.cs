@@ -58,7 +58,7 @@ namespace FenleLio.Management
                 // When the active scene is already the preloader, no reload is started here.
                 if (activeScene != SceneName.Preloader)
                 {
-                    SceneManager.LoadScene(0);
+                    SceneManager.LoadScene((int)SceneName.Preloader);
                 }
 
             }
