@@ -49,12 +49,12 @@ namespace FenleLio.Management
             GameAnalyticsSDK.GameAnalytics.SettingsGA.InfoLogBuild = false;
             GameAnalyticsSDK.GameAnalytics.SettingsGA.VerboseLogBuild = false;
 
-            string s = PlayFabHandler.instance.GetDataFor(PlayFabHandler.UserDataEnum.IS_INGAME);
-            if (!string.IsNullOrEmpty(s))
+            string heldBackTrophies = PlayFabHandler.instance.GetDataFor(PlayFabHandler.UserDataEnum.IS_INGAME);
+            if (!string.IsNullOrEmpty(heldBackTrophies))
             {
                 // The stored value is the number of trophies held back, so "25" adds 25 back to
                 // the player's trophies; a non-numeric value makes int.Parse throw.
-                int trophies =(int)(int.Parse(s));
+                int trophies = int.Parse(heldBackTrophies);
                 if (trophies != 0)
                 {
                     GameData.GetInstance().playerData.trophies += trophies;
