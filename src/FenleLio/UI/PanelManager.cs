@@ -48,18 +48,18 @@ namespace FenleLio.UI
         {
             List<PanelTypeData> ptdList = new List<PanelTypeData>();
             EnumExtension.Foreach<PanelType>((pt) => {
-                bool isNew = false;
+                bool isListed = false;
                 for(int i=0; i<panelLayers.Count; i++)
                 {
                     if(panelLayers[i].panelType == pt)
                     {
                         ptdList.Add(panelLayers[i]);
                         panelLayers.RemoveAt(i);
-                        isNew = true;
+                        isListed = true;
                         break;
                     }
                 }
-                if (!isNew)
+                if (!isListed)
                 {
                     ptdList.Add(new PanelTypeData(pt, false, false, false));
                 }
