@@ -361,17 +361,17 @@ namespace FenleLio.Timers
 
 			foreach (string item in timedAmountList)
 			{
-				timedAmounts.Add((TtimedAmount)(object)tempTimedAmount.FromString(item));
+				timedAmounts.Add((TtimedAmount)tempTimedAmount.FromString(item));
 			}
 
 			foreach (string item in persistentAmountList)
 			{
-				persistentAmounts.Add((TpersistentAmount)(object)tempPersistentAmount.FromString(item));
+				persistentAmounts.Add((TpersistentAmount)tempPersistentAmount.FromString(item));
 			}
 
 			foreach (string item in eventList)
 			{
-				events.Add((TimedEvent)(object)tempEvent.FromString(item));
+				events.Add((TimedEvent)tempEvent.FromString(item));
 			}
 		}
 
