@@ -31,9 +31,8 @@ namespace FenleLio.TextLocalization
             get
             {
                 SystemLanguage sysLang = Application.systemLanguage;
-                Language returnLang = Language.English;
 
-                return returnLang;
+                return Language.English;
             }
         }
 
