@@ -75,13 +75,13 @@ namespace FenleLio.TextLocalization
         {
             if (textType == TextType.SwipeFighters)
             {
-                SFTextLocalizedData l = Instance.sfTextData.dataArray.Get(j => j.Localizerid == id);
-                if (l != null) return GetStringFromUIText(l);
+                SFTextLocalizedData entry = Instance.sfTextData.dataArray.Get(j => j.Localizerid == id);
+                if (entry != null) return GetStringFromUIText(entry);
             }
             else if (textType == TextType.Hints)
             {
-                SFHintsInfoData l = Instance.sfHintsInfo.dataArray.Get(j => j.Localizerid == id);
-                if (l != null) return GetStringFromUIText(l);
+                SFHintsInfoData entry = Instance.sfHintsInfo.dataArray.Get(j => j.Localizerid == id);
+                if (entry != null) return GetStringFromUIText(entry);
             }
 
             Debug.LogError("Could not find localizer id: " + id);
@@ -92,14 +92,14 @@ namespace FenleLio.TextLocalization
         /// <summary>
         /// Both overloads ignore currentLanguage and read only the English column.
         /// </summary>
-        static string GetStringFromUIText(SFTextLocalizedData l) 
+        static string GetStringFromUIText(SFTextLocalizedData entry) 
 		{
-            return l.English;
+            return entry.English;
         }
 
-        static string GetStringFromUIText(SFHintsInfoData l)
+        static string GetStringFromUIText(SFHintsInfoData entry)
         {
-            return l.English;
+            return entry.English;
         }
     }
 
