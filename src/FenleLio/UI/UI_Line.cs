@@ -11,10 +11,10 @@ namespace FenleLio.UI
             rectTransform = GetComponent<RectTransform>();
             rectTransform.localPosition = start;
 
-            Vector2 n = end - start;
-            rectTransform.sizeDelta = new Vector2(rectTransform.sizeDelta.x, n.magnitude);
+            Vector2 startToEnd = end - start;
+            rectTransform.sizeDelta = new Vector2(rectTransform.sizeDelta.x, startToEnd.magnitude);
 
-            float rotationZ = 90 - (Mathf.Atan2(n.y, n.x) * Mathf.Rad2Deg);
+            float rotationZ = 90 - (Mathf.Atan2(startToEnd.y, startToEnd.x) * Mathf.Rad2Deg);
             rectTransform.rotation = Quaternion.Euler(0, 0, -rotationZ);
         }
     }
