@@ -241,13 +241,13 @@ public class BottomBar : UI_PanelBase
 
         battleIcon.DisableIcon();
 
-        int shopGlow = 0;
+        int shopNotifications = 0;
 
         // 1. Starter.
         if( !GameData.GetInstance().HasBoughtIAPPackage( IAPManager.ShopItem.SWIPE_IAP_4_StarterPack.ToString() )
             && PlayerPrefs.GetInt( "HasSeenShop", 0 ) != 1 )
         {
-            shopGlow++;
+            shopNotifications++;
         }
         
         // 2. Halloween.
@@ -255,12 +255,12 @@ public class BottomBar : UI_PanelBase
             && UI_Game_Shop.IsHalloween() 
             && PlayerPrefs.GetInt( "HasSeenHalloweenDeal", 0 ) != 1)
         {
-            shopGlow++;
+            shopNotifications++;
         }
 
-        if( shopGlow > 0 )
+        if( shopNotifications > 0 )
         {
-            shopIcon.EnableIcon( "" + shopGlow );
+            shopIcon.EnableIcon( "" + shopNotifications );
         }
         else
         {
