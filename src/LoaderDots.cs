@@ -11,9 +11,9 @@ public class LoaderDots : MonoBehaviour
 
 	void Awake ()
 	{
-		string beine = Localizer.GetString("Splash_Connecting", FenleLio.TextLocalization.TextType.SwipeFighters);
+		string connectingWord = Localizer.GetString("Splash_Connecting", FenleLio.TextLocalization.TextType.SwipeFighters);
 		connectingText = GetComponent<TextMeshProUGUI>();
-		connectingText.text = "<b>" + beine + "...</b>";
+		connectingText.text = "<b>" + connectingWord + "...</b>";
 	}
 	
 	// Update is called once per frame
@@ -27,14 +27,14 @@ public class LoaderDots : MonoBehaviour
 
 		updateTextIn -= Time.deltaTime;
 		if (updateTextIn < 0) {
-			string beine = Localizer.GetString("Splash_Connecting", FenleLio.TextLocalization.TextType.SwipeFighters);
+			string connectingWord = Localizer.GetString("Splash_Connecting", FenleLio.TextLocalization.TextType.SwipeFighters);
 			if (updateTextId == 0)
-				connectingText.text = "<b>" + beine + ".</b>" + "..".AddColor(new Color(0, 0, 0, 0)).ToBoldString();
+				connectingText.text = "<b>" + connectingWord + ".</b>" + "..".AddColor(new Color(0, 0, 0, 0)).ToBoldString();
 			if (updateTextId == 1)
-				connectingText.text = "<b>" + beine + "..</b>" + ".".AddColor(new Color(0, 0, 0, 0)).ToBoldString();
+				connectingText.text = "<b>" + connectingWord + "..</b>" + ".".AddColor(new Color(0, 0, 0, 0)).ToBoldString();
 			if (updateTextId == 2)
 			{
-				connectingText.text = "<b>" + beine + "...</b>";
+				connectingText.text = "<b>" + connectingWord + "...</b>";
 				updateTextId = -1;
 			}
 			updateTextId += 1;
