@@ -83,7 +83,7 @@ public class RewardItem : MonoBehaviour
 
 	public void AddNewTag()
 	{
-		newTag.SetActive(value: true);
+		newTag.SetActive(true);
 	}
 
 	public void AnimateItemProgress(float oldAmount, float newAmount, bool isFull, bool isItem)
@@ -92,10 +92,10 @@ public class RewardItem : MonoBehaviour
 		{
 			newAmount *= 244f;
 			progressEnd = newAmount;
-			progressbar.gameObject.SetActive(value: true);
+			progressbar.gameObject.SetActive(true);
 			progressbar.SetWidth(oldAmount * 244f);
 		}
-		if (!(progressbar != null) || !(greenProgressbar != null) || !(upgradeArrow != null))
+		if (progressbar == null || greenProgressbar == null || upgradeArrow == null)
 		{
 			return;
 		}
@@ -103,7 +103,7 @@ public class RewardItem : MonoBehaviour
 		{
 			progressStart = oldAmount * 244f;
 			progressbar.gameObject.GetComponent<Image>().sprite = greenProgressbar;
-			upgradeArrow.SetActive(value: true);
+			upgradeArrow.SetActive(true);
 		}
 		else
 		{
@@ -119,10 +119,10 @@ public class RewardItem : MonoBehaviour
 		this.targetPos = targetPos;
 		maxDuration = duration;
 		currentDuration = 0f;
-		base.gameObject.SetActive(value: true);
+		gameObject.SetActive(true);
 		Transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
 		currentCallback = callback;
-		base.enabled = true;
+		enabled = true;
 	}
 
 	public void Show(Hero hero)
@@ -131,7 +131,7 @@ public class RewardItem : MonoBehaviour
 		glow.sprite = heroGlow;
 		glow.enabled = false;
 		amount.text = "<b>" + FenleLio.TextLocalization.Localizer.GetString(hero.name, FenleLio.TextLocalization.TextType.SwipeFighters) + "</b>";
-		xpText.gameObject.SetActive(value: false);
+		xpText.gameObject.SetActive(false);
 	}
 
 	public void Show(ItemTemplate item, int stack)
@@ -139,11 +139,11 @@ public class RewardItem : MonoBehaviour
 		itemIcon.sprite = item.image;
 		glow.enabled = item.DropRate == ItemTemplate.ItemDropRate.Legendary;
 		amount.text = "<b>+" + stack + "</b>";
-		itemBackgroundInside.gameObject.SetActive(value: false);
-		xpText.gameObject.SetActive(value: false);
+		itemBackgroundInside.gameObject.SetActive(false);
+		xpText.gameObject.SetActive(false);
 		sparks.gameObject.SetActive(item.DropRate == ItemTemplate.ItemDropRate.Legendary);
 		sparksRare.gameObject.SetActive(item.DropRate == ItemTemplate.ItemDropRate.Rare);
-		if (item.DropRate != 0)
+		if (item.DropRate != ItemTemplate.ItemDropRate.Common)
 		{
 			shineTime += 0.15f;
 		}
@@ -177,7 +177,7 @@ public class RewardItem : MonoBehaviour
 		glow.enabled = false;
 		amount.text = "<b>+ " + stack + "</b>";
 		xpText.gameObject.SetActive(!isGold);
-		itemBackgroundInside.gameObject.SetActive(value: true);
+		itemBackgroundInside.gameObject.SetActive(true);
 		if (flash != null && flashRarity.Count > 0 && iconColorRarity.Count > 0 && shine != null)
 		{
 			Color color = (isGold ? new Color(1f, 0.8f, 0f, 1f) : new Color(0.1f, 1f, 0.1f, 1f));
@@ -246,7 +246,7 @@ public class RewardItem : MonoBehaviour
 		}
 		else if (currentDuration > maxDuration)
 		{
-			base.enabled = false;
+			enabled = false;
 		}
 	}
 }
