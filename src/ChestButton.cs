@@ -111,8 +111,7 @@ public class ChestButton : MonoBehaviour
         // The prefab comes from UiChestObjects, chosen by the chest's ChestType.
         _chestGraphic = Instantiate(ChestManager.Instance.UiChestObjects[_information.ChestType],
             _chestPosition);
-        var rect = _chestGraphic.GetComponent<RectTransform>();
-        rect.ResetVal();
+        _chestGraphic.GetComponent<RectTransform>().ResetVal();
         _clickField.interactable = true;
         _disabledWhenChestFilled.SetActive(false);
         _chestButtonImage.gameObject.SetActive(true);

@@ -115,9 +115,8 @@ public class PerlinNoise : MonoBehaviour {
         //mix of four noises
         double i1 = Interpolate(in1, in2, Xfrac);
         double i2 = Interpolate(in3, in4, Xfrac);
-        double tt = Interpolate(i1, i2, Yfrac);
         
-        return tt;
+        return Interpolate(i1, i2, Yfrac);
     }
 
     public double Interpolate(double x, double y, double a)
@@ -141,7 +140,7 @@ public class PerlinNoise : MonoBehaviour {
         // Integer overflow wraps in the default unchecked context, and the mask clears the sign
         // bit so t is never negative. The same (x, y) always returns the same value.
         int t = (n * (n * n * 15731 + 789221) + 1376312589) & 0x7fffffff;
-        return 1.0 - (double)(t) * 0.9313225746154785E-9;
+        return 1.0 - t * 0.9313225746154785E-9;
     }
 	
 }
