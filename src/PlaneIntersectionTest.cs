@@ -65,9 +65,9 @@ public class PlaneIntersectionTest : MonoBehaviour
             planeIndicator.transform.position = plane.position;
             planeIndicator.transform.forward = plane.normal;
 
-            Intersection.LineSegmentDist a = new Intersection.LineSegmentDist(pointOrigin.transform.position, pointOrigin.transform.forward, useDistance);
+            Intersection.LineSegmentDist line = new Intersection.LineSegmentDist(pointOrigin.transform.position, pointOrigin.transform.forward, useDistance);
             Vector3 output = new Vector3();
-            Intersection.LineVsPlane(ref a, plane, out output);
+            Intersection.LineVsPlane(ref line, plane, out output);
 
             intersectionIndicator.transform.position = output;
         }
