@@ -59,39 +59,39 @@ public class TutorialRectToShaderSetter : MonoBehaviour , ICanvasRaycastFilter
 
             if (target != null)
             {
-                var tempVector4 = target.GetScreenPos(true);
+                var screenRect = target.GetScreenPos(true);
 
                 if (useBlock)
                 {
-                    tempMaterial.SetVector("_IgnoreUV", tempVector4);
+                    tempMaterial.SetVector("_IgnoreUV", screenRect);
                 }
                 else
                 {
-                    var tempVector2 = tempVector4.GetVector2Center();
+                    var center = screenRect.GetVector2Center();
 
                     // Packs center x and y, then as radius the distance from the center to the
                     // point made of the rect's x and y, with -1 in w.
-                    var tempVector44 = new Vector4(tempVector2.x, tempVector2.y, (tempVector4.GetVector2Center() - tempVector4.GetVector2XY()).magnitude, -1);
+                    var circle = new Vector4(center.x, center.y, (screenRect.GetVector2Center() - screenRect.GetVector2XY()).magnitude, -1);
 
-                    tempMaterial.SetVector("_IgnoreUVCircle", tempVector44);
+                    tempMaterial.SetVector("_IgnoreUVCircle", circle);
                     // Height over width, e.g. 1080 / 1920 = 0.5625 on a 1920x1080 screen.
                     tempMaterial.SetFloat("aspectRatio", (float)Screen.height / Screen.width);
                 }
 
-                var tempTarget = target.GetComponent<Image>();
+                var targetImage = target.GetComponent<Image>();
 
-                if (tempTarget == null)
+                if (targetImage == null)
                 {
-                    var tempTarget2 = target.GetComponent<UI_Button>();
-                    if (tempTarget2 != null)
+                    var targetButton = target.GetComponent<UI_Button>();
+                    if (targetButton != null)
                     {
-                        tempTarget = tempTarget2.targetGraphic as Image;
+                        targetImage = targetButton.targetGraphic as Image;
                     }
                 }
 
-                if (tempTarget != null && tempTarget.sprite != null)
+                if (targetImage != null && targetImage.sprite != null)
                 {
-                    tempMaterial.SetTexture("_MainTex", tempTarget.sprite.texture);
+                    tempMaterial.SetTexture("_MainTex", targetImage.sprite.texture);
                 }
             }
             else
@@ -160,11 +160,11 @@ public class TutorialRectToShaderSetter : MonoBehaviour , ICanvasRaycastFilter
     {
         if (target == null) return true;
 
-        var tempCanvas = target.GetComponentInParent<Canvas>();
+        var canvas = target.GetComponentInParent<Canvas>();
         var targetRect = target.GetScreenPos(true);
         // Treats x,y as the rect's minimum corner and z,w as its maximum; the screen point is
         // divided by the canvas pixel size so both sides use the same fractional units.
-        bool isBlock = Intersection.PointInsideBox(new Intersection.Box(new Vector2(targetRect.x, targetRect.y), new Vector2(targetRect.z - targetRect.x, targetRect.w - targetRect.y)), screenPoint.Div(new Vector2(tempCanvas.pixelRect.width, tempCanvas.pixelRect.height)));
+        bool isBlock = Intersection.PointInsideBox(new Intersection.Box(new Vector2(targetRect.x, targetRect.y), new Vector2(targetRect.z - targetRect.x, targetRect.w - targetRect.y)), screenPoint.Div(new Vector2(canvas.pixelRect.width, canvas.pixelRect.height)));
 
         // Returning false inside the target lets the click reach the element beneath; everywhere
         // else the overlay catches it.
