@@ -11,7 +11,7 @@ public class TimeLine : MonoBehaviour
     public static TimeLine instance = null;
 
     private float _timer = 0;
-    private float ThickerTime;
+    private float TickTime;
 
     private float _syncUpdate = 0;
 
@@ -28,7 +28,7 @@ public class TimeLine : MonoBehaviour
             Frames[i].FrameNr = i;
         }
 
-        ThickerTime = 1.0f / 20.0f;
+        TickTime = 1.0f / 20.0f;
 
 
         if (Debug)
@@ -46,8 +46,8 @@ public class TimeLine : MonoBehaviour
         for (int i = 0; i < 30; i++)
         {
             xPos += new Vector3(0.20f, 0, 0);
-            var obj = Instantiate(TimelineObj, xPos, Quaternion.identity);
-            obj.transform.SetParent(this.gameObject.transform);
+            var frameMarker = Instantiate(TimelineObj, xPos, Quaternion.identity);
+            frameMarker.transform.SetParent(this.gameObject.transform);
         }
     }
 
@@ -55,7 +55,7 @@ public class TimeLine : MonoBehaviour
     private void Update()
     {
         _timer = _timer + UnityEngine.Time.deltaTime;
-        if (_timer > ThickerTime)
+        if (_timer > TickTime)
         {
             Frames[0].RunFrame();
 
@@ -146,11 +146,11 @@ public class TimeLine : MonoBehaviour
                     }
                 }
 
-                if ((int)aEvent.AnimationEvent == (int)AnimationEventEnum.Attack1)
+                if (aEvent.AnimationEvent == AnimationEventEnum.Attack1)
                 {
                     if (aEvent.PlayerOwner == PhotonNetwork.player.UserId)
                     {
-                        if ((int)aEvent.AnimationEvent == (int)AnimationEventEnum.Attack1)
+                        if (aEvent.AnimationEvent == AnimationEventEnum.Attack1)
                         {
                             InGameManager.instance.Attack(NetworkType.Player, (int)AnimationEventEnum.Attack1, false);
                         }
