@@ -82,7 +82,6 @@ public class Tutorial : MonoBehaviour
     private bool hasInited;
     public Vector3 FirstBoxPosition, FirstCharPosition, SecondBoxPosition, SecondCharPosition, ThirdBoxPosition, ThirdCharPosition;
     
-    private static Dictionary<string, int> kt;
     public static bool abTesting
     {
         get
@@ -336,7 +335,7 @@ public class Tutorial : MonoBehaviour
             }
         }
     }
-    public void SetDescription(string description, System.Int32 targetId = -1)
+    public void SetDescription(string description, int targetId = -1)
     {
         if(targetId == -1)
         {
