@@ -21,23 +21,23 @@ public class UpgradeBar : MonoBehaviour
 	{
 		label = GetComponentInChildren<TextMeshProUGUI>();
 		images.AddRange(GetComponentsInChildren<Image>());
-		rectToUse = base.transform as RectTransform;
+		rectToUse = transform as RectTransform;
 	}
 
-	public void SetValue(int minVal, int maxVal, bool isMaxUpgraded = false)
+	public void SetValue(int currentVal, int maxVal, bool isMaxUpgraded = false)
 	{
 		for (int i = 0; i < images.Count; i++)
 		{
-			images[i].color = ((minVal < maxVal) ? notFull : full);
+			images[i].color = ((currentVal < maxVal) ? notFull : full);
 		}
-		rectToUse.SetWidth(rectSizes.Lerp(Mathf.Clamp01((float)minVal / (float)maxVal)));
+		rectToUse.SetWidth(rectSizes.Lerp(Mathf.Clamp01((float)currentVal / maxVal)));
 		if (isMaxUpgraded)
 		{
-			label.text = minVal.ToBoldString();
+			label.text = currentVal.ToBoldString();
 		}
 		else
 		{
-			label.text = (minVal + " / " + maxVal).ToBoldString();
+			label.text = (currentVal + " / " + maxVal).ToBoldString();
 		}
 	}
 }
