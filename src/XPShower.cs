@@ -35,7 +35,7 @@ public class XPShower : MonoBehaviour
 				500 :
 				PlayFabHandler.instance.balancing.cumulativeXpNeeded[levelToDisplayIndex];
 
-		oldPercentage = Mathf.Min(1, (float)(GameData.GetInstance().playerData.exp - lastLevelXP) / (float)(levelToDisplayXP - lastLevelXP));
+		oldPercentage = Mathf.Min(1, (float)(GameData.GetInstance().playerData.exp - lastLevelXP) / (levelToDisplayXP - lastLevelXP));
 
 		delayToUpdate = -1;
 		Update();
@@ -77,7 +77,7 @@ public class XPShower : MonoBehaviour
 
 		text.text = (GameData.GetInstance().playerData.exp - lastLevelXP).ToString() + "/" + (levelToDisplayXP - lastLevelXP).ToString();
 
-		float targetPercentage = Mathf.Min(1, (float)(GameData.GetInstance().playerData.exp - lastLevelXP) / (float)(levelToDisplayXP - lastLevelXP));
+		float targetPercentage = Mathf.Min(1, (float)(GameData.GetInstance().playerData.exp - lastLevelXP) / (levelToDisplayXP - lastLevelXP));
 
 		if (!targetPercentage.Similar(oldPercentage, 0.004f))
 			oldPercentage = oldPercentage.MoveTo(targetPercentage, (targetPercentage < oldPercentage ? 4 : 1) * Time.deltaTime * catchUpSpeed);
