@@ -202,21 +202,20 @@ public class ScreenCapture : MonoBehaviour
 
         camera.Render();
         //Read pixels
-        Texture2D screenShotx = screenShotPNG;
         // Copies from the active RenderTexture, which the camera has just rendered into.
-        screenShotx.ReadPixels(new Rect(0, 0, resWidth, resHeight), 0, 0);
-        screenShotx.Apply();
+        screenShotPNG.ReadPixels(new Rect(0, 0, resWidth, resHeight), 0, 0);
+        screenShotPNG.Apply();
         camera.targetTexture = null;
         RenderTexture.active = null;
         Destroy(tempRenderT);
 
-        screenShotx.SetPixels(screenShotx.GetPixels().SetNonBlackAToVisible());
+        screenShotPNG.SetPixels(screenShotPNG.GetPixels().SetNonBlackAToVisible());
 
-        screenShotx.Apply();
+        screenShotPNG.Apply();
 
         // Encode texture into PNG
-        var bytes = screenShotx.EncodeToPNG();
-        Destroy(screenShotx);
+        var bytes = screenShotPNG.EncodeToPNG();
+        Destroy(screenShotPNG);
 
         string filename = ScreenShotName(name, resWidth, resHeight);
         System.IO.File.WriteAllBytes(filename, bytes);
