@@ -49,7 +49,7 @@ public class UI_Menu_Arenas : UI_PanelBase
 
 		for (int i = 0; i < GameData.GetInstance().allArenas.Count; i++)
 		{
-			GameObject clone = Instantiate( arenaTemplate ) as GameObject;
+			GameObject clone = Instantiate( arenaTemplate );
 			clone.SetActive( true );
 			Image arenaIMage = clone.GetComponentInChildren<Image>( true );
 			if ( arenaIMage != null )
@@ -138,7 +138,7 @@ public class UI_Menu_Arenas : UI_PanelBase
 		{
 			for (int i = heroGrid.transform.childCount; i < GameData.GetInstance().allArenas[id].unlocksHeroes.Count; i++)
 			{
-				GameObject clone = Instantiate( heroTemplate ) as GameObject;
+				GameObject clone = Instantiate( heroTemplate );
 				clone.transform.SetParent( heroGrid.transform, false );
 			}
 		}
