@@ -149,19 +149,19 @@ public class UI_Menu_Arenas : UI_PanelBase
 
 			if ( heroGrid.transform.GetChild( i ).childCount>0 )
 			{
-				Image man =  heroGrid.transform.GetChild( i ).GetChild( 0 ).GetComponent<Image>();
-				Image buttonMan = heroGrid.transform.GetChild( i ).GetComponent<Image>();
-				man.sprite = GameData.GetInstance().allArenas[id].unlocksHeroes[i].icon;
+				Image heroIcon =  heroGrid.transform.GetChild( i ).GetChild( 0 ).GetComponent<Image>();
+				Image heroButtonImage = heroGrid.transform.GetChild( i ).GetComponent<Image>();
+				heroIcon.sprite = GameData.GetInstance().allArenas[id].unlocksHeroes[i].icon;
 
 				if (req > 0)
 				{
-					man.material = heroLockedMaterial;
-					buttonMan.material = heroLockedMaterial;
+					heroIcon.material = heroLockedMaterial;
+					heroButtonImage.material = heroLockedMaterial;
 				}
 				else
 				{
-					man.material = null;
-					buttonMan.material = null;
+					heroIcon.material = null;
+					heroButtonImage.material = null;
 				}
 			}
 		}
