@@ -253,8 +253,7 @@ public class UI_Menu_DailyReward : UI_PanelBase
     {
         get
         {
-            bool dailyRewardReady = instance ? instance.TimeLeft.TotalSeconds <= 0 : false;
-            return dailyRewardReady;
+            return instance ? instance.TimeLeft.TotalSeconds <= 0 : false;
         }
     }
 
@@ -294,8 +293,7 @@ public class UI_Menu_DailyReward : UI_PanelBase
 
 
 
-        string tempString = PlayFabSimpleJson.SerializeObject(tempDict);
-        PlayFabHandler.instance.SetDataFor(PlayFabHandler.UserDataEnum.DAILY_REWARD, tempString, true);
+        PlayFabHandler.instance.SetDataFor(PlayFabHandler.UserDataEnum.DAILY_REWARD, PlayFabSimpleJson.SerializeObject(tempDict), true);
 
         UpdateUI();
     }
