@@ -753,12 +753,12 @@ public class UI_Game_Hero : UI_PanelBase
 				heroWonOutof.text = (wons + "/" + needFightsToUnlockNext).ToBoldString(); 
 			}
 
-			float process = ((float)wons / (float)needFightsToUnlockNext);
+			float progress = ((float)wons / (float)needFightsToUnlockNext);
 			foreach (var imageWeWantDarkened in imagesToDarkenWhenUnclickable)
 			{
-				imageWeWantDarkened.color = process>=1f?Color.white: inactiveColor;
+				imageWeWantDarkened.color = progress>=1f?Color.white: inactiveColor;
 			}
-			heroProgressionBar.rectTransform.SetWidth(Mathf.Lerp(0f, 298f, Mathf.Clamp01(process)));
+			heroProgressionBar.rectTransform.SetWidth(Mathf.Lerp(0f, 298f, Mathf.Clamp01(progress)));
 		}
 	}
 
@@ -817,10 +817,10 @@ public class UI_Game_Hero : UI_PanelBase
 	public void UseItemClicked(Item clickedItem)
 	{
 		HeroEquipment equipment = GameData.GetInstance().playerData.GetSelectedHeroEquipment();
-		ItemTemplate template2 = equipment.equipedItems.Get(i => i.type == clickedItem.template.type);
-		if (template2 != null)
+		ItemTemplate equippedOfSameType = equipment.equipedItems.Get(i => i.type == clickedItem.template.type);
+		if (equippedOfSameType != null)
 		{
-			equipment.equipedItems.Remove(template2);
+			equipment.equipedItems.Remove(equippedOfSameType);
 		}
 		equipment.equipedItems.Add(clickedItem.template);
 		GameData.GetInstance().SetEquipment(equipment);
