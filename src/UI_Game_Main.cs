@@ -340,9 +340,9 @@ public class UI_Game_Main : UI_PanelBase
                     var weapon = GameData.GetInstance().GetRandomItemTemplate(ItemTemplate.ItemDropRate.Common,
                         ItemTemplate.ItemType.Weapon);
                     GameData.GetInstance().playerData.ownedItems.Add(weapon);
-                    HeroEquipment heroEquipment1 = GameData.GetInstance().playerData.GetSelectedHeroEquipment();
-                    heroEquipment1.equipedItems.Add(weapon);
-                    GameData.GetInstance().SetEquipment(heroEquipment1);
+                    HeroEquipment selectedHeroEquipment = GameData.GetInstance().playerData.GetSelectedHeroEquipment();
+                    selectedHeroEquipment.equipedItems.Add(weapon);
+                    GameData.GetInstance().SetEquipment(selectedHeroEquipment);
                 }
                 else
                 {
@@ -350,9 +350,9 @@ public class UI_Game_Main : UI_PanelBase
                     {
                         if (GameData.GetInstance().playerData.ownedItems[i].type == ItemTemplate.ItemType.Weapon)
                         {
-                            HeroEquipment heroEquipment1 = GameData.GetInstance().playerData.GetSelectedHeroEquipment();
-                            heroEquipment1.equipedItems.Add( GameData.GetInstance().playerData.ownedItems[i]);
-                            GameData.GetInstance().SetEquipment(heroEquipment1);
+                            HeroEquipment selectedHeroEquipment = GameData.GetInstance().playerData.GetSelectedHeroEquipment();
+                            selectedHeroEquipment.equipedItems.Add( GameData.GetInstance().playerData.ownedItems[i]);
+                            GameData.GetInstance().SetEquipment(selectedHeroEquipment);
                             break;
                         }
                     }
