@@ -722,31 +722,31 @@ public class UI_Game_Main : UI_PanelBase
 
                 }
 
-                ChestType ct = ChestType.None;
+                ChestType largestChestType = ChestType.None;
                 for (int i = 0; i < ChestManager.Instance.Chests.Length; i++)
                 {
                     var chestInSlot = ChestManager.Instance.Chests[i];
                     if (chestInSlot != null)
                     {
                         int chestType = (int)chestInSlot.ChestType;
-                        if (chestType > (int)ct)
+                        if (chestType > (int)largestChestType)
                         {
-                            ct = (ChestType)chestType;
+                            largestChestType = (ChestType)chestType;
                         }
                     }
                 }
                 
-                float timeMounting = 0;
+                float largestChestUnlockSeconds = 0;
 
-                var largestChest = ChestManager.Instance.Chests.FirstOrDefault(c => c != null && c.ChestType == ct);
+                var largestChest = ChestManager.Instance.Chests.FirstOrDefault(c => c != null && c.ChestType == largestChestType);
                 if (largestChest != null)
                 {
-                    timeMounting=(float)largestChest.UnlockTime.TotalSeconds;
+                    largestChestUnlockSeconds=(float)largestChest.UnlockTime.TotalSeconds;
                 }
 
 
 
-                GameData.GetInstance().playerData.hardCurrency += UI_Menu_ChestOptions.GetFullChestUnlockPrice((int)(timeMounting / 60 - 0.5f));
+                GameData.GetInstance().playerData.hardCurrency += UI_Menu_ChestOptions.GetFullChestUnlockPrice((int)(largestChestUnlockSeconds / 60 - 0.5f));
 
                 GameData.GetInstance().playerData.AddItem(commonWeaponds[UnityEngine.Random.Range(0, commonWeaponds.Count)],5);
                 GameData.GetInstance().playerData.AddItem(commonOthers[UnityEngine.Random.Range(0, commonOthers.Count)],4);
