@@ -113,9 +113,9 @@ public class UI_Menu_ChestOptions : UI_PanelBase {
         _timeSet = false;
         _shouldOpen = false;
 
-        foreach (var v in ChestImages)
+        foreach (var chestImage in ChestImages)
         {
-            v.Object.SetActive(v.Type == _chestInformation.ChestType);
+            chestImage.Object.SetActive(chestImage.Type == _chestInformation.ChestType);
         }
 
         _chestSlot = setup.chestSlot;
