@@ -49,7 +49,7 @@ public class UI_Menu_Arenas : UI_PanelBase
 
 		for (int i = 0; i < GameData.GetInstance().allArenas.Count; i++)
 		{
-			GameObject clone = Instantiate( arenaTemplate ) as GameObject;
+			GameObject clone = Instantiate( arenaTemplate );
 			clone.SetActive( true );
 			Image arenaIMage = clone.GetComponentInChildren<Image>( true );
 			if ( arenaIMage != null )
@@ -138,7 +138,7 @@ public class UI_Menu_Arenas : UI_PanelBase
 		{
 			for (int i = heroGrid.transform.childCount; i < GameData.GetInstance().allArenas[id].unlocksHeroes.Count; i++)
 			{
-				GameObject clone = Instantiate( heroTemplate ) as GameObject;
+				GameObject clone = Instantiate( heroTemplate );
 				clone.transform.SetParent( heroGrid.transform, false );
 			}
 		}
@@ -149,19 +149,19 @@ public class UI_Menu_Arenas : UI_PanelBase
 
 			if ( heroGrid.transform.GetChild( i ).childCount>0 )
 			{
-				Image man =  heroGrid.transform.GetChild( i ).GetChild( 0 ).GetComponent<Image>();
-				Image buttonMan = heroGrid.transform.GetChild( i ).GetComponent<Image>();
-				man.sprite = GameData.GetInstance().allArenas[id].unlocksHeroes[i].icon;
+				Image heroIcon =  heroGrid.transform.GetChild( i ).GetChild( 0 ).GetComponent<Image>();
+				Image heroButtonImage = heroGrid.transform.GetChild( i ).GetComponent<Image>();
+				heroIcon.sprite = GameData.GetInstance().allArenas[id].unlocksHeroes[i].icon;
 
 				if (req > 0)
 				{
-					man.material = heroLockedMaterial;
-					buttonMan.material = heroLockedMaterial;
+					heroIcon.material = heroLockedMaterial;
+					heroButtonImage.material = heroLockedMaterial;
 				}
 				else
 				{
-					man.material = null;
-					buttonMan.material = null;
+					heroIcon.material = null;
+					heroButtonImage.material = null;
 				}
 			}
 		}
