@@ -111,10 +111,10 @@ public class UI_Menu_PlayerLevelUp : UI_PanelBase {
 
     public override void OnHideComplete() {
         if (onCompleteHide != null) {
-            Action  temp = onCompleteHide;
+            Action  callback = onCompleteHide;
 
             onCompleteHide = null;
-            temp();            
+            callback();            
         }
     }
 
@@ -126,37 +126,37 @@ public class UI_Menu_PlayerLevelUp : UI_PanelBase {
                 }
 
                 if (anims[i].triggerEvent == TriggerEvent.END) {
-                    bool office = false;
-                    bool particles = false;
+                    bool animDone = false;
+                    bool particlesDone = false;
 
                     if (anims[i - 1].animManager != null) {
                         if (!anims[i - 1].animManager.IsPlaying()) {
-                            office = true;
+                            animDone = true;
                         }
                     }
                     else {
-                        office = true;
+                        animDone = true;
                     }
 
                     if (anims[i - 1].particles.Count > 0) {
-                        bool partEnded = false;
+                        bool anyAlive = false;
 
                         for (int k = 0; k < anims[i - 1].particles.Count; ++k) {
                             if (anims[i - 1].particles[k].IsAlive()) {
-                                partEnded = true;
+                                anyAlive = true;
                                 break;
                             }
                         }
 
-                        if (!partEnded) {
-                            particles = true;
+                        if (!anyAlive) {
+                            particlesDone = true;
                         }
                     }
                     else {
-                        particles = true;
+                        particlesDone = true;
                     }
 
-                    if (!office || !particles) {
+                    if (!animDone || !particlesDone) {
                         break;
                     }
                 }
