@@ -195,8 +195,8 @@ public class UI_Menu_Leaderboard : UI_PanelBase {
             else {
                 for (var i = 0; i < PlayerListParent.childCount; i++) {
                     var child = PlayerListParent.GetChild(i);
-                    var todo = child.GetComponent<LeaderboardItem>();
-                    if (todo == null || todo.position != PlayerLeaderboardItem.position) continue;
+                    var leaderboardItem = child.GetComponent<LeaderboardItem>();
+                    if (leaderboardItem == null || leaderboardItem.position != PlayerLeaderboardItem.position) continue;
                     Destroy(child.gameObject);
                     PlayerPositionReference.SetSiblingIndex(i);
                     break;
