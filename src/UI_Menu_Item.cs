@@ -270,10 +270,10 @@ public class UI_Menu_Item : UI_PanelBase
 	{
 		onUseClicked = callback;
 		useButton.interactable = onUseClicked != null;
-		TextMeshProUGUI componentInChildren = useButton.GetComponentInChildren<TextMeshProUGUI>(true);
-		if (componentInChildren != null)
+		TextMeshProUGUI useButtonLabel = useButton.GetComponentInChildren<TextMeshProUGUI>(true);
+		if (useButtonLabel != null)
 		{
-			componentInChildren.text = text;
+			useButtonLabel.text = text;
 		}
 	}
 
@@ -525,10 +525,10 @@ public class UI_Menu_Item : UI_PanelBase
 
 	public void GiveItemUpgradeXP()
 	{
-		XPShower componentInChildren = GetComponentInChildren<XPShower>(true);
-		if (componentInChildren != null)
+		XPShower xpShower = GetComponentInChildren<XPShower>(true);
+		if (xpShower != null)
 		{
-			componentInChildren.delayToUpdate = 0.7f;
+			xpShower.delayToUpdate = 0.7f;
 		}
 		int levelUpXp = GameData.GetInstance().GetLevelUpXp(usingTemplate.template.level - 1, usingTemplate.template.DropRate);
 		bonusExpText.text = "+" + levelUpXp.ToBoldString();
