@@ -52,9 +52,8 @@ public class UI_Menu_Matchmaking : UI_PanelBase
         network.DoneSendingUserInfo.Clear();
         network.userInfos.Clear();
 
-        var hintidx = SingletonAsset<Localizer>.Instance.sfHintsInfo.dataArray[UnityEngine.Random.Range(0, SingletonAsset<Localizer>.Instance.sfHintsInfo.dataArray.Length)];
-        string hint = hintidx.Localizerid;
-        hintText.SetText(hint, TextType.Hints);
+        var hint = SingletonAsset<Localizer>.Instance.sfHintsInfo.dataArray[UnityEngine.Random.Range(0, SingletonAsset<Localizer>.Instance.sfHintsInfo.dataArray.Length)];
+        hintText.SetText(hint.Localizerid, TextType.Hints);
 
         PhotonManager.Instance.StartGame();
 
