@@ -128,12 +128,12 @@ public class UI_Menu_RewardOpen : UI_PanelBase
             {
                 rewards = new List<BaseReward>();
                 //Item
-                ItemTemplate itemReward = null;
+                ItemTemplate itemTemplate = null;
                 do
                 {
-                    itemReward = GameData.GetInstance().GetRandomItemTemplate(ItemTemplate.ItemDropRate.Common, ItemTemplate.ItemType.Weapon);
-                } while (itemReward.Id == "PlasmaGunItem");
-                ItemReward item = new ItemReward() { Item = itemReward, Amount = itemReward.GetStackUpgradeCost() + 1 };
+                    itemTemplate = GameData.GetInstance().GetRandomItemTemplate(ItemTemplate.ItemDropRate.Common, ItemTemplate.ItemType.Weapon);
+                } while (itemTemplate.Id == "PlasmaGunItem");
+                ItemReward item = new ItemReward() { Item = itemTemplate, Amount = itemTemplate.GetStackUpgradeCost() + 1 };
 
                 //Gold
                 int gold = item.Item.GetUpgradeCost() + UnityEngine.Random.Range(0, 8);
@@ -159,9 +159,9 @@ public class UI_Menu_RewardOpen : UI_PanelBase
             int rewardsForGrouping = Mathf.Min(_totalRewards - (currentRowValue * 3), 3);
             for (int i = 0; i < rewardsForGrouping; i++)
             {
-                var updatePosition = Instantiate(PlacementPrefab, group.transform);
-                updatePosition.SetActive(true);
-                _placementObjects.Add(updatePosition);
+                var placement = Instantiate(PlacementPrefab, group.transform);
+                placement.SetActive(true);
+                _placementObjects.Add(placement);
             }
         }
     }
