@@ -109,8 +109,7 @@ public class UI_Menu_RewardOpen : UI_PanelBase
     {
         _currentChestInformation = chest;
         _currentChest = Instantiate(SingletonCreate<ChestManager>.Instance.RewardChestObjects[chest.ChestType], chestPosition);
-        RectTransform _currChestRectTransform = _currentChest.GetComponent<RectTransform>();
-        _currChestRectTransform.ResetVal();
+        _currentChest.GetComponent<RectTransform>().ResetVal();
         _currentChest.GetComponent<Image>().enabled = true;   
         _controller = _currentChest.GetComponent<ChestController>();
 
