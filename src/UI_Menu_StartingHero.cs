@@ -99,9 +99,9 @@ public class UI_Menu_StartingHero : UI_PanelBase
 
 		selectedChampion = id;
 
-		for (int OID = 0; OID < characterOutline.Count; OID++)
+		for (int outlineIndex = 0; outlineIndex < characterOutline.Count; outlineIndex++)
 		{
-			characterOutline[OID].SetActive(OID==id?true:false);
+			characterOutline[outlineIndex].SetActive(outlineIndex==id);
 		}
 	}
 	public void SelectChampion()
