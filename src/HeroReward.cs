@@ -10,7 +10,7 @@ public class HeroReward : BaseReward
 
 	public override void GiveReward()
 	{
-		if (!(Hero == null))
+		if (Hero != null)
 		{
 			GameData.GetInstance().playerData.AddHero(Hero);
 		}

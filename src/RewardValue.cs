@@ -21,7 +21,7 @@ public class RewardValue
 
 	public List<BaseReward> CalculateReward(RewardType type)
 	{
-		if (DropChance < 9.9999997473787516E-06)
+		if (DropChance < 1E-05f)
 		{
 			return new List<BaseReward>(0);
 		}
