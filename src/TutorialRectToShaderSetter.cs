@@ -71,7 +71,7 @@ public class TutorialRectToShaderSetter : MonoBehaviour , ICanvasRaycastFilter
 
                     // Packs center x and y, then as radius the distance from the center to the
                     // point made of the rect's x and y, with -1 in w.
-                    var circle = new Vector4(center.x, center.y, (screenRect.GetVector2Center() - screenRect.GetVector2XY()).magnitude, -1);
+                    var circle = new Vector4(center.x, center.y, (center - screenRect.GetVector2XY()).magnitude, -1);
 
                     tempMaterial.SetVector("_IgnoreUVCircle", circle);
                     // Height over width, e.g. 1080 / 1920 = 0.5625 on a 1920x1080 screen.
